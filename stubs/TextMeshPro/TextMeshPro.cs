@@ -1,0 +1,9 @@
+// Stand-in for the TextMeshPro package: its UI text component.
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : Text
+    {
+    }
+}

@@ -1,0 +1,195 @@
+// Stand-in for UnityEngine.EventSystems: event data, handler interfaces, ExecuteEvents and the selection.
+// Pointer.Click/Enter/Exit/Drag are the device: they send a pointer's events to a GameObject as Unity's
+// input module does.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+
+    public class BaseEventData
+    {
+        public GameObject selectedObject => EventSystem.current.currentSelectedGameObject;
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left,
+            Right,
+            Middle
+        }
+
+        public PointerEventData(EventSystem eventSystem) { }
+
+        public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public int clickCount { get; set; }
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public bool dragging { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject;
+        public float distance;
+        public Vector3 worldPosition;
+        public Vector2 screenPosition;
+    }
+
+    public class EventSystem
+    {
+        static readonly EventSystem s_Current = new EventSystem();
+        GameObject m_Selected;
+
+        public static EventSystem current => s_Current;
+
+        public GameObject currentSelectedGameObject => m_Selected;
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (m_Selected == selected) return;
+            var data = new BaseEventData();
+            if (m_Selected != null) ExecuteEvents.Execute<IDeselectHandler>(m_Selected, data, (h, d) => h.OnDeselect(d));
+            m_Selected = selected;
+            if (selected != null) ExecuteEvents.Execute<ISelectHandler>(selected, data, (h, d) => h.OnSelect(d));
+        }
+    }
+
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T>(T handler, BaseEventData eventData);
+
+        // Runs the handler on every active, enabled component of the object that implements T.
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            if (target == null || !target.activeInHierarchy) return false;
+            bool any = false;
+            foreach (var c in target.GetComponents<T>())
+            {
+                if (c is Behaviour b && !b.isActiveAndEnabled) continue;
+                functor(c, eventData);
+                any = true;
+            }
+            return any;
+        }
+
+        // Sends to the object or its nearest parent that handles T; returns the one that did.
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
+            {
+                if (Execute(t.gameObject, eventData, functor)) return t.gameObject;
+            }
+            return null;
+        }
+
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
+            {
+                foreach (var c in t.gameObject.GetComponents<T>())
+                {
+                    if (!(c is Behaviour b) || b.isActiveAndEnabled) return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
+        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
+        public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
+        public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
+        public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
+        public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
+        public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
+        public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
+    }
+
+    /// <summary>The pointer device: sends one pointer's events to a GameObject the way Unity's input module does.</summary>
+    public static class Pointer
+    {
+        public static PointerEventData Data(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+        {
+            Vector2 pos = Input.mousePosition;
+            return new PointerEventData(EventSystem.current)
+            {
+                button = button,
+                position = pos,
+                pressPosition = pos,
+                pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = pos }
+            };
+        }
+
+        public static void Enter(GameObject target) => ExecuteEvents.ExecuteHierarchy(target, Data(target), ExecuteEvents.pointerEnterHandler);
+
+        public static void Exit(GameObject target) => ExecuteEvents.ExecuteHierarchy(target, Data(target), ExecuteEvents.pointerExitHandler);
+
+        /// <summary>Press: pointer-down on the object (or the parent that handles it), which selects it.</summary>
+        public static PointerEventData Down(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+        {
+            var d = Data(target, button);
+            GameObject press = ExecuteEvents.ExecuteHierarchy(target, d, ExecuteEvents.pointerDownHandler);
+            d.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            d.clickCount = 1;
+            return d;
+        }
+
+        /// <summary>Release over the same object: pointer-up, then the click.</summary>
+        public static void Up(PointerEventData d)
+        {
+            GameObject target = d.pointerCurrentRaycast.gameObject;
+            ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerUpHandler);
+            if (d.pointerPress != null && d.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
+            {
+                ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerClickHandler);
+            }
+        }
+
+        public static void Click(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left) => Up(Down(target, button));
+
+        /// <summary>A drag from the pointer's place by a delta, in steps: begin, drag, end.</summary>
+        public static void Drag(GameObject target, Vector2 delta, int steps = 1)
+        {
+            var d = Data(target);
+            d.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target) ?? target;
+            d.dragging = true;
+            ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.beginDragHandler);
+            for (int i = 0; i < steps; i++)
+            {
+                d.delta = delta / steps;
+                d.position += d.delta;
+                ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.dragHandler);
+            }
+            d.dragging = false;
+            ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.endDragHandler);
+        }
+    }
+
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+}
