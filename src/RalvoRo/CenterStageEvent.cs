@@ -74,17 +74,17 @@ namespace RalvoRo
             LabObjEdit labObjEdit = VLabUIComponent.Instance.FindWnd<LabObjEdit>();
             if (labObjEdit && labObjEdit.gameObject.activeSelf)
             {
-                VLabWorldPosWnd.UIUtil.SetScale(labObjEdit.transform);
+                UIUtil.SetScale(labObjEdit.transform);
             }
             LabObjFixClickWnd labObjFixClickWnd = VLabUIComponent.Instance.FindWnd<LabObjFixClickWnd>();
             if (labObjFixClickWnd && labObjFixClickWnd.gameObject.activeSelf)
             {
-                VLabWorldPosWnd.UIUtil.SetScale(labObjFixClickWnd.transform);
+                UIUtil.SetScale(labObjFixClickWnd.transform);
             }
             LabObjIntroWnd labObjIntroWnd = VLabUIComponent.Instance.FindWnd<LabObjIntroWnd>();
             if (labObjIntroWnd && labObjIntroWnd.gameObject.activeSelf)
             {
-                VLabWorldPosWnd.UIUtil.SetScale(labObjIntroWnd.transform);
+                UIUtil.SetScale(labObjIntroWnd.transform);
             }
             LabObjClick labObjClick = VLabUIComponent.Instance.FindWnd<LabObjClick>();
             if (labObjClick && labObjClick.gameObject.activeSelf)

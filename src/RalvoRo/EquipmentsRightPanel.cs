@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using RalvoRo.UI;
 using DG.Tweening;
-using VLabWorldPosWnd;
 using RalvoRo.LabFramework;
 namespace RalvoRo
 {

@@ -42,7 +42,7 @@ namespace RalvoRo
         private void Awake()
         {
             gameObject.SetActive(false);
-            this.RegisterMsgByChannel(MsgChannel.Instance, "PickFullSceen", FullScreenCallBack);
+            this.RegisterMsgByChannel(MsgChannel.UI, "PickFullSceen", FullScreenCallBack);
 
             // The title's parent rect and its starting position are cached here so SetMirror can
             // restore the position later.
@@ -53,7 +53,7 @@ namespace RalvoRo
 
         private void OnDestroy()
         {
-            this.UnRegisterMsgByChannel(MsgChannel.Instance, "PickFullSceen");
+            this.UnRegisterMsgByChannel(MsgChannel.UI, "PickFullSceen");
         }
 
         protected void FullScreenCallBack(string msgName, object msgData)

@@ -146,7 +146,7 @@ namespace RalvoRo
                 {
                     // The descriptor is read from the path the download is saved to, and its JSON
                     // fills labObjZip before the finish UI runs.
-                    string filePath = ConstantData.LabObjDownLoadPath + "/" + labObjZip.Name + LabFramework.LabConstants.PublishStandalone + "/" + labObjZip.Name + ".raldedor";
+                    string filePath = ConstantData.LabObjDownLoadPath + "/" + labObjZip.Name + LabConstants.PublishStandalone + "/" + labObjZip.Name + ".raldedor";
                     string jsontext = LabObjDownLoad.GetObjDescribeData(filePath);
                     JsonDataConveter.ToObjFromJson(jsontext, labObjZip);
                     if (downloadFnishedAction != null)

@@ -416,16 +416,16 @@ namespace RalvoRo
             _camera = Singleton<LabCameraMgr>.Instance.GetCamera(LabCameraType.UI).CameraObject;
 
             // 删除按键按下事件
-            MsgReceiverExtent.RegisterMsgByChannel(this, MsgChannel.Default, "LuaProactiveDeleteLabObj", DeleteKeyDown);
+            MsgReceiverExtent.RegisterMsgByChannel(this, MsgChannel.Stage, "LuaProactiveDeleteLabObj", DeleteKeyDown);
             // 元件参数更新
-            MsgReceiverExtent.RegisterMsgByChannel(this, MsgChannel.Default, "ElementParamsUpdate", OnElementParamsUpdate);
+            MsgReceiverExtent.RegisterMsgByChannel(this, MsgChannel.UIEHS, "ElementParamsUpdate", OnElementParamsUpdate);
         }
 
         protected override void OnDestoryed()
         {
             base.OnDestoryed();
-            MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Default, "LuaProactiveDeleteLabObj");
-            MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Default, "ElementParamsUpdate");
+            MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Stage, "LuaProactiveDeleteLabObj");
+            MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.UIEHS, "ElementParamsUpdate");
         }
 
         protected override void OnOpen()

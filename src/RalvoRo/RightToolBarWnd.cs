@@ -76,12 +76,12 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
     /// </summary>
     void Awake()
     {
-        this.RegisterMsgByChannel(MsgChannel.New, NDEventName.PickFullSceen, FullScreenCallBack);
+        this.RegisterMsgByChannel(MsgChannel.UI, NDEventName.PickFullSceen, FullScreenCallBack);
     }
 
     void OnDestroy()
     {
-        this.UnRegisterMsgByChannel(MsgChannel.New, NDEventName.PickFullSceen);
+        this.UnRegisterMsgByChannel(MsgChannel.UI, NDEventName.PickFullSceen);
     }
 
     /// <summary>

@@ -39,6 +39,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance(FrameTime);
+            SceneManagement.SceneManager.Process();
             foreach (var b in Behaviours())
             {
                 if (b.m_Started || !b.isActiveAndEnabled) continue;
@@ -71,6 +72,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             Time.Reset();
             Input.Reset();
+            SceneManagement.SceneManager.Reset();
             QuitRequested = false;
         }
 

@@ -67,12 +67,14 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {
             var list = new List<T>();
             foreach (var c in Engine.AllComponents())
             {
-                if (c is T t && c.gameObject.activeInHierarchy) list.Add(t);
+                if (c is T t && (includeInactive || c.gameObject.activeInHierarchy)) list.Add(t);
             }
             return list.ToArray();
         }
@@ -178,7 +180,7 @@ namespace UnityEngine
 
         internal static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized) return false;
+            if (f.IsStatic || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
             Type t = f.FieldType;
             return !typeof(Delegate).IsAssignableFrom(t);

@@ -1,0 +1,9 @@
+namespace RalvoRo.LabEvent
+{
+    /// <summary>
+    /// Marks a class that registers for messages.
+    /// </summary>
+    public interface IMsgReceiver
+    {
+    }
+}

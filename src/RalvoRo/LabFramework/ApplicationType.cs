@@ -1,0 +1,8 @@
+namespace RalvoRo.LabFramework
+{
+    public enum ApplicationType
+    {
+        Desktop,
+        Simulate
+    }
+}

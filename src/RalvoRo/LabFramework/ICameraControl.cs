@@ -1,0 +1,9 @@
+namespace RalvoRo.LabFramework
+{
+    /// <summary>
+    /// The controller of the scene camera.
+    /// </summary>
+    public interface ICameraControl
+    {
+    }
+}
