@@ -78,6 +78,41 @@ namespace VLab.Tests
             var c = DependencyInjection.Container;
             Assert.Same(c.Resolve<SharedService>(), c.Resolve<IMsgSender>());
             Assert.NotSame(c.Resolve<FreshService>(), c.Resolve<FreshService>());
+            Assert.IsType<DefaultLabCommon>(c.Resolve<IVLabCommon>());
+            Assert.Equal("_AndroidNoETCSimulator", LabConstants.PublishStandalone);
+            Assert.Same(LabEnv.NodeLab.transform, c.Resolve<IVLabCommon>().RootTransform);
+        }
+
+        [Fact]
+        public void SceneCameraTurnsResetsAndReportsViewChanges()
+        {
+            Camera cam = LabCameraMgr.Instance.GetCamera(LabCameraType.FreeCamera).CameraObject;
+            var ctrl = FreeCameraController.Instance;
+            Assert.Same(cam.GetComponent<FreeCameraController>(), ctrl);
+            var heard = new Receiver();
+            heard.RegisterMsgLabAction("CameraViewChanged", heard.On);
+            Vector3 start = cam.transform.position;
+
+            var target = new GameObject("obj");
+            target.transform.position = new Vector3(1, 0, 0);
+            ctrl.MoveToElement(target.transform, 0.6f);
+            Assert.Equal(0.6f, Vector3.Distance(cam.transform.position, target.transform.position), 3);
+            Assert.True(ctrl.m_isCameraChange);
+
+            Input.MoveMouse(new Vector3(500, 500, 0));
+            Input.Press(KeyCode.Mouse1);
+            Engine.Frame();
+            Input.MoveMouse(new Vector3(560, 500, 0));
+            Engine.Frame();
+            Assert.Equal(0.6f, Vector3.Distance(cam.transform.position, target.transform.position), 3);
+            Assert.Equal(2, heard.Heard.Count);
+
+            ctrl.ResetCameraAngle();
+            Assert.True(cam.transform.position == start);
+            Assert.False(ctrl.m_isCameraChange);
+            ctrl.SetCameraAngle(new Vector3(0, 2, -1), new Vector3(30, 0, 0), 2, 45);
+            Assert.Equal(45, cam.fieldOfView);
+            heard.UnRegisterMsgLabAction("CameraViewChanged");
         }
 
         [Fact]

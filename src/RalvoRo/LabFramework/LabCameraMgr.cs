@@ -62,6 +62,9 @@ namespace RalvoRo.LabFramework
             if (name == "Main Camera")
             {
                 go.tag = "MainCamera";
+                go.transform.position = new Vector3(0, 1.5f, -2.5f);
+                go.transform.eulerAngles = new Vector3(20, 0, 0);
+                go.AddComponent<FreeCameraController>();
             }
             else if (name == "UICamera")
             {
