@@ -93,7 +93,7 @@ namespace RalvoRo
         }
         public void OnPointerClick(PointerEventData eventData)
         {
-            SingletonBehaviour<VLabUIComponent>.Instance.CloseWnd<LabObjShowName>();
+            SingletonBehaviour<VLabUIComponent>.Instance.CloseWnd<LabObjShowNameItem>();
         }
     }
 }

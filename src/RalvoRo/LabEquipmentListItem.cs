@@ -126,7 +126,7 @@ namespace RalvoRo
 
         public void OnPointerClick(PointerEventData eventData)
         {
-          UI.VLabUIComponent.Instance.CloseWnd<LabObjShowName>();
+          UI.VLabUIComponent.Instance.CloseWnd<LabObjShowNameItem>();
         }
 
         public void SetDataNoNum(RalvoRo.LabUIEquipment equipment)

@@ -336,7 +336,7 @@ namespace RalvoRo
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            UI.VLabUIComponent.Instance.CloseWnd<LabObjShowName>();
+            UI.VLabUIComponent.Instance.CloseWnd<LabObjShowNameItem>();
         }
 
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TortaVel;
-using TortaVel.Modifer;
 using DG.Tweening;
 
 namespace RalvoRo

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TortaVel;
-using DorvaDex;
-using VLab;
 
 namespace RalvoRo
 {
