@@ -2,7 +2,7 @@ using LitJson;
 using RalvoRo.LabFramework;
 using RalvoRo.StandaLone;
 using RalvoRo.VLabDataManager;
-using RalvoRo.VLabObjDownLoad;
+using VLabObjDownLoad;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -175,7 +175,7 @@ namespace RalvoRo
         {
             string objZipUpperPath = srcObjZip.Name;
             string objDescribFile = ConstantData.LabObjDownLoadPath + "/" + objZipUpperPath + LabConstants.PublishStandalone
-                + "/" + objZipUpperPath + ".raldedor";
+                + "/" + objZipUpperPath + ".ndlab";
             if (!File.Exists(objDescribFile))
             {
                 return srcObjZip;

@@ -146,8 +146,8 @@ namespace RalvoRo
                 {
                     // The descriptor is read from the path the download is saved to, and its JSON
                     // fills labObjZip before the finish UI runs.
-                    string filePath = ConstantData.LabObjDownLoadPath + "/" + labObjZip.Name + LabConstants.PublishStandalone + "/" + labObjZip.Name + ".raldedor";
-                    string jsontext = LabObjDownLoad.GetObjDescribeData(filePath);
+                    string filePath = ConstantData.LabObjDownLoadPath + "/" + labObjZip.Name + LabConstants.PublishStandalone + "/" + labObjZip.Name + ".ndlab";
+                    LitJson.JsonData jsontext = LabObjDownLoad.GetObjDescribeData(filePath);
                     JsonDataConveter.ToObjFromJson(jsontext, labObjZip);
                     if (downloadFnishedAction != null)
                     {

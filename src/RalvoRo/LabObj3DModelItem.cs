@@ -1,5 +1,4 @@
 using System.Collections;
-using AppData;
 using RalvoRo.LabFramework;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AppData;
 using RalvoRo.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -71,7 +70,7 @@ namespace RalvoRo
         {
             BindEvent();
             _labObjType = labObjType;
-            LabObjUnit labObjUnit = LabObjUnitManager.FindObjUnit(_labObjType);
+            LabObjUnit labObjUnit = AppData.LabObjUnitManager.FindObjUnit(_labObjType);
             if (labObjUnit != null)
             {
                 if (_labObjName != null)
@@ -207,7 +206,7 @@ namespace RalvoRo
         private void AddContent(int index)
         {
             U3DUtil.DestroyAllChild(_contentTrans.gameObject);
-            LabObjUnit labObjUnit = LabObjUnitManager.FindObjUnit(_labObjType);
+            LabObjUnit labObjUnit = AppData.LabObjUnitManager.FindObjUnit(_labObjType);
             if (labObjUnit != null)
             {
                 try

@@ -25,14 +25,16 @@ namespace RalvoRo
 
         public void AddId(string entityId, string guid)
         {
-            // Removing both old keys keeps Add from throwing, but it can leave a stale reverse
-            // entry: re-linking entity E from G1 to G2 leaves G1 pointing to E.
+            // Both old links are removed in both directions, so re-linking entity E from G1 to G2
+            // leaves no G1 pointing to E.
             if (entityIdList.ContainsKey(entityId))
             {
+                guidIdList.Remove(entityIdList[entityId]);
                 entityIdList.Remove(entityId);
             }
             if (guidIdList.ContainsKey(guid))
             {
+                entityIdList.Remove(guidIdList[guid]);
                 guidIdList.Remove(guid);
             }
             entityIdList.Add(entityId, guid);

@@ -102,8 +102,9 @@ namespace RalvoRo
                 Name = obj.LabObjName,
                 type = obj.ID,
                 LuaAgent = obj.LuaAgent,
-                NumberName = obj.NumberName
-
+                NumberName = obj.NumberName,
+                IsDrug = obj.IsDrug,
+                DrugInfo = obj.DrugInfo
             };
             return objUnit;
         }

@@ -2,7 +2,7 @@ using Autofac;
 using RalvoRo.LabFramework;
 using RalvoRo.Player.Logic;
 using RalvoRo.UI;
-using RalvoRo.VLabObjDownLoad;
+using VLabObjDownLoad;
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;

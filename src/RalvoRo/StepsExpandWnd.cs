@@ -106,14 +106,14 @@ public class StepsExpandWnd : VLabWndBase, IMsgReceiver, IWndMirror
     {
         if (!string.IsNullOrEmpty(imgPath))
         {
-            Sprite sprite = Image2Sprite.LoadNewSprite(NDLab.GetResourceSavePath() + imgPath);
+            Sprite sprite = Image2Sprite.LoadNewSprite(RaldeDor.GetResourceSavePath() + imgPath);
             if (sprite != null)
             {
                 return sprite.textureRect.width / sprite.textureRect.height;
             }
             else
             {
-                Debug.Log(NDLab.GetResourceSavePath() + imgPath + " is null !!!!!!!!!!!!!!");
+                Debug.Log(RaldeDor.GetResourceSavePath() + imgPath + " is null !!!!!!!!!!!!!!");
             }
         }
         return 0;

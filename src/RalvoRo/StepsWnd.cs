@@ -91,7 +91,7 @@ public class StepsWnd :MonoBehaviour
 	private void initStepsWndItems()
 	{
 		OldLabData.LabParticleIntroduceData step = OldLabDataAccessor.GetOldStepData();
-	    OldLabData.LabParticleIntroduceData testPoint = OldLabDataAccessor.GetOldTestPointData();
+	    List<OldLabData.LabParticleIntroduceData> testPoint = OldLabDataAccessor.GetOldTestPointData();
 	    // The step titles and contents are modified in place in the shared model, so the
 	    // replacements persist for other readers.
 	    List<StepData> list = Singleton<LabModelInstance>.Instance.sceneModelInstance.stepsDataModelInstance.data.listStepData;

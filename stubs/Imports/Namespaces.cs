@@ -1,0 +1,9 @@
+// Stands in for the namespaces of packages that the scripts import but use nothing from.
+namespace LabConfig { }
+namespace LabFramework { }
+namespace VLabObject { }
+namespace Tomato.HotFix { }
+namespace Tomato.Modularized { }
+namespace Tomato.VirtualLBWrapper.DataCollection { }
+namespace Tomato.VirtualLBWrapper.LabData { }
+namespace Tomato.VirtualLBWrapper.SceneManagement { }

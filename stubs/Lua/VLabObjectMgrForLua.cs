@@ -1,0 +1,56 @@
+// Stands in for the Lua object runtime: it makes and destroys the lab objects' GameObjects.
+using System.Collections.Generic;
+using LitJson;
+using RalvoRo;
+using UnityEngine;
+
+namespace VLabObjectMgr
+{
+    public class VLabObjectMgrForLua : Singleton<VLabObjectMgrForLua>
+    {
+        private int m_LastEntityId;
+
+        /// <summary>
+        /// Makes the object's GameObject under the lab node, registers it with a new entity id and
+        /// returns its guid.
+        /// </summary>
+        public string CreateLabObject(string guid, int labObjType, string key, JsonData jsonData, bool isDisplay)
+        {
+            jsonData["isDisplay"] = isDisplay;
+            GameObject go = new GameObject(guid);
+            go.transform.SetParent(LabEnv.NodeLab.transform, false);
+            LabObjectManager.Instance.AddLabObj(guid, go, jsonData);
+            MonoSingleton<LabObjectIdManager>.Instance.AddId((++m_LastEntityId).ToString(), guid);
+            return guid;
+        }
+
+        /// <summary>
+        /// Destroys the objects it knows and returns their guids. Their entity ids stay mapped:
+        /// the player unmaps them once it has dealt with the deletion.
+        /// </summary>
+        public string[] DestroyLabObject(string[] guids)
+        {
+            List<string> destroyed = new List<string>();
+            foreach (string guid in guids)
+            {
+                GameObject go = LabObjectManager.Instance.GetLabObjGoByID(guid);
+                if (LabObjectManager.Instance.RemoveLabObj(guid))
+                {
+                    Object.Destroy(go);
+                    destroyed.Add(guid);
+                }
+            }
+            return destroyed.ToArray();
+        }
+
+        public string[] DestroyLabObject(string guid)
+        {
+            return DestroyLabObject(new[] { guid });
+        }
+
+        public void DestroyAllLabObject()
+        {
+            DestroyLabObject(LabObjectManager.Instance.GetAllKeys().ToArray());
+        }
+    }
+}
