@@ -2,10 +2,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using Autofac;
 using LabModel_2_0_0;
 using LitJson;
 using RalvoRo;
+using RalvoRo.LabEvent;
 using RalvoRo.LabFramework;
+using RalvoRo.VLabDataManager;
+using RalvoRo.VLabElement;
 using UnityEngine;
 using VLabObjDownLoad;
 using VLabObjectMgr;
@@ -249,10 +253,38 @@ namespace VLab.Tests
             Assert.Null(objects.GetDeleteGroupObjects("nope"));
         }
 
-        /// <summary>A lab with one template of numbered objects.</summary>
+        /// <summary>A lab with one template whose objects carry parameters and an observe camera.</summary>
         static EquipTemplateInstance LoadParameterLab()
         {
-            var json = new { NumberName = "R", NumberText = "", TransformInfo = new { PositionX = 3 } };
+            var json = new
+            {
+                NumberName = "R",
+                NumberText = "",
+                TransformInfo = new { PositionX = 3 },
+                ObserveCamera = new { Path = "Cam", Size = 2, Near = 0.5, IsCanObserve = true },
+                LabObjectParameter = new
+                {
+                    LabObjectName = "电阻",
+                    LabObjectType = "101",
+                    LabObjectState = false,
+                    ValueParas = new object[]
+                    {
+                        new { ParaType = (int)ValueParaType.Float, ParaKey = "U", DisplayValue = 1.5, MaxValue = 12 },
+                        new { ParaType = (int)ValueParaType.Composite, ParaKey = "R", DisplayValue = new object[]
+                        {
+                            new { ParaType = (int)ValueParaType.Int, ParaKey = "v", DisplayValue = 10 },
+                            new { ParaType = (int)ValueParaType.Enum, ParaKey = "unit", TypeValue = new[] { "Ω", "kΩ" }, DisplayValue = "Ω" }
+                        } },
+                        new { ParaType = (int)ValueParaType.Checkbox, ParaKey = "M", TypeValue = new[] { "a", "b", "c" }, DisplayValue = new[] { "a" } },
+                        new { ParaType = (int)ValueParaType.Radio, ParaKey = "T", TypeValue = new[] { "x", "y" }, DisplayValue = "x", TypeName = "管口" }
+                    },
+                    OperateParas = new object[]
+                    {
+                        new { ParaType = (int)OperateParaType.Toggle, ParaKey = "K", ParaState = false },
+                        new { ParaType = (int)OperateParaType.Button, ParaKey = "B", DisplayName = "复位" }
+                    }
+                }
+            };
             var template = new EquipTemplateData { numCount = 3, equipData = new EquipData { GUID = "T1", commonJsonData = JsonMapper.ToJson(json) } };
             template.equipData.itemData.labObjType = 101;
             var lab = new CircuitData();
@@ -325,5 +357,92 @@ namespace VLab.Tests
             Assert.Equal(new[] { "g3" }, ids.GetAllGuids());
         }
 
+        [Fact]
+        public void ParametersAreReadFromTheElementDataAndSetBackWithUndo()
+        {
+            LoadParameterLab();
+            string guid = EquipmentListDataControl.CreateLabObject(101, "T1", false, false);
+            string id = MonoSingleton<LabObjectIdManager>.Instance.GetEntityId(guid);
+            var updates = new List<string>();
+            var receiver = new GameObject("edit").AddComponent<Receiver>();
+            receiver.RegisterMsgByChannel(MsgChannel.UIEHS, "ElementParamsUpdate", (n, c) => updates.Add(c.ToString()));
+            ParaDataManager store = ParaDataManager.Instance;
+            UndoRedoManager.Instance.Clear();
+
+            LabObjectParameter para = store.GetParams(id);
+            Assert.Equal(("电阻", 101, false), (para.LabObjectName, LabObjTypeHelper.Parse(para.LabObjectType), para.LabObjectState));
+            Assert.Equal(1.5f, ((FloatValuePara)para.ValueParas[0]).DisplayValue);
+            ValuePara[] parts = ((CompositeValuePara)para.ValueParas[1]).DisplayValue;
+            Assert.Equal(10, ((IntValuePara)parts[0]).DisplayValue);
+            Assert.Equal(new[] { "Ω", "kΩ" }, ((RadioValuePara)parts[1]).TypeValue);
+            Assert.Equal("管口", ((RadioValuePara)para.ValueParas[3]).GetTypeName());
+            Assert.IsType<ToggleOperatePara>(para.OperateParas[0]);
+            Assert.Equal("复位", ((ButtonOperatePara)para.OperateParas[1]).DisplayName);
+            Assert.Null(store.GetParams("no such id"));
+
+            store.SetParam(new[] { id, "U", "3.5" });
+            store.SetParam(new[] { id, "R", "unit", "kΩ" });
+            store.SetParam(new[] { id, "M", "b", "c" });
+            store.SetParam(new[] { id, "K" });
+            store.SetParam(new[] { id, "nothing", "1" });
+            para = store.GetParams(id);
+            Assert.Equal(3.5f, ((FloatValuePara)para.ValueParas[0]).DisplayValue);
+            Assert.Equal("kΩ", ((RadioValuePara)((CompositeValuePara)para.ValueParas[1]).DisplayValue[1]).DisplayValue);
+            Assert.Equal(new[] { "b", "c" }, ((CheckValuePara)para.ValueParas[2]).DisplayValue);
+            Assert.True(((ToggleOperatePara)para.OperateParas[0]).ParaState);
+            Assert.Equal(new[] { id, id, id, id }, updates);
+
+            UndoRedoManager.Instance.Undo();
+            UndoRedoManager.Instance.Undo();
+            para = store.GetParams(id);
+            Assert.Equal(new[] { "a" }, ((CheckValuePara)para.ValueParas[2]).DisplayValue);
+            Assert.Equal("Ω", ((RadioValuePara)((CompositeValuePara)para.ValueParas[1]).DisplayValue[1]).DisplayValue);
+            UndoRedoManager.Instance.Redo();
+            Assert.Equal("kΩ", ((RadioValuePara)((CompositeValuePara)store.GetParams(id).ValueParas[1]).DisplayValue[1]).DisplayValue);
+            UndoRedoManager.Instance.Clear();
+            UndoRedoManager.Instance.Undo();
+            Assert.Equal(3.5f, ((FloatValuePara)store.GetParams(id).ValueParas[0]).DisplayValue);
+
+            Assert.False(store.GetElementState(id));
+            store.FixElement(id);
+            Assert.True(store.GetElementState(id));
+            Assert.Equal("", store.GetElementBrokenReason(id));
+
+            DependencyUtil.DependencyInit();
+            var observe = DependencyInjection.Container.Resolve<VLabObjectData>();
+            Assert.True(observe.GetElementIsSupportObserveCamera(id) && observe.GetIsCanObserve(id));
+            Assert.Equal(("Cam", 2f, 0.5f, 0f), (observe.GetObserveCameraObjectPath(id), observe.GetObserveCameraSize(id),
+                observe.GetObserveCameraNear(id), observe.GetObserveCameraFar(id)));
+        }
+
+        [Fact]
+        public void WireAndNodeAreUnlinkedOnBothSides()
+        {
+            LoadParameterLab();
+            string[] ids = new string[3];
+            for (int i = 0; i < 3; i++)
+            {
+                ids[i] = MonoSingleton<LabObjectIdManager>.Instance.GetEntityId(EquipmentListDataControl.CreateLabObject(101, "T1", false, false));
+            }
+            string line = ids[0], node = ids[1], other = ids[2];
+            ParaDataManager.GetLabObjJsonData(line)["LineLeaps"] = JsonMapper.ToObject(
+                "[{\"id\":\"" + node + "\",\"path\":\"End0\"},{\"id\":\"" + other + "\",\"path\":\"End1\"}]");
+            ParaDataManager.GetLabObjJsonData(node)["LinkLines"] = JsonMapper.ToObject("[\"" + line + "\",\"x\"]");
+            ParaDataManager.GetLabObjJsonData(other)["LinkLines"] = JsonMapper.ToObject("[\"" + line + "\"]");
+            ParaDataManager store = ParaDataManager.Instance;
+
+            store.BreakLeapLinkLine(node, line);
+            Assert.Equal(new[] { other }, store.GetLineLeaps(line).Select(l => l.id));
+            Assert.Equal("End1", store.GetLineLeaps(line)[0].path);
+            Assert.Equal(new[] { "x" }, store.GetLinkLines(node));
+
+            store.BreakLineLinks(line);
+            Assert.Empty(store.GetLineLeaps(line));
+            Assert.Empty(store.GetLinkLines(other));
+            Assert.Null(store.GetLinkLines(line));
+            Assert.Null(store.GetLineLeaps(node));
+        }
+
+        public class Receiver : MonoBehaviour, IMsgReceiver { }
     }
 }

@@ -1,13 +1,17 @@
-// Stands in for the Lua object runtime: it makes and destroys the lab objects' GameObjects.
+// Stands in for the Lua object runtime: it makes and destroys the lab objects' GameObjects and takes the changes the player makes to them.
 using System.Collections.Generic;
 using LitJson;
 using RalvoRo;
+using RalvoRo.LabEvent;
 using UnityEngine;
 
 namespace VLabObjectMgr
 {
-    public class VLabObjectMgrForLua : Singleton<VLabObjectMgrForLua>
+    public class VLabObjectMgrForLua : Singleton<VLabObjectMgrForLua>, IMsgSender
     {
+        /// <summary>What the player asked of the runtime, as "Method(arg,...)".</summary>
+        public readonly List<string> Calls = new List<string>();
+
         private int m_LastEntityId;
 
         /// <summary>
@@ -51,6 +55,20 @@ namespace VLabObjectMgr
         public void DestroyAllLabObject()
         {
             DestroyLabObject(LabObjectManager.Instance.GetAllKeys().ToArray());
+        }
+
+        /// <summary>
+        /// An element's data was changed: the runtime answers with "ElementParamsUpdate".
+        /// </summary>
+        public void CallLabObject(string entityId, string method, params object[] args)
+        {
+            Call(method, args);
+            this.SendMsgByChannel(MsgChannel.UIEHS, "ElementParamsUpdate", entityId);
+        }
+
+        public void Call(string method, params object[] args)
+        {
+            Calls.Add(method + "(" + string.Join(",", args) + ")");
         }
     }
 }
