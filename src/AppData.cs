@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using RalvoRo;
 using VLabObjDownLoad;
 
 /// <summary>
@@ -14,18 +16,16 @@ public static class AppData
     /// </summary>
     public static void LoadLabObjData()
     {
-        LabObjUnitManager.Clear();
-        if (!Directory.Exists(ConstantData.LabObjDownLoadPath))
+        List<LabObjZip> objZips = new List<LabObjZip>();
+        if (Directory.Exists(ConstantData.LabObjDownLoadPath))
         {
-            return;
-        }
-        foreach (string file in Directory.GetFiles(ConstantData.LabObjDownLoadPath, "*.ndlab", SearchOption.AllDirectories))
-        {
-            LabObjZip objZip = LabObjDownLoad.GetObjZipFromDescribeFile(file);
-            if (objZip != null)
+            foreach (string file in Directory.GetFiles(ConstantData.LabObjDownLoadPath, "*.ndlab", SearchOption.AllDirectories))
             {
-                LabObjUnitManager.AddObjUnit(objZip.ToLabObjUnit());
+                objZips.Add(LabObjDownLoad.GetObjZipFromDescribeFile(file));
             }
         }
+        LabUnitCategoryDataHandle handler = new LabUnitCategoryDataHandle();
+        string highVersion = "";
+        handler.SaveUnitFile(handler.LabObjZipToLabObjUnit(objZips, ref highVersion));
     }
 }

@@ -53,7 +53,6 @@ namespace RalvoRo
             }
             catch (Exception e) when (e is InvalidDataException || e is IOException)
             {
-                U3DUtil.LogAppError("[RaldeDor] unpack failed: " + path + " " + e.Message);
                 if (Directory.Exists(FilePath))
                 {
                     Directory.Delete(FilePath, true);

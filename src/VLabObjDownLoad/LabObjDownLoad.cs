@@ -60,20 +60,13 @@ namespace VLabObjDownLoad
             return objZip;
         }
 
+        /// <summary>
+        /// The JSON of a describe file; null when the file is missing or not JSON.
+        /// </summary>
         public static JsonData GetObjDescribeData(string path)
         {
-            if (!File.Exists(path))
-            {
-                return null;
-            }
-            try
-            {
-                return JsonMapper.ToObject(File.ReadAllText(path));
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
+            JsonData data = Common.ReadFromFile(path);
+            return data.GetJsonType() == JsonType.None ? null : data;
         }
 
         /// <summary>

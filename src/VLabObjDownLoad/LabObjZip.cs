@@ -33,17 +33,7 @@ namespace VLabObjDownLoad
 
         public LabObjUnit ToLabObjUnit()
         {
-            return new LabObjUnit
-            {
-                type = ID,
-                Name = LabObjName,
-                ResourceName = Name,
-                Introduce = objIntroduct,
-                LuaAgent = LuaAgent,
-                NumberName = NumberName,
-                IsDrug = IsDrug,
-                DrugInfo = DrugInfo
-            };
+            return new LabUnitCategoryDataHandle().LabObjZipToLabObjUnit(this);
         }
     }
 
