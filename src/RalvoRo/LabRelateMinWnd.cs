@@ -1,5 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
+using TortaVel;
+using TortaVel.Modifer;
 using DG.Tweening;
 
 namespace RalvoRo

@@ -1,5 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
+using TortaVel;
+using DorvaDex;
+using VLab;
 
 namespace RalvoRo
 {
