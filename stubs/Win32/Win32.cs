@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 public struct RECT
@@ -106,6 +107,7 @@ public class Win32Frame : MonoBehaviour
     }
 }
 
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
 public class OpenFileName
 {
     public int structSize;
