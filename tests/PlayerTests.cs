@@ -1,5 +1,7 @@
 using System.IO;
+using net.krej.AutoQualityChooser;
 using RalvoRo;
+using RalvoRo.LabFramework;
 using RalvoRo.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,6 +46,39 @@ namespace VLab.Tests
             Assert.Equal("", OpenFileHelper.GetOpenImageFilePath());
             var tip = VLabUIComponent.Instance.FindWnd<ShowTipWnd>();
             Assert.Equal("Only Window system can open image!", tip.transform.Find("Text").GetComponent<Text>().text);
+        }
+    
+
+        [Fact]
+        public void QualityTiersFollowTheQualityLevel()
+        {
+            Camera main = LabCameraMgr.Instance.GetCamera(LabCameraType.MainCamera).CameraObject;
+            var lab = new GameObject("Laboratory");
+            Light light = new GameObject("Sun").AddComponent<Light>();
+            light.transform.SetParent(lab.transform);
+            var ground = new GameObject("pingtai01").AddComponent<MeshRenderer>();
+            ground.transform.SetParent(new GameObject("pingtai").transform);
+            ground.transform.parent.SetParent(lab.transform);
+            ground.materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
+
+            QualityManager.getInstance().Init();
+            var chooser = main.GetComponent<AutoQualityChooser>();
+            Engine.Frame(105);
+            Assert.Equal(6, QualitySettings.GetQualityLevel());
+            Assert.Equal(LightShadows.Soft, light.shadows);
+
+            QualitySettings.SetQualityLevel(3);
+            Engine.Frame(105);
+            Assert.False(chooser.enabled);
+            Assert.Equal(LightShadows.Hard, light.shadows);
+            Assert.Equal(31f, chooser.settings.minAcceptableFramerate);
+
+            QualitySettings.SetQualityLevel(1);
+            Engine.Frame(105);
+            Assert.Equal(LightShadows.None, light.shadows);
+            Assert.Equal(29f, chooser.settings.minAcceptableFramerate);
+            Assert.Equal("Unlit/UnlitTextShader", ground.materials[1].shader.name);
+            Assert.Equal("Standard", ground.materials[0].shader.name);
         }
     }
 }

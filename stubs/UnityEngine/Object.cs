@@ -62,7 +62,7 @@ namespace UnityEngine
         {
             foreach (var c in Engine.AllComponents())
             {
-                if (c is T t && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)) return t;
+                if (c is T t && c.gameObject.activeInHierarchy) return t;
             }
             return null;
         }

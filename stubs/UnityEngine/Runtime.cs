@@ -277,8 +277,11 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static float shadowDistance { get; set; } = 150;
+        public static string[] names { get; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic", "Ultra" };
         static int s_Level = 3;
 
         public static int GetQualityLevel() => s_Level;
+
+        public static void SetQualityLevel(int index) => s_Level = Mathf.Clamp(index, 0, names.Length - 1);
     }
 }
