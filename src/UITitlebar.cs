@@ -11,7 +11,6 @@ using Bounds = UnityEngine.Bounds;
 using Rect = UnityEngine.Rect;
 using Matrix4x4 = UnityEngine.Matrix4x4;
 using RalvoRo.LabEvent;
-using RalvoRo.LabFunction;
 
 public class UITitlebar : MonoBehaviour,IMsgReceiver
 {

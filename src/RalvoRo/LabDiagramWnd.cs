@@ -192,9 +192,8 @@ namespace RalvoRo
 
         private void PrePage()
         {
-            // This guard lets the page index go below zero. The buttons and the swipe path block
-            // that by checking for page 0 before calling.
-            if (_currentPage < 0)
+            // Stops at the first page.
+            if (_currentPage <= 0)
             {
                 return;
             }

@@ -16,7 +16,7 @@ namespace RalvoRo
             base.InitWnd();
             RectTransform rect = GetComponent<RectTransform>();
             rect.anchoredPosition = new Vector2(0, 0);
-            rect.rect.Set(0, 0, Screen.width, Screen.height);
+            rect.sizeDelta = new Vector2(Screen.width, Screen.height);
             // Depends on PauseImg holding a child at "Image/Text"; if that path is missing, Find
             // returns null and GetComponent throws here.
             titleTxt=PauseImg.transform.Find("Image/Text").GetComponent<Text>();

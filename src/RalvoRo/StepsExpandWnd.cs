@@ -275,11 +275,17 @@ public class StepsExpandWnd : VLabWndBase, IMsgReceiver, IWndMirror
         }
     }
 
+    bool _mirror;
+
+    /// <summary>
+    /// Flips the layouts, the hidden ones too, only when the mirror state changes.
+    /// </summary>
     public void SetMirror(bool mirror)
     {
-        if (mirror)
+        if (mirror != _mirror)
         {
-            var mirrors1 = style1.GetComponentsInChildren<Mirror>();
+            _mirror = mirror;
+            var mirrors1 = style1.GetComponentsInChildren<Mirror>(true);
             if (mirrors1 != null)
             {
                 foreach (var m in mirrors1)
@@ -288,7 +294,7 @@ public class StepsExpandWnd : VLabWndBase, IMsgReceiver, IWndMirror
                 }
             }
 
-            var mirrors2 = style2.GetComponentsInChildren<Mirror>();
+            var mirrors2 = style2.GetComponentsInChildren<Mirror>(true);
             if (mirrors2 != null)
             {
                 foreach (var m in mirrors2)
@@ -297,7 +303,7 @@ public class StepsExpandWnd : VLabWndBase, IMsgReceiver, IWndMirror
                 }
             }
 
-            var mirrors3 = style3.GetComponentsInChildren<Mirror>();
+            var mirrors3 = style3.GetComponentsInChildren<Mirror>(true);
             if (mirrors3 != null)
             {
                 foreach (var m in mirrors3)

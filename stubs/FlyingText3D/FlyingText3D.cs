@@ -1,4 +1,6 @@
-// Stand-in for the FlyingText3D package that builds 3D text meshes: it keeps its settings; no meshes are made.
+// Stand-in for the FlyingText3D package that builds 3D text meshes: it keeps its settings and lays a text out
+// in lines, one object with a MeshRenderer a line; no meshes are made.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PriviZo.FlyingText3D
@@ -8,6 +10,42 @@ namespace PriviZo.FlyingText3D
         public static bool Initialized { get; private set; }
 
         public static void Initialize() => Initialized = true;
+
+        /// <summary>
+        /// The 3D text of a string, its top left at the origin: the lines, wrapped at wrapWidth (a
+        /// full-width character is size wide, another half of it), 1.2 sizes apart downwards.
+        /// </summary>
+        public static GameObject GetObject(string text, float size, float wrapWidth)
+        {
+            var root = new GameObject(text ?? "");
+            var lines = new List<string>();
+            foreach (var paragraph in (text ?? "").Split('\n'))
+            {
+                string line = "";
+                float width = 0;
+                foreach (char c in paragraph)
+                {
+                    float w = c >= 0x2E80 ? size : size * 0.5f;
+                    if (line.Length > 0 && wrapWidth > 0 && width + w > wrapWidth)
+                    {
+                        lines.Add(line);
+                        line = "";
+                        width = 0;
+                    }
+                    line += c;
+                    width += w;
+                }
+                lines.Add(line);
+            }
+            for (int i = 0; i < lines.Count; i++)
+            {
+                var go = new GameObject(lines[i]);
+                go.AddComponent<MeshRenderer>();
+                go.transform.SetParent(root.transform, false);
+                go.transform.localPosition = new Vector3(0, -i * size * 1.2f, 0);
+            }
+            return root;
+        }
     }
 
     public static class Text3DSetting
