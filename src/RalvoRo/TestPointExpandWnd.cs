@@ -123,7 +123,7 @@ namespace RalvoRo
         {
             TestPointData data = listData[index];
             string img = "";
-            if (data.images.Count > 0)
+            if (data.images != null && data.images.Count > 0)
             {
                 img = data.images[0];
             }
@@ -140,7 +140,7 @@ namespace RalvoRo
         {
             TestPointData data = listData[index];
             string img = "";
-            if (data.images.Count > 0)
+            if (data.images != null && data.images.Count > 0)
             {
                 img = data.images[0];
             }
@@ -160,7 +160,7 @@ namespace RalvoRo
         {
             TestPointData data = listData[index];
             string img = "";
-            if (data.images.Count > 0)
+            if (data.images != null && data.images.Count > 0)
             {
                 img = data.images[0];
             }
