@@ -282,6 +282,19 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void ImageGrowsWhileHovered()
+        {
+            var image = View(". : RectTransform Image LabImageSetSize").GetComponent<LabImageSetSize>();
+            Pointer.Enter(image.gameObject);
+            Assert.True(new Vector3(1.1f, 1.1f, 1.1f) == image.transform.localScale);
+            Pointer.Click(image.gameObject);
+            Assert.True(Vector3.one == image.transform.localScale);
+            Pointer.Enter(image.gameObject);
+            Pointer.Exit(image.gameObject);
+            Assert.True(Vector3.one == image.transform.localScale);
+        }
+
+        [Fact]
         public void TitleLayerFillsTheScreen()
         {
             var title = UI.OpenWnd<LabTitleWnd>();
