@@ -179,7 +179,7 @@ namespace VLab.Tests
             Assert.True(RaldeDor.UnPackageLabZip(WriteLab(MainData)));
             AppData.LabObjUnitManager.AddObjUnit(new LabObjUnit { type = 7, ResourceName = "Old" });
             JsonData config = JsonMapper.ToObject(LabObjDownLoad.LoadLabDataFromMainFile(RaldeDor.FilePath + LabConstants.LabDataName + LabConstants.LabConfigSuffix));
-            var download = new LabObjDownLoad { ServerResponseList = LabObjDownLoad.GetLabFileContainObj(config) };
+            var download = new LabObjDownLoad(null, TempDir(), null, null) { ServerResponseList = LabObjDownLoad.GetLabFileContainObj(config) };
             string msg = "x";
 
             new LabUnitCategoryDataHandle().UpdateLabObjUnitFile(download, ref msg);

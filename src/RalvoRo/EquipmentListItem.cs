@@ -1,5 +1,4 @@
 using RalvoRo.LabFramework;
-using RalvoRo.LabFramework.Business;
 using RalvoRo.UI;
 using UnityEngine;
 using UnityEngine.UI;

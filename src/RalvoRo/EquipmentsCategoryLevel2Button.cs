@@ -1,4 +1,3 @@
-using RalvoRo.TmpAdapter;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

@@ -1,5 +1,5 @@
 using System;
-using VLabEquipmentData;
+using static RalvoRo.VLabEquipmentData;
 
 namespace RalvoRo
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VLabEquipmentData;
+using static RalvoRo.VLabEquipmentData;
 namespace RalvoRo
 {
     /// <summary>

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 using System.Collections;
 using System.Linq;
 using LitJson;
-using VLabEquipmentData;
+using static RalvoRo.VLabEquipmentData;
 using System.IO;
 using LabModel_2_0_0;
 using MultiLanguage;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
+using VLabObjDownLoad;
 
 namespace RalvoRo
 {
