@@ -56,7 +56,7 @@ namespace VLab.Tests
             using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
             {
                 Entry(zip, LabConstants.LabDataName + LabConstants.LabConfigSuffix, System.Text.Encoding.UTF8.GetBytes(mainData));
-                Entry(zip, "Battery.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 101, \"Name\": \"Battery\", \"LabObjName\": \"电池\", \"LabObjVersion\": \"1.2\" }"));
+                Entry(zip, "Battery.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 101, \"Name\": \"Battery\", \"LabObjName\": \"电池\", \"LabObjVersion\": \"1.0\" }"));
                 Entry(zip, "Salt.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 102, \"Name\": \"Salt\", \"LabObjName\": \"食盐\", \"IsDrug\": true,"
                     + " \"DrugInfo\": { \"DrugName\": \"氯化钠\", \"UsedSubject\": \"固体\", \"InstrumnetId\": 101 } }"));
                 Entry(zip, "VLabCore.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 1, \"Name\": \"VLabCore\" }"));

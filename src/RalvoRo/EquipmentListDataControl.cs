@@ -57,11 +57,11 @@ namespace RalvoRo
         }
 
         /// <summary>
-        /// Unlike AddItem this throws ArgumentException if the id is already present.
+        /// Unlike AddItem this overwrites an existing mapping.
         /// </summary>
         public void ReplaceLabEquipment(string id, string itemId)
         {
-            _labEquipmentDict.Add(id, itemId);
+            _labEquipmentDict[id] = itemId;
         }
 
         public string GetLabEquipmentByID(string id)

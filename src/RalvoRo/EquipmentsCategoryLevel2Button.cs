@@ -90,9 +90,7 @@ namespace RalvoRo
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            // Checks hoverSprite but sets normalSprite, so a null normalSprite clears the image on
-            // exit.
-            if (category != null && !category.Selected && bg != null && hoverSprite != null)
+            if (category != null && !category.Selected && bg != null && normalSprite != null)
             {
                 bg.sprite = normalSprite;
             }

@@ -146,6 +146,10 @@ namespace RalvoRo
 		}
 		public static void Merge(Category src, Category[] dst)
 		{
+			Category dstCategory = null == dst ? null : FindCategory(src, dst);
+			if (null != dstCategory){
+				MergeCategory(src, dstCategory);
+			}
 		}
 
         private string _XmlPath;
@@ -285,7 +289,7 @@ namespace RalvoRo
 				}
 				c.Equipments[c.Equipments.Length-1].Name = e.Name;
 				c.Equipments[c.Equipments.Length-1].Type = e.Type;
-				equipment = c.Equipments[0];
+				equipment = c.Equipments[c.Equipments.Length-1];
 			}
 		}
 	}

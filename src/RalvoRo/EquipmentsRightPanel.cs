@@ -51,13 +51,9 @@ namespace RalvoRo
 
         void OnClickSearchButton()
         {
-            // Toggles, so a second click reports false; the sprite is only switched to selected
-            // here and goes back to normal only in OnCloseEvent.
+            // Toggles, so a second click reports false and shows the normal sprite again.
             searchBtnSelectedState = !searchBtnSelectedState;
-            if (searchBtnSelectedState)
-            {
-                searchBtn.image.sprite = searchBtnSelectedSprite;
-            }
+            searchBtn.image.sprite = searchBtnSelectedState ? searchBtnSelectedSprite : searchBtnNormalSprite;
 
             // Falls back to the fixed title when searchTitleName is null or empty.
             OnSearchButtonClickEvent.Invoke(searchBtnSelectedState, string.IsNullOrEmpty(searchTitleName) ? "器材列表" : searchTitleName);

@@ -138,14 +138,15 @@ namespace RalvoRo
         }
 
         /// <summary>
-        /// objGuid is empty when unit is null; the preview is shown in either case.
+        /// objGuid is empty when unit is null and null when the lab has no template of it; the
+        /// preview is shown in either case.
         /// </summary>
         public void Create3DModel(LabObjUnit unit, Transform parent, out string objGuid)
         {
             objGuid = "";
-            if (unit != null)
+            GameObject go = unit != null ? Model3DHelper.CreateLabObject3DModel(unit, parent, out objGuid) : null;
+            if (go != null)
             {
-                GameObject go = Model3DHelper.CreateLabObject3DModel(unit, parent, out objGuid);
                 modelGuid = objGuid;
                 // Enlarges the model tenfold before measuring, so the bounds below reflect this
                 // scale.

@@ -49,21 +49,20 @@ namespace RalvoRo
             if (_image != null && !string.IsNullOrEmpty(imageName))
             {
                 UnityHelper.LoadImageByFile(_image, imageName, ImageLoadFinish);
-                RectTransform rect = _image.GetComponent<RectTransform>();
-                // Caps the width at 400 and keeps the aspect ratio, but only when both sides are
-                // over 400. This runs before the asynchronous load finishes, and the callback then
-                // resets the native size.
-                if (rect.sizeDelta.x > 400 && rect.sizeDelta.y > 400)
-                {
-                    float s = 400 / rect.sizeDelta.x;
-                    _image.GetComponent<RectTransform>().sizeDelta = new Vector2(400, rect.sizeDelta.y * s);
-                }
             }
         }
 
         void ImageLoadFinish(Image image)
         {
             image.SetNativeSize();
+            RectTransform rect = _image.GetComponent<RectTransform>();
+            // Caps the width at 400 and keeps the aspect ratio, but only when both sides are
+            // over 400.
+            if (rect.sizeDelta.x > 400 && rect.sizeDelta.y > 400)
+            {
+                float s = 400 / rect.sizeDelta.x;
+                _image.GetComponent<RectTransform>().sizeDelta = new Vector2(400, rect.sizeDelta.y * s);
+            }
         }
 
         private void AddContents(LabObjIntroConfig.Subject sub)

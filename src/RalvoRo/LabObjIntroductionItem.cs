@@ -171,10 +171,9 @@ namespace RalvoRo
                 }
                 else
                 {
-
-                    // Here no content is loaded explicitly, unlike the branch below where there is
-                    // no intro.
+                    // With no Start to select it, the single tab's content is loaded here.
                     InitFirstItem(width);
+                    AddContent(0);
                 }
             }
             else

@@ -56,6 +56,7 @@ namespace RalvoRo
                             continue;
                         }
                         unitList.Add(objUnit);
+                        AddIfHigh2Player(objZip, ref objHighVersion);
 
                         //添加目录类型
                         if (!string.IsNullOrEmpty(objZip.Category))
@@ -109,7 +110,7 @@ namespace RalvoRo
             return objUnit;
         }
         /// <summary>
-        /// highVersion is never read or written here, and null items are skipped.
+        /// Null items are skipped; highVersion gets the names of the packages newer than the player.
         /// </summary>
         public List<LabObjUnit> LabObjZipToLabObjUnit(List<LabObjZip> objList, ref string highVersion)
         {
@@ -132,8 +133,17 @@ namespace RalvoRo
                 }
 
                 unitList.Add(objUnit);
+                AddIfHigh2Player(obj, ref highVersion);
             }
             return unitList;
+        }
+
+        private void AddIfHigh2Player(LabObjZip obj, ref string highVersion)
+        {
+            if (CheckObjVersionHigh2Player(Singleton<AppConfig>.Instance.GetVModuleVersion(), obj.LabObjVersion))
+            {
+                highVersion += (string.IsNullOrEmpty(highVersion) ? "" : ",") + obj.LabObjName;
+            }
         }
 
         /// <summary>
