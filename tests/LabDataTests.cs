@@ -56,7 +56,7 @@ namespace VLab.Tests
             using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
             {
                 Entry(zip, LabConstants.LabDataName + LabConstants.LabConfigSuffix, System.Text.Encoding.UTF8.GetBytes(mainData));
-                Entry(zip, "Battery.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 101, \"Name\": \"Battery\", \"LabObjName\": \"电池\", \"LabObjVersion\": \"1.2\" }"));
+                Entry(zip, "Battery.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 101, \"Name\": \"Battery\", \"LabObjName\": \"电池\", \"LabObjVersion\": \"1.0\" }"));
                 Entry(zip, "Salt.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 102, \"Name\": \"Salt\", \"LabObjName\": \"食盐\", \"IsDrug\": true,"
                     + " \"DrugInfo\": { \"DrugName\": \"氯化钠\", \"UsedSubject\": \"固体\", \"InstrumnetId\": 101 } }"));
                 Entry(zip, "VLabCore.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 1, \"Name\": \"VLabCore\" }"));
@@ -179,7 +179,7 @@ namespace VLab.Tests
             Assert.True(RaldeDor.UnPackageLabZip(WriteLab(MainData)));
             AppData.LabObjUnitManager.AddObjUnit(new LabObjUnit { type = 7, ResourceName = "Old" });
             JsonData config = JsonMapper.ToObject(LabObjDownLoad.LoadLabDataFromMainFile(RaldeDor.FilePath + LabConstants.LabDataName + LabConstants.LabConfigSuffix));
-            var download = new LabObjDownLoad { ServerResponseList = LabObjDownLoad.GetLabFileContainObj(config) };
+            var download = new LabObjDownLoad(null, TempDir(), null, null) { ServerResponseList = LabObjDownLoad.GetLabFileContainObj(config) };
             string msg = "x";
 
             new LabUnitCategoryDataHandle().UpdateLabObjUnitFile(download, ref msg);

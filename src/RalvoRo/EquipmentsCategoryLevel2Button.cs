@@ -1,4 +1,3 @@
-using RalvoRo.TmpAdapter;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -91,9 +90,7 @@ namespace RalvoRo
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            // Checks hoverSprite but sets normalSprite, so a null normalSprite clears the image on
-            // exit.
-            if (category != null && !category.Selected && bg != null && hoverSprite != null)
+            if (category != null && !category.Selected && bg != null && normalSprite != null)
             {
                 bg.sprite = normalSprite;
             }
