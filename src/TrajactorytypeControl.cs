@@ -218,8 +218,8 @@ public class TrajactorytypeControl : VLabWndBase
     }
 
     /// <summary>
-    /// Only the "on" event stores the type and broadcasts it. The "off" event just resets one label
-    /// to the normal colour.
+    /// Only the "on" event stores the type and broadcasts it. The "off" event just resets its own
+    /// label to the normal colour.
     /// </summary>
     private void LineTogValueChange(object[] trajactoryType, bool value)
     {
@@ -241,10 +241,10 @@ public class TrajactorytypeControl : VLabWndBase
             {
 
                 case LabModel_2_0_0.TrajactoryType.DotLine:
-                    fulllineTogEvent.text.color = norcolor;
+                    dotlineTogEvent.text.color = norcolor;
                     break;
                 case LabModel_2_0_0.TrajactoryType.FulllLnie:
-                    dotlineTogEvent.text.color = norcolor;
+                    fulllineTogEvent.text.color = norcolor;
                     break;
                 case LabModel_2_0_0.TrajactoryType.Shadow:
                     shadowTogEvent.text.color = norcolor;

@@ -62,9 +62,8 @@ namespace RalvoRo
             }
 
             SetState (isOn);
-            // itemClick must be assigned before the toggle changes, or this throws a
-            // NullReferenceException.
-            itemClick(isOn);
+            // A toggle of the bar with nothing to open has no itemClick.
+            itemClick?.Invoke(isOn);
         }
 
         public void SetSelect(bool isSelect)

@@ -84,7 +84,7 @@ namespace RalvoRo
         private void MoveWnd(float _v)
         {
             if (m_rectT)
-                m_rectT.anchoredPosition = new Vector2(m_rectT.anchoredPosition.x + _v, m_rectT.anchoredPosition.y);
+                m_rectT.anchoredPosition = new Vector2(_v, m_rectT.anchoredPosition.y);
         }
 
         public void AniComplete()

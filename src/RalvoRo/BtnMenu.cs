@@ -58,7 +58,7 @@ namespace RalvoRo
         }
 
         /// <summary>
-        /// Static and shared by all menus in all scenes; entries are never removed.
+        /// Static and shared by all menus in all scenes; destroyed menus leave it when a new one joins.
         /// </summary>
         private static List<BtnMenu> m_btnMenuGroup = new List<BtnMenu>(); // 此组菜单的引用
         private Image m_btnImage;
@@ -92,6 +92,7 @@ namespace RalvoRo
             BindEvents();
 
             m_btnImage = GetComponent<Image>();
+            m_btnMenuGroup.RemoveAll(v => v == null);
             // Contains guards against adding the same menu twice.
             if (!m_btnMenuGroup.Contains(this))
                 m_btnMenuGroup.Add(this);

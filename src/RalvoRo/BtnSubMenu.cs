@@ -150,10 +150,13 @@ namespace RalvoRo
             SetMenuText();
             BindEvents();
 
-            // Subscribes to the global manager with no matching unsubscribe here, so the handler
-            // keeps a reference to this button after it is destroyed.
             MultiLanguageManager.Instance.OnLanguageChanged += OnLanguageChangedEvent;
             SetLanguage();
+        }
+
+        private void OnDestroy()
+        {
+            MultiLanguageManager.Instance.OnLanguageChanged -= OnLanguageChangedEvent;
         }
 
         string btnNameLanguageId = "";

@@ -227,6 +227,9 @@ namespace RalvoRo
                     case 12:
                         _toggle.isOn = LabModelInstance.Instance.settingModelInstance.KongQiZuLi;
                         break;
+                    case 13:
+                        _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XuanZhongGuanChaChuangKou;
+                        break;
                     default:
                         break;
                 }
@@ -234,7 +237,7 @@ namespace RalvoRo
         }
 
         /// <summary>
-        /// Only tags 1 to 4 also record an event; 5 to 12 just store the flag.
+        /// Only tags 1 to 4 also record an event; 5 to 13 just store the flag.
         /// </summary>
         private void OnValueChanged(bool status)
         {
@@ -280,6 +283,9 @@ namespace RalvoRo
                     break;
                 case 12:
                     LabModelInstance.Instance.settingModelInstance.KongQiZuLi = status;
+                    break;
+                case 13:
+                    LabModelInstance.Instance.settingModelInstance.XuanZhongGuanChaChuangKou = status;
                     break;
                 default:
                     break;

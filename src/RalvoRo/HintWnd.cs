@@ -19,15 +19,17 @@ namespace RalvoRo
         [SerializeField] Image bg;
         [SerializeField] Button cancelbutton;
         private float closeTime;
+        private Tweener tween;
 
         void InitData()
         {
-            // A listener is added on every refresh without removing the old one, so repeated
-            // refreshes stack handlers on the button.
+            cancelbutton.onClick.RemoveListener(OnBtnClick);
             cancelbutton.onClick.AddListener(OnBtnClick);
             // The tween runs from the current colour to clear, so CloseSelf restores white first,
-            // otherwise the next hint would start already faded.
-            var tween=bg.DOColor(Color.clear, closeTime);
+            // otherwise the next hint would start already faded. A new hint's fade replaces the
+            // running one, whose end would otherwise close the new hint early.
+            tween.Kill();
+            tween=bg.DOColor(Color.clear, closeTime);
             // Ignores Time.timeScale, so the hint still fades and closes while the lab is paused.
             tween.SetUpdate(true);
             tween.SetEase(Ease.Linear);
@@ -41,6 +43,7 @@ namespace RalvoRo
 
         void CloseSelf()
         {
+            tween.Kill();
             bg.color = Color.white;
             VLabUIComponent.Instance.CloseWnd<HintWnd>();
         }

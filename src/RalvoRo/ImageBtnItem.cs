@@ -8,7 +8,7 @@ namespace RalvoRo
     /// A sprite-swapping button. The selected and disabled states lock out hover and press changes
     /// until they are turned off. Every swap resizes the image to the sprite's native size.
     /// </summary>
-    public class ImageBtnItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
+    public class ImageBtnItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler
     {
         [SerializeField]
         private Image _img;
@@ -45,10 +45,6 @@ namespace RalvoRo
             }
         }
 
-        /// <summary>
-        /// The class does not implement IPointerDownHandler, so the event system never calls this
-        /// method.
-        /// </summary>
         public void OnPointerDown(PointerEventData eventData)
         {
             if (_img != null && !_isSelect && !_isDis)

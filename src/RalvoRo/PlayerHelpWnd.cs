@@ -31,14 +31,11 @@ namespace RalvoRo
             base.InitWnd();
         }
 
-        /// <summary>
-        /// Adds the close listener on every call, so calling this twice would attach the handler
-        /// twice.
-        /// </summary>
         public void InitMenu(SettingHelper.Subject[] subs)
         {
             if (btnClose != null)
             {
+                btnClose.onClick.RemoveListener(OnBtnClick);
                 btnClose.onClick.AddListener(OnBtnClick);
             }
             for (int i = 0; i < subs.Length; i++)

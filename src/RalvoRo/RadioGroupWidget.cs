@@ -103,8 +103,8 @@ namespace RalvoRo
                 if (InputRadioWidget != null && InputRadioWidget.InputContent != null)
                 {
                     // Indexes the array by the clicked Index, so Index must also equal the array
-                    // position; this also sets IsOtherContentChange-free text, which the input's
-                    // own handler sees as typing.
+                    // position.
+                    InputRadioWidget.IsOtherContentChange = true;
                     InputRadioWidget.InputContent.text = RadioWidgets[index].RealZoomValueStr;
                 }
             }
@@ -117,12 +117,6 @@ namespace RalvoRo
             for (int i = 0; i < count; i++)
             {
                 RadioWidgets[i].IsChecked = false;
-            }
-
-            // 取消其他选择
-            if (InputRadioWidget != null && InputRadioWidget.IsChecked)
-            {
-                InputRadioWidget.IsChecked = false;
             }
 
             U3DUtil.LogAppInfo(string.Format("On Input Radio Widget checked change index = {0}, check = {1}", index, check));

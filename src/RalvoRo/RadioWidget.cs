@@ -52,8 +52,7 @@ namespace RalvoRo
         public bool IsChecked
         {
             get { return Checked; }
-            // Changes only the state; the icon is left unchanged until ChangeSprites runs.
-            set { Checked = value; }
+            set { Checked = value; ChangeSprites(); }
         }
 
         protected virtual void Awake()

@@ -31,9 +31,8 @@ namespace RalvoRo
                         Checked = true;
 
                         ChangeSprites();
-
-                        IsOtherContentChange = false;
                     }
+                    IsOtherContentChange = false;
                 });
             }
         }

@@ -35,6 +35,15 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween where it is, without completing it; a null or finished tween is let be.</summary>
+        public static void Kill(this Tweener t)
+        {
+            if (t != null) DOTweenComponent.Remove(t);
+        }
+    }
+
     public static class ShortcutExtensions
     {
         public static Tweener DOColor(this Image target, Color endValue, float duration)
@@ -55,6 +64,8 @@ namespace DG.Tweening
             if (s_Instance == null) s_Instance = new GameObject("[DOTween]").AddComponent<DOTweenComponent>();
             s_Instance.m_Tweens.Add(t);
         }
+
+        internal static void Remove(Tweener t) => s_Instance?.m_Tweens.Remove(t);
 
         void Update()
         {

@@ -10,3 +10,8 @@ namespace Tomato.VirtualLBWrapper.SceneManagement { }
 namespace TortaVel.Modifer { }
 namespace DorvaDex { }
 namespace VLab { }
+namespace XNode { }
+namespace ChemistryReaction { }
+namespace VLabFramework { }
+namespace Assets.Scripts.UI.Wnd { }
+namespace Hy.Tomato.GeneralAbility.Interactive.LaunchSwitch.Scene { }

@@ -183,7 +183,8 @@ namespace UnityEngine
             if (f.IsStatic || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
             Type t = f.FieldType;
-            return !typeof(Delegate).IsAssignableFrom(t);
+            // Unity serializes no dictionaries: a clone keeps the one its own field initializer made.
+            return !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t);
         }
 
         static object CloneValue(object v, Type declared, Dictionary<object, object> map)

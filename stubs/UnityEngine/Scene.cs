@@ -72,6 +72,13 @@ namespace UnityEngine
             var v = new Vector3((position.x / (px.x / 2) - 1) * half.x, (position.y / (px.y / 2) - 1) * half.y, position.z);
             return transform.position + transform.rotation * v;
         }
+
+        /// <summary>A viewport point (0..1 across the view) in pixels; z is kept.</summary>
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            Vector2 px = Pixels;
+            return new Vector3(position.x * px.x, position.y * px.y, position.z);
+        }
     }
 
     public class Renderer : Component

@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace RalvoRo
+{
+    /// <summary>
+    /// An on/off switch: a click flips it; each change of IsOn is reported through OnValueChanged.
+    /// </summary>
+    public class LabSwitch : MonoBehaviour, IPointerClickHandler
+    {
+        public class SwitchEvent : UnityEvent<bool>
+        {
+        }
+
+        [SerializeField]
+        private bool _isOn;
+
+        public SwitchEvent OnValueChanged = new SwitchEvent();
+
+        public bool IsOn
+        {
+            get { return _isOn; }
+            set
+            {
+                if (_isOn == value)
+                {
+                    return;
+                }
+                _isOn = value;
+                OnValueChanged.Invoke(value);
+            }
+        }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            IsOn = !IsOn;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace RalvoRo
+{
+    public static class TransformExt
+    {
+        public static void SetLocalScaleX(this Transform transform, float x)
+        {
+            Vector3 scale = transform.localScale;
+            scale.x = x;
+            transform.localScale = scale;
+        }
+
+        public static void SetLocalScaleY(this Transform transform, float y)
+        {
+            Vector3 scale = transform.localScale;
+            scale.y = y;
+            transform.localScale = scale;
+        }
+    }
+}
