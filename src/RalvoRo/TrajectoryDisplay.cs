@@ -3,7 +3,8 @@ using UnityEngine;
 namespace RalvoRo
 {
     /// <summary>
-    /// The bottom bar's motion trail part; its Mirror parts flip to the other side for the mirrored layout.
+    /// The bottom bar's motion trail part; its Mirror parts flip to the other side for the mirrored
+    /// layout.
     /// </summary>
     public class TrajectoryDisplay : MonoBehaviour
     {
