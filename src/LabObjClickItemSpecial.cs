@@ -24,7 +24,7 @@ public class LabObjClickItemSpecial : MonoBehaviour
 
         if(null == txtButton)
         {
-            txtButton = btn.gameObject.GetComponent<Text>();
+            txtButton = btn.GetComponentInChildren<Text>();
         }
     }
     

@@ -86,12 +86,6 @@ namespace RalvoRo
             handleButton.onPointerUp.AddListener(OnPointerUp);
 
             HoverImgClick.onPointerClick.AddListener(OnPointerClick);
-            // UI点击监听
-
-            VlabArcType.VlabArcType.Instance.AddListenerOnChangeArcSlider(this, new UnityEngine.Events.UnityAction<string, object>(UITalkCallBack));
-            // The slider sits at the vessel's screen position, so it must be re-placed whenever
-            // the main camera view moves.
-            this.RegisterMsgLabAction("CameraViewChanged", ChangeUIpoint);
         }
         void ChangeUIpoint(string name, object obj)
         {
@@ -105,11 +99,17 @@ namespace RalvoRo
             // must subscribe again after opening.
             handleButton.GetComponent<RectTransform>().localPosition = handleButtonLocation;
             _value = 0;
+            HoverImg.fillAmount = 0;
             valueChangeEnvent = null;
+            // UI点击监听
+            VlabArcType.VlabArcType.Instance.AddListenerOnChangeArcSlider(this, new UnityEngine.Events.UnityAction<string, object>(UITalkCallBack));
+            // The slider sits at the vessel's screen position, so it must be re-placed whenever
+            // the main camera view moves.
+            this.RegisterMsgLabAction("CameraViewChanged", ChangeUIpoint);
         }
         protected override void OnClose()
         {
-            // Unregistering here pairs with the registration in Awake; the count window is closed
+            // Unregistering here pairs with the registration in OnOpen; the count window is closed
             // with this one so it cannot outlive it.
             this.UnRegisterMsgLabAction("CameraViewChanged");
             VlabArcType.VlabArcType.Instance.RemoveOnChangeArcSlider(this);

@@ -26,6 +26,14 @@ namespace RalvoRo
         private float _startDistance;
         private Vector3 _lastMouse;
 
+        /// <summary>
+        /// How far ahead of the camera the point it turns around lies.
+        /// </summary>
+        public float Distance
+        {
+            get { return _distance; }
+        }
+
         void Awake()
         {
             Instance = this;

@@ -24,6 +24,14 @@ namespace RalvoRo
             var valueSelectsPara = _Para as CheckValuePara;
             var dispalyValues = valueSelectsPara.DisplayValue;
             var arryValue =  valueSelectsPara.TypeValue;
+            // A refresh clones the toggles anew, so the ones of the last fill go.
+            foreach (var toggle in _togglesDic.Values)
+            {
+                Destroy(toggle.gameObject);
+            }
+            _togglesDic.Clear();
+            _selectList.Clear();
+            _width = 0;
 
             for (int i = 0; i < arryValue.Length; i++)
             {
@@ -77,6 +85,13 @@ namespace RalvoRo
                 }
             }
 
+            var para = _Para as CheckValuePara;
+
+            if (null != para)
+            {
+                para.DisplayValue = _selectList.ToArray();
+            }
+
             // The sent array is empty string, key, then the selected values. When nothing is
             // selected, nothing is sent, yet DisplayValue is still cleared.
             if (_selectList.Count > 0)
@@ -84,14 +99,6 @@ namespace RalvoRo
                 _selectList.Insert(0, _Para.ParaKey);
                 _selectList.Insert(0,string.Empty);
                 SetValue(_selectList.ToArray());
-            }
-
-            var para = _Para as CheckValuePara;
-
-            if (null != para)
-            {
-                // For a non-empty selection, DisplayValue also receives the "" and key prefix.
-                para.DisplayValue = _selectList.ToArray();
             }
 
         }

@@ -133,9 +133,6 @@ namespace RalvoRo
             {
                 if (_paras[0].ParaType == VLabDataManager.ValueParaType.Int)
                 {
-                    // The integer branch looks the spinners up under "SpinnerGroup/", but the
-                    // float branch looks them up by bare name. The two paths must both match the
-                    // prefab hierarchy.
                     U3DUtil.FindChild(gameObject, "SpinnerGroup/SpinnerFloat").SetActive(false);
                     U3DUtil.FindChild(gameObject, "SpinnerGroup/SpinnerInteger").SetActive(true);
                     // The casts assume ParaType matches the concrete class. A mismatch passes null
@@ -144,8 +141,8 @@ namespace RalvoRo
                 }
                 if (_paras[0].ParaType == VLabDataManager.ValueParaType.Float || _paras[0].ParaType == VLabDataManager.ValueParaType.FloatWithUnit)
                 {
-                    U3DUtil.FindChild(gameObject, "SpinnerFloat").SetActive(true);
-                    U3DUtil.FindChild(gameObject, "SpinnerInteger").SetActive(false);
+                    U3DUtil.FindChild(gameObject, "SpinnerGroup/SpinnerFloat").SetActive(true);
+                    U3DUtil.FindChild(gameObject, "SpinnerGroup/SpinnerInteger").SetActive(false);
                     InitFloatValue((_paras[0] as VLabDataManager.FloatValuePara));
                 }
                 if (_paras[1].ParaType == VLabDataManager.ValueParaType.Enum)
@@ -175,17 +172,12 @@ namespace RalvoRo
         #endregion
 
         #region 整数参数设置
-        /// <summary>
-        /// The value is assigned before Min/Max, unlike InitFloatValue. A display value outside the
-        /// spinner's previous range may be clamped by the spinner depending on its rules.
-        /// </summary>
         protected void InitIntValue(VLabDataManager.IntValuePara para)
         {
             var editable = this._Para.Editable;
             _SpnnrIntValue.enabled = editable;
             _SpnnrIntValue.interactable = editable;
             _SpnnrIntValue.Step = para.StepValue;
-            _SpnnrIntValue.Value = para.DisplayValue;
             // Bounds are applied only when Max is strictly above Min. Equal or inverted bounds
             // leave the spinner's existing range in place.
             if (para.MaxValue > para.MinValue)
@@ -193,6 +185,8 @@ namespace RalvoRo
                 _SpnnrIntValue.Max = para.MaxValue;
                 _SpnnrIntValue.Min = para.MinValue;
             }
+            // Set after the range, as in InitFloatValue, so it is limited by the new bounds.
+            _SpnnrIntValue.Value = para.DisplayValue;
         }
 
         /// <summary>
@@ -220,6 +214,7 @@ namespace RalvoRo
         {
             if (this._SpnnrIntValue != null && this._SpnnrIntValue.gameObject.activeInHierarchy)
             {
+                this._SpnnrIntValue.onValueChangeInt.RemoveListener(this.OnIntValueChange);
                 this._SpnnrIntValue.onValueChangeInt.AddListener(this.OnIntValueChange);
             }
         }
@@ -246,6 +241,7 @@ namespace RalvoRo
         {
             if (this._SpnnrFloatValue != null && this._SpnnrFloatValue.gameObject.activeInHierarchy)
             {
+                this._SpnnrFloatValue.onValueChangeFloat.RemoveListener(this.OnFloatValueChange);
                 this._SpnnrFloatValue.onValueChangeFloat.AddListener(this.OnFloatValueChange);
             }
         }

@@ -129,6 +129,7 @@ namespace RalvoRo
         {
             if (this._SpnnrValue != null)
             {
+                this._SpnnrValue.onValueChangeFloat.RemoveListener(this.OnValueChange);
                 this._SpnnrValue.onValueChangeFloat.AddListener(this.OnValueChange);
             }
         }

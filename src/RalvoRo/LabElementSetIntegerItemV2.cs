@@ -113,6 +113,7 @@ namespace RalvoRo
         {
             if (this._spnnrValue != null)
             {
+                this._spnnrValue.onValueChangeInt.RemoveListener(this.OnValueChange);
                 this._spnnrValue.onValueChangeInt.AddListener(this.OnValueChange);
             }
         }

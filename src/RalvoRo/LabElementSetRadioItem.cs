@@ -27,6 +27,13 @@ namespace RalvoRo
             // The parameter must be a RadioValuePara; otherwise tmpData is null and TypeValue
             // throws.
             var tmpData = (_Para as VLabDataManager.RadioValuePara);
+            // A refresh clones the toggles anew, so the ones of the last fill go.
+            foreach (var toggle in _togglesDic.Values)
+            {
+                Destroy(toggle.gameObject);
+            }
+            _togglesDic.Clear();
+            _width = 0;
             var typeDatas = tmpData.TypeValue;
             int charLength = typeDatas.Length;
             _selectItem = tmpData.DisplayValue;

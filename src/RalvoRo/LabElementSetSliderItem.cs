@@ -120,6 +120,7 @@ namespace RalvoRo
         {
             if (_slider != null)
             {
+                _slider.onValueChanged.RemoveListener(OnValueChanged);
                 _slider.onValueChanged.AddListener(OnValueChanged);
             }
         }

@@ -10,3 +10,11 @@ namespace Tomato.VirtualLBWrapper.SceneManagement { }
 namespace TortaVel.Modifer { }
 namespace DorvaDex { }
 namespace VLab { }
+namespace Assets.Scripts.UI.Wnd { }
+namespace VLabUI { }
+namespace VLabFramework.Util { }
+namespace LabModel { }
+namespace DG.Tweening.Plugins.Options { }
+namespace MaterialEditor { }
+namespace MSG { }
+namespace MyBox { }

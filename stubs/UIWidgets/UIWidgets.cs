@@ -17,13 +17,25 @@ namespace UIWidgets
     {
     }
 
-    /// <summary>A number field that keeps its value between Min and Max.</summary>
+    /// <summary>A number field that keeps its value between Min and Max; its plus and minus buttons step it.</summary>
     public abstract class SpinnerBase<T> : InputField where T : IComparable<T>
     {
         [SerializeField] protected T _value;
         [SerializeField] protected T _min;
         [SerializeField] protected T _max;
         [SerializeField] protected T _step;
+        [SerializeField] protected ButtonAdvanced _plusButton;
+        [SerializeField] protected ButtonAdvanced _minusButton;
+
+        protected override void Start()
+        {
+            base.Start();
+            if (_plusButton != null) _plusButton.onClick.AddListener(Plus);
+            if (_minusButton != null) _minusButton.onClick.AddListener(Minus);
+        }
+
+        public void Plus() => Value = Add(_value, _step, 1);
+        public void Minus() => Value = Add(_value, _step, -1);
 
         public T Min { get { return _min; } set { _min = value; Value = _value; } }
         public T Max { get { return _max; } set { _max = value; Value = _value; } }
@@ -45,6 +57,7 @@ namespace UIWidgets
 
         protected abstract string ToText(T value);
         protected abstract void Changed(T value);
+        protected abstract T Add(T value, T step, int sign);
     }
 
     public class Spinner : SpinnerBase<int>
@@ -63,6 +76,7 @@ namespace UIWidgets
 
         protected override string ToText(int value) => value.ToString(CultureInfo.InvariantCulture);
         protected override void Changed(int value) => m_OnValueChangeInt.Invoke(value);
+        protected override int Add(int value, int step, int sign) => value + sign * step;
     }
 
     public class SpinnerFloat : SpinnerBase<float>
@@ -83,6 +97,7 @@ namespace UIWidgets
 
         protected override string ToText(float value) => value.ToString(m_Format, CultureInfo.InvariantCulture);
         protected override void Changed(float value) => m_OnValueChangeFloat.Invoke(value);
+        protected override float Add(float value, float step, int sign) => value + sign * step;
     }
 
     /// <summary>A bar that shows Value out of Max in its text through TextFunc.</summary>
@@ -133,7 +148,10 @@ namespace EasyLayout
         FixedRowCount
     }
 
-    /// <summary>A grid laid out row by row with a column limit.</summary>
+    /// <summary>
+    /// A compact grid: the children keep their sizes and go row by row, GridConstraintCount a row with
+    /// FixedColumnCount, otherwise as many as fit the width; a row is as high as its highest child.
+    /// </summary>
     public class EasyLayout : GridLayoutGroup
     {
         public GridConstraints GridConstraint
@@ -149,5 +167,76 @@ namespace EasyLayout
         public Vector2 Spacing { get { return spacing; } set { spacing = value; } }
 
         public float MarginLeft { get { return padding.left; } set { padding.left = (int)value; } }
+
+        List<List<RectTransform>> Rows()
+        {
+            var rows = new List<List<RectTransform>>();
+            float width = rectTransform.rect.width - padding.horizontal, x = 0;
+            foreach (var c in Children)
+            {
+                List<RectTransform> row = rows.Count == 0 ? null : rows[rows.Count - 1];
+                bool full = row == null || (constraint == Constraint.FixedColumnCount ? row.Count >= constraintCount : x + c.rect.width > width);
+                if (full)
+                {
+                    row = new List<RectTransform>();
+                    rows.Add(row);
+                    x = 0;
+                }
+                row.Add(c);
+                x += c.rect.width + spacing.x;
+            }
+            return rows;
+        }
+
+        static float RowWidth(List<RectTransform> row, float spacing)
+        {
+            float w = 0;
+            foreach (var c in row) w += c.rect.width;
+            return w + spacing * (row.Count - 1);
+        }
+
+        static float RowHeight(List<RectTransform> row)
+        {
+            float h = 0;
+            foreach (var c in row) h = Math.Max(h, c.rect.height);
+            return h;
+        }
+
+        public override float preferredWidth
+        {
+            get
+            {
+                float w = 0;
+                foreach (var row in Rows()) w = Math.Max(w, RowWidth(row, spacing.x));
+                return padding.horizontal + w;
+            }
+        }
+
+        public override float preferredHeight
+        {
+            get
+            {
+                var rows = Rows();
+                float h = 0;
+                foreach (var row in rows) h += RowHeight(row);
+                return padding.vertical + h + spacing.y * Math.Max(0, rows.Count - 1);
+            }
+        }
+
+        internal override void Arrange()
+        {
+            float y = padding.top;
+            foreach (var row in Rows())
+            {
+                float x = padding.left;
+                foreach (var c in row)
+                {
+                    float w = c.rect.width, h = c.rect.height;
+                    Place(c, x, y, w, h);
+                    x += w + spacing.x;
+                }
+                y += RowHeight(row) + spacing.y;
+            }
+        }
     }
 }

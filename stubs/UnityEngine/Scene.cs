@@ -105,6 +105,7 @@ namespace UnityEngine
         public float endWidth = 1;
         Vector3[] m_Positions = new Vector3[0];
 
+        public int positionCount => m_Positions.Length;
         public void SetPositions(Vector3[] positions) => m_Positions = (Vector3[])positions.Clone();
         public Vector3 GetPosition(int index) => m_Positions[index];
     }

@@ -46,6 +46,8 @@ namespace UnityEngine
                     if (node.GetComponent(t)?.GetType() != t) node.AddComponent(t);
                 }
             }
+            // The view's list or array replaces the one the field starts with, as serialized data does.
+            var listed = new HashSet<(object, string)>();
             foreach (var a in assignments)
             {
                 GameObject node = nodes[a.path];
@@ -60,7 +62,7 @@ namespace UnityEngine
                 }
                 Type t = FindType(typeName, file, a.line);
                 object target = node.GetComponent(t) ?? throw new FormatException($"{file}:{a.line}: no {typeName} on {a.path}");
-                Set(target, memberName, a.value, nodes, file, a.line);
+                Set(target, memberName, a.value, nodes, file, a.line, listed.Add((target, memberName)));
             }
             return root;
         }
@@ -102,7 +104,7 @@ namespace UnityEngine
             return list[0];
         }
 
-        static void Set(object target, string name, string text, Dictionary<string, GameObject> nodes, string file, int line)
+        static void Set(object target, string name, string text, Dictionary<string, GameObject> nodes, string file, int line, bool first)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
@@ -110,13 +112,13 @@ namespace UnityEngine
                 FieldInfo f = t.GetField(name, flags);
                 if (f != null)
                 {
-                    f.SetValue(target, Convert(f.FieldType, f.GetValue(target), text, nodes, file, line));
+                    f.SetValue(target, Convert(f.FieldType, first ? null : f.GetValue(target), text, nodes, file, line));
                     return;
                 }
                 PropertyInfo p = t.GetProperty(name, flags);
                 if (p != null && p.CanWrite)
                 {
-                    p.SetValue(target, Convert(p.PropertyType, p.CanRead ? p.GetValue(target) : null, text, nodes, file, line));
+                    p.SetValue(target, Convert(p.PropertyType, p.CanRead && !first ? p.GetValue(target) : null, text, nodes, file, line));
                     return;
                 }
             }

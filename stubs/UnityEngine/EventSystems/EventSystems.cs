@@ -12,6 +12,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -118,6 +119,7 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
         public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
         public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, d) => h.OnPointerClick((PointerEventData)d);
+        public static readonly EventFunction<IInitializePotentialDragHandler> initializePotentialDrag = (h, d) => h.OnInitializePotentialDrag((PointerEventData)d);
         public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
         public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
         public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
@@ -142,11 +144,13 @@ namespace UnityEngine.EventSystems
 
         public static void Exit(GameObject target) => ExecuteEvents.ExecuteHierarchy(target, Data(target), ExecuteEvents.pointerExitHandler);
 
-        /// <summary>Press: pointer-down on the object (or the parent that handles it), which selects it.</summary>
+        /// <summary>Press: pointer-down on the object (or the parent that handles it), which selects it, and
+        /// the potential drag on its drag handler.</summary>
         public static PointerEventData Down(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             var d = Data(target, button);
             GameObject press = ExecuteEvents.ExecuteHierarchy(target, d, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IDragHandler>(target), d, ExecuteEvents.initializePotentialDrag);
             d.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
             d.clickCount = 1;
             return d;
