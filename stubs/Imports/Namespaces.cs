@@ -15,3 +15,10 @@ namespace ChemistryReaction { }
 namespace VLabFramework { }
 namespace Assets.Scripts.UI.Wnd { }
 namespace Hy.Tomato.GeneralAbility.Interactive.LaunchSwitch.Scene { }
+namespace VLabUI { }
+namespace VLabFramework.Util { }
+namespace LabModel { }
+namespace DG.Tweening.Plugins.Options { }
+namespace MaterialEditor { }
+namespace MSG { }
+namespace MyBox { }
