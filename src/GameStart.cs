@@ -2,6 +2,7 @@ using UnityEngine;
 using RalvoRo.Player.Logic;
 using System;
 using RalvoRo;
+using Autofac;
 
 public class GameStart : MonoBehaviour {
     private void Awake() {

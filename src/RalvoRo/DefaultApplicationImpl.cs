@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 using RalvoRo.UI;
-using RalvoRo.VLabData;
 using RalvoRo.ChemistryEngine.Interface;
 using PriviZo.FlyingText3D;
 

@@ -5,11 +5,8 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using VLabObjDownLoad;
 using SRDevice.VLEventSystems;
-using RalvoRo.TmpAdapter;
 using RalvoRo;
-using RalvoRo.AssetPool;
 using RalvoRo.UI;
-using RalvoRo.ItemBehaviour;
 using RalvoRo.LabEvent;
 using RalvoRo.LabFramework;
 

@@ -4,7 +4,6 @@ using MaterialEditor;
 using MSG;
 using MultiLanguage;
 using MyBox;
-using RalvoRo.OptionalData;
 using RalvoRo.LabEvent;
 using RalvoRo.UI;
 using RalvoRo.VLabDataManager;

@@ -951,7 +951,7 @@ namespace RalvoRo
             LabEquipmentNewUIItem e = SingletonBehaviour<VLabUIComponent>.Instance
                 .LoadUIItem<LabEquipmentNewUIItem>("LabEquipmentNewUIItem", currentequipmentcontent);
 
-            e.InitState(instance, zip, isFormAllEquipmentPanel:false);
+            e.InitState(instance, zip, isAllEquipPanel:false);
             // Records the package ID, which CreateAllEquipments uses when the module string yields
             // no subject.
             currentClassify.Add(zip.linkObjZip.ID);
@@ -990,7 +990,7 @@ namespace RalvoRo
             if (null != item)
             {
                 // 刷新
-                item.InitState(instance, zip, isFormAllEquipmentPanel:false);
+                item.InitState(instance, zip, isAllEquipPanel:false);
             }
 
 

@@ -1,7 +1,5 @@
 using Hy.Tomato.GeneralAbility.Interactive.LaunchSwitch.Scene;
 using MultiLanguage;
-using RalvoRo.Fj;
-using RalvoRo.GA.Interactive;
 using RalvoRo.LabFramework;
 using RalvoRo.UI;
 using UnityEngine;

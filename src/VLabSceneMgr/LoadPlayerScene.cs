@@ -7,7 +7,6 @@ using RalvoRo.LabFramework;
 using RalvoRo.UI;
 using RalvoRo.Player.Logic;
 using RalvoRo.ChemistryEngine.Interface;
-using RalvoRo.LessonZalvaNex;
 using System.Runtime.InteropServices;
 using System.Threading;
 using RalvoRo;

@@ -97,6 +97,15 @@ namespace UnityEngine
 
         public int childCount => m_Children.Count;
 
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+            {
+                if (t == parent) return true;
+            }
+            return false;
+        }
+
         public Transform GetChild(int index) => m_Children[index];
 
         public void SetParent(Transform p) => SetParent(p, true);

@@ -64,6 +64,20 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject => m_Selected;
 
+        /// <summary>The UI under a screen point, front-most first: active graphics that take rays and hold the point.</summary>
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (var c in Engine.AllComponents())
+            {
+                if (c is UI.Graphic g && g.raycastTarget && g.isActiveAndEnabled && g.rectTransform != null
+                    && RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, null))
+                {
+                    raycastResults.Insert(0, new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position });
+                }
+            }
+        }
+
         public void SetSelectedGameObject(GameObject selected)
         {
             if (m_Selected == selected) return;
