@@ -3,7 +3,9 @@ using UnityEngine;
 namespace RalvoRo
 {
     /// <summary>
-    /// The lab's place in the scene: the "Laboratory" object, made when the scene has none.
+    /// The lab's place in the scene: the "LabNode" object the lab's objects are made under, beside the
+    /// "Laboratory" room whose table holds the plane they are dragged on. The node is made when the
+    /// scene has none.
     /// </summary>
     public static class LabEnv
     {
@@ -11,7 +13,11 @@ namespace RalvoRo
         {
             public Transform LabMovePlane
             {
-                get { return transform.Find("table03/LabMovePlane"); }
+                get
+                {
+                    GameObject plane = GameObject.Find("Laboratory/table03/LabMovePlane");
+                    return plane == null ? null : plane.transform;
+                }
             }
         }
 
@@ -19,8 +25,8 @@ namespace RalvoRo
         {
             get
             {
-                GameObject lab = GameObject.Find("Laboratory") ?? new GameObject("Laboratory");
-                return lab.GetComponent<LabNode>() ?? lab.AddComponent<LabNode>();
+                GameObject node = GameObject.Find("LabNode") ?? new GameObject("LabNode");
+                return node.GetComponent<LabNode>() ?? node.AddComponent<LabNode>();
             }
         }
     }

@@ -8,7 +8,8 @@ namespace RalvoRo.UI
     /// <summary>
     /// Opens, finds and closes the player's windows. A window is made from its view,
     /// Resources/UI/&lt;class name&gt;, under the root of its group; the roots fill the screen under this
-    /// canvas, one a group, in the order of WndGroupType.
+    /// canvas, one a group, in the order of WndGroupType. The World group's root, which holds the
+    /// labels beside the lab's objects, is "[SceneObject]".
     /// </summary>
     public class VLabUIComponent : SingletonBehaviour<VLabUIComponent>
     {
@@ -30,7 +31,7 @@ namespace RalvoRo.UI
             Transform root;
             if (!_groupRoots.TryGetValue(groupType, out root) || root == null)
             {
-                var go = new GameObject(groupType.ToString());
+                var go = new GameObject(groupType == WndGroupType.World ? "[SceneObject]" : groupType.ToString());
                 RectTransform rect = go.AddComponent<RectTransform>();
                 rect.SetParent(transform, false);
                 rect.anchorMin = Vector2.zero;
