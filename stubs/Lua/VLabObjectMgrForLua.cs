@@ -15,8 +15,8 @@ namespace VLabObjectMgr
         private int m_LastEntityId;
 
         /// <summary>
-        /// Makes the object's GameObject under the lab node, registers it with a new entity id and
-        /// returns its guid.
+        /// Makes the object's GameObject under the lab node, registers it with a new entity id, tells
+        /// the player with "Create" (channel Data) and returns its guid.
         /// </summary>
         public string CreateLabObject(string guid, int labObjType, string key, JsonData jsonData, bool isDisplay)
         {
@@ -24,7 +24,9 @@ namespace VLabObjectMgr
             GameObject go = new GameObject(guid);
             go.transform.SetParent(LabEnv.NodeLab.transform, false);
             LabObjectManager.Instance.AddLabObj(guid, go, jsonData);
-            MonoSingleton<LabObjectIdManager>.Instance.AddId((++m_LastEntityId).ToString(), guid);
+            string entityId = (++m_LastEntityId).ToString();
+            MonoSingleton<LabObjectIdManager>.Instance.AddId(entityId, guid);
+            this.SendMsgByChannel(MsgChannel.Data, "Create", new LabObjectId { entityID = entityId, guid = guid });
             return guid;
         }
 
