@@ -28,6 +28,9 @@ namespace VLab.Tests
         protected UnityTest()
         {
             Engine.Reset();
+            // A new program: no receiver of an earlier test hears this test's messages.
+            var listeners = typeof(RalvoRo.LabEvent.MsgReceiverExtent).GetField("_listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            ((System.Collections.IDictionary)listeners.GetValue(null)).Clear();
         }
 
         public virtual void Dispose()
@@ -45,6 +48,25 @@ namespace VLab.Tests
             GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Tests/" + name));
             go.name = name;
             return go;
+        }
+
+        /// <summary>Writes a lab file: a zip of its main data file and the other files given (describe files, images).</summary>
+        protected static string WriteLab(string mainData, params (string name, byte[] bytes)[] files)
+        {
+            string path = Path.Combine(TempDir(), "测试实验" + RalvoRo.LabConstants.LabFileSuffix);
+            using (var zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Create))
+            {
+                var all = new System.Collections.Generic.List<(string, byte[])>(files);
+                all.Add((RalvoRo.LabConstants.LabDataName + RalvoRo.LabConstants.LabConfigSuffix, System.Text.Encoding.UTF8.GetBytes(mainData)));
+                foreach (var (name, bytes) in all)
+                {
+                    using (Stream s = zip.CreateEntry(name).Open())
+                    {
+                        s.Write(bytes, 0, bytes.Length);
+                    }
+                }
+            }
+            return path;
         }
 
         protected static string TempDir()

@@ -27,7 +27,7 @@ namespace RalvoRo
             InitMultiLanguage();
         }
 
-        void OnDestory()
+        void OnDestroy()
         {
             Application.logMessageReceivedThreaded -= DumpHandler;
         }

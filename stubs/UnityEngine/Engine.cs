@@ -18,6 +18,7 @@ namespace UnityEngine
         public const float FrameTime = 0.02f;
 
         public static bool QuitRequested { get; internal set; }
+        static bool s_QuitSent;
 
         /// <summary>Runs frames until the program quits or the count passes; returns the frames run.</summary>
         public static int Run(int maxFrames)
@@ -54,6 +55,11 @@ namespace UnityEngine
             UI.LayoutRebuilder.RebuildAll();
             Resume(c => c.m_Wait is WaitForEndOfFrame);
             Input.EndFrame();
+            if (QuitRequested && !s_QuitSent)
+            {
+                s_QuitSent = true;
+                Broadcast("OnApplicationQuit");
+            }
             for (int i = 0; i < s_Destroys.Count; i++)
             {
                 if (s_Destroys[i].Value > Time.time) continue;
@@ -74,6 +80,31 @@ namespace UnityEngine
             Input.Reset();
             SceneManagement.SceneManager.Reset();
             QuitRequested = false;
+            s_QuitSent = false;
+        }
+
+        /// <summary>
+        /// The stand-in renderer's picture of the screen: each active window or item of the UI (the
+        /// canvases' grandchildren) with the texts it shows.
+        /// </summary>
+        public static void PrintUI(System.IO.TextWriter writer)
+        {
+            foreach (var root in Roots())
+            {
+                if (!root.activeInHierarchy || root.GetComponent<Canvas>() == null) continue;
+                foreach (Transform group in root.transform)
+                {
+                    foreach (Transform wnd in group)
+                    {
+                        if (!wnd.gameObject.activeInHierarchy) continue;
+                        writer.WriteLine("[" + group.name + "] " + wnd.name);
+                        foreach (var text in wnd.GetComponentsInChildren<UI.Text>())
+                        {
+                            if (text.enabled && text.text.Trim().Length > 0) writer.WriteLine("    " + text.text.Replace("\n", " / "));
+                        }
+                    }
+                }
+            }
         }
 
         static void Broadcast(string message)

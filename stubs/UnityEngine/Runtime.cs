@@ -164,7 +164,7 @@ namespace UnityEngine
         public static void LogWarning(object message) => Write(LogType.Warning, message, Environment.StackTrace);
         public static void LogError(object message) => Write(LogType.Error, message, Environment.StackTrace);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? "");
+        public static void LogException(Exception e) => Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace, e.StackTrace ?? "");
 
         static void Write(LogType type, object message, string stack)
         {
