@@ -13,6 +13,8 @@ namespace VLab.Tests
     public abstract class UnityTest : IDisposable
     {
         static int s_Views;
+        static readonly Type[] s_Singletons = Array.FindAll(typeof(Singleton<>).Assembly.GetTypes(),
+            t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(Singleton<>));
 
         // Placeholder art that the test views name: Tests/normal, hover, checked, disabled.
         static UnityTest()
@@ -28,9 +30,14 @@ namespace VLab.Tests
         protected UnityTest()
         {
             Engine.Reset();
-            // A new program: no receiver of an earlier test hears this test's messages.
-            var listeners = typeof(RalvoRo.LabEvent.MsgReceiverExtent).GetField("_listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            ((System.Collections.IDictionary)listeners.GetValue(null)).Clear();
+            // A new program: no receiver of an earlier test hears this test's messages, and the
+            // program's singletons are made anew.
+            const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            ((System.Collections.IDictionary)typeof(RalvoRo.LabEvent.MsgReceiverExtent).GetField("_listeners", statics).GetValue(null)).Clear();
+            foreach (var type in s_Singletons)
+            {
+                typeof(Singleton<>).MakeGenericType(type).GetField("_instance", statics).SetValue(null, null);
+            }
         }
 
         public virtual void Dispose()

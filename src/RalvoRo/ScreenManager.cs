@@ -46,10 +46,9 @@ namespace RalvoRo
             if (bChange)
             {
                 _fCounter += Time.deltaTime;
-                // Keeps running every frame until the coroutine clears bChange, so several
-                // coroutines may start and each sends its own message.
                 if (_fCounter >= NotifyDelay)
                 {
+                    _fCounter = 0;
                     StartCoroutine(SendMsg(0));
                 }
             }
@@ -57,8 +56,7 @@ namespace RalvoRo
 
         private IEnumerator SendMsg(float waitTime)
         {
-            // Always waits NotifyDelay; waitTime only chooses whether the delay counter is reset.
-            yield return new WaitForSeconds(NotifyDelay);
+            yield return new WaitForSeconds(waitTime);
             if (waitTime == 0)
             {
                 _fDelayCounter = 0;

@@ -77,7 +77,7 @@ namespace RalvoRo
 
         /// <summary>
         /// Opens each panel only if no instance already exists; a field stays null if the window
-        /// was opened elsewhere.
+        /// was opened elsewhere, except the right toolbar's, which OpenInit needs.
         /// </summary>
         public IEnumerator InitVLabEditor()
         {
@@ -89,9 +89,9 @@ namespace RalvoRo
             {
                 _LabSingleWndManager = new VLabSingleWndManager();
             }
-            if (_RightToolWnd == null && VLabUIComponent.Instance.FindWnd<RightToolBarWnd>() == null)
+            if (_RightToolWnd == null)
             {
-                _RightToolWnd = VLabUIComponent.Instance.OpenWnd<RightToolBarWnd>(null);
+                _RightToolWnd = VLabUIComponent.Instance.FindWnd<RightToolBarWnd>() ?? VLabUIComponent.Instance.OpenWnd<RightToolBarWnd>(null);
             }
             if (_LeftWnd == null && VLabUIComponent.Instance.FindWnd<LabDiagramWnd>() == null)
             {

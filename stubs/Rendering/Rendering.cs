@@ -8,10 +8,13 @@ using UnityEngine;
 
 namespace RalvoRo
 {
-    /// <summary>The machine check before a lab loads: at least two cores and 2 GB of memory.</summary>
+    /// <summary>The machine check before a lab loads: enough cores (two) and memory (2 GB).</summary>
     public class FrameMonitor : SingletonMono<FrameMonitor>
     {
-        public bool CheckHardware() => Environment.ProcessorCount >= 2 && GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >= 2L << 30;
+        public static int RequiredCores = 2;
+        public static long RequiredMemory = 2L << 30;
+
+        public bool CheckHardware() => Environment.ProcessorCount >= RequiredCores && GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >= RequiredMemory;
     }
 
     public class SnapshotManager : MonoSingleton<SnapshotManager>

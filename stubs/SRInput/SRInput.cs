@@ -43,11 +43,11 @@ namespace SRInputInteractiveLib
     {
         public static CursorUtility Instance { get; } = new CursorUtility();
 
-        readonly Dictionary<string, int> m_Active = new Dictionary<string, int>();
+        readonly List<KeyValuePair<string, int>> m_Active = new List<KeyValuePair<string, int>>();
 
         public string ConfigPath { get; private set; }
 
-        /// <summary>The style shown: the active one with the highest priority, or "None".</summary>
+        /// <summary>The style shown: the active one with the highest priority (the latest among equals), or "None".</summary>
         public string Current
         {
             get
@@ -56,7 +56,7 @@ namespace SRInputInteractiveLib
                 int priority = int.MinValue;
                 foreach (var kv in m_Active)
                 {
-                    if (kv.Value > priority)
+                    if (kv.Value >= priority)
                     {
                         best = kv.Key;
                         priority = kv.Value;
@@ -72,8 +72,12 @@ namespace SRInputInteractiveLib
             m_Active.Clear();
         }
 
-        public void SetActiveCursor(string name, int priority = 0) => m_Active[name] = priority;
+        public void SetActiveCursor(string name, int priority = 0)
+        {
+            DisactiveCursor(name);
+            m_Active.Add(new KeyValuePair<string, int>(name, priority));
+        }
 
-        public void DisactiveCursor(string name, int priority = 0) => m_Active.Remove(name);
+        public void DisactiveCursor(string name, int priority = 0) => m_Active.RemoveAll(kv => kv.Key == name);
     }
 }

@@ -129,7 +129,8 @@ namespace UnityEngine
         {
             foreach (var c in s_Coroutines.ToArray())
             {
-                if (c.m_Done || c.m_Frame == Time.frameCount && c.m_Wait == null) continue;
+                // A wait begun this frame ends in a later frame, but for the end of this one.
+                if (c.m_Done || c.m_Frame == Time.frameCount && !(c.m_Wait is WaitForEndOfFrame)) continue;
                 if (!c.m_Owner.m_Alive || !c.m_Owner.gameObject.activeInHierarchy)
                 {
                     Stop(c);
