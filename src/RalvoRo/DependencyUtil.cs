@@ -12,8 +12,14 @@ namespace RalvoRo
         public static void DependencyInit()
         {
             var builder = new ContainerBuilder();
+            Assembly own = typeof(RegisterAttribute).Assembly;
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
+                // Only the program's assembly and those built on it can mark classes [Register].
+                if (assembly != own && !Array.Exists(assembly.GetReferencedAssemblies(), a => a.FullName == own.FullName))
+                {
+                    continue;
+                }
                 Type[] types;
                 try
                 {

@@ -83,8 +83,11 @@ namespace UnityEngine
             if (s_Types == null)
             {
                 s_Types = new Dictionary<string, List<Type>>();
+                Assembly engine = typeof(Component).Assembly;
                 foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                 {
+                    // Components live in the engine's assembly and in those built on it.
+                    if (asm != engine && !Array.Exists(asm.GetReferencedAssemblies(), a => a.FullName == engine.FullName)) continue;
                     Type[] types;
                     try { types = asm.GetTypes(); }
                     catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }

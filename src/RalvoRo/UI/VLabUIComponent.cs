@@ -221,8 +221,14 @@ namespace RalvoRo.UI
             if (_wndTypes == null)
             {
                 _wndTypes = new Dictionary<string, Type>();
+                Assembly own = typeof(VLabWndBase).Assembly;
                 foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
+                    // Windows live in the program's assembly and in those built on it.
+                    if (assembly != own && !Array.Exists(assembly.GetReferencedAssemblies(), a => a.FullName == own.FullName))
+                    {
+                        continue;
+                    }
                     Type[] types;
                     try
                     {
