@@ -1,5 +1,6 @@
 using RalvoRo;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using VLabSceneMgr;
 
 /// <summary>
@@ -9,12 +10,63 @@ public static class Host
 {
     /// <summary>
     /// The player embedded in the presentation host, which names the lab file; its scene holds the
-    /// laboratory room with its table and move plane, the objects that watch the input and the
-    /// screen, and the two start-up objects.
+    /// laboratory room and the two start-up objects.
     /// </summary>
     public static void StartPresentationPlayer(string labPath)
     {
         PptConnection.LabPath = labPath;
+        BuildRoom();
+        new GameObject("InitLoad101PPTPlayer").AddComponent<InitLoad101PPTPlayer>();
+        new GameObject("LoadPlayerScene").AddComponent<LoadPlayerScene>();
+    }
+
+    /// <summary>
+    /// The player in the Android host app, which names the lab file: its first scene holds the
+    /// player's and the copy map's start-up objects and the scene states, which go to the player's
+    /// scene ("NewPlayer"); that scene holds the laboratory room and the LabPlayer the host sends its
+    /// messages to.
+    /// </summary>
+    public static void StartAndroidPlayer(string labPath)
+    {
+        Application.platform = RuntimePlatform.Android;
+        PptConnection.LabPath = labPath;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        SceneManager.sceneLoaded += OnSceneLoaded;
+        new GameObject("InitLoad101PPTPlayer").AddComponent<InitLoad101PPTPlayer>();
+        new GameObject("GameStart").AddComponent<GameStart>();
+        new GameObject("SceneStateMgr").AddComponent<SceneStateMgr>().SwitchScene(new PlayerScene());
+    }
+
+    private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        if (scene.name == PlayerScene.GetSceneName())
+        {
+            BuildRoom();
+            new GameObject("LabPlayer").AddComponent<LabPlayer>();
+        }
+    }
+
+    /// <summary>
+    /// The host's UnitySendMessage to the LabPlayer object: "Method argument", the argument optional.
+    /// </summary>
+    public static void SendToAndroidPlayer(string line)
+    {
+        int space = line.IndexOf(' ');
+        string method = space < 0 ? line : line.Substring(0, space);
+        string argument = space < 0 ? null : line.Substring(space + 1);
+        GameObject.Find("LabPlayer").SendMessage(method, argument, SendMessageOptions.RequireReceiver);
+    }
+
+    /// <summary>
+    /// The laboratory room with its table and move plane, the scene camera, and the objects that
+    /// watch the input and the screen.
+    /// </summary>
+    private static void BuildRoom()
+    {
+        var camera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        camera.transform.position = new Vector3(0, 1.5f, -2.5f);
+        camera.transform.eulerAngles = new Vector3(20, 0, 0);
+        camera.AddComponent<FreeCameraController>();
         var lab = new GameObject("Laboratory");
         var table = new GameObject("table03");
         table.transform.SetParent(lab.transform);
@@ -24,8 +76,6 @@ public static class Host
         new GameObject("pingtai01", typeof(MeshRenderer)).transform.SetParent(ground.transform);
         new GameObject("Directional Light", typeof(Light)).transform.SetParent(lab.transform);
         new GameObject("CenterStage", typeof(CenterStageEvent), typeof(MonitorMouseClickUI), typeof(ScreenManager));
-        new GameObject("InitLoad101PPTPlayer").AddComponent<InitLoad101PPTPlayer>();
-        new GameObject("LoadPlayerScene").AddComponent<LoadPlayerScene>();
     }
 
     /// <summary>The copy-map player: its scene holds the start-up object.</summary>

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using net.krej.AutoQualityChooser;
 using RalvoRo;
 using RalvoRo.LabFramework;
@@ -79,6 +80,72 @@ namespace VLab.Tests
             Assert.Equal(29f, chooser.settings.minAcceptableFramerate);
             Assert.Equal("Unlit/UnlitTextShader", ground.materials[1].shader.name);
             Assert.Equal("Standard", ground.materials[0].shader.name);
+        }
+    
+
+        const string AndroidLab = """
+        { "listSceneModel": [ { "listEquipObjectData": [ { "equipData": { "GUID": "A1", "itemData": { "labObjType": 101 }, "commonJsonData": "{}" } } ] } ] }
+        """;
+
+        static string LastCall(string method) => AndroidJavaObject.Calls.LastOrDefault(c => c.StartsWith(method + "("));
+
+        static LabPlayer StartAndroid()
+        {
+            AndroidJavaObject.Calls.Clear();
+            Host.StartAndroidPlayer("");
+            Engine.Frame(30);
+            return Object.FindObjectOfType<LabPlayer>();
+        }
+
+        [Fact]
+        public void AndroidHostPlaysLabDataAndHearsTheStateAndReplays()
+        {
+            var player = StartAndroid();
+            Assert.Contains("onPlayerLoaded()", AndroidJavaObject.Calls);
+            Host.SendToAndroidPlayer("checkPlayState");
+            Assert.Equal("onPlayState(1)", LastCall("onPlayState"));
+
+            Host.SendToAndroidPlayer("PlayTestData " + AndroidLab.Trim());
+            Assert.Equal("onResLoadResult(1, succ)", LastCall("onResLoadResult"));
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+            Host.SendToAndroidPlayer("checkPlayState");
+            Assert.Equal("onPlayState(0)", LastCall("onPlayState"));
+
+            AndroidJavaObject.Calls.Clear();
+            Host.SendToAndroidPlayer("RePlay");
+            Engine.Frame(2);
+            Assert.Equal("onResLoadResult(1, succ)", LastCall("onResLoadResult"));
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+
+            Host.SendToAndroidPlayer("stop");
+            Host.SendToAndroidPlayer("checkPlayState");
+            Assert.Equal("onPlayState(1)", LastCall("onPlayState"));
+            Assert.Null(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+        }
+
+        [Fact]
+        public void AndroidExamAndLessonLoadTheirLabFiles()
+        {
+            string lab = WriteLab(AndroidLab);
+            var player = StartAndroid();
+            player.Exam("{\"type\":\"start\",\"value\":{\"data\":{\"files\":[{\"url\":\"" + lab + "\"}],\"examId\":\"E7\"}}}");
+            player.checkPlayState();
+            Assert.Equal("onPlayState(2)", LastCall("onPlayState"));
+            Engine.Frame(2);
+            Assert.Equal("onExamCallBack(start)", LastCall("onExamCallBack"));
+            Assert.Equal("E7", LabPlayer.GetExamID());
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+
+            player.stop();
+            player.Exam("{}");
+            Engine.Frame(2);
+            Assert.Equal("onResLoadResult(-1, err)", LastCall("onResLoadResult"));
+
+            player.Lesson("{\"item\":\"L1\",\"value\":{\"examId\":\"E8\",\"files\":[{\"url\":\"" + lab + "\"}]}}");
+            Engine.Frame(2);
+            Assert.Equal("onLessonCallBack(L1)", LastCall("onLessonCallBack"));
+            Assert.Equal("E8", LabPlayer.GetExamID());
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
         }
     }
 }

@@ -53,6 +53,7 @@ namespace RalvoRo
             m_LabData = labData;
 
             onAndroidLog("PlayTestData finish load data"+labData);
+            m_loadSucc = true;
             NotifyResLoadResult(1,"succ");
         }
         //通过文件 实验数据
@@ -66,6 +67,7 @@ namespace RalvoRo
            
             RaldeDor.LoadLab2Scene(LabEnv.NodeLab.transform);
             onAndroidLog("PlayTestDataByFile finish load data:"+file);
+            m_loadSucc = true;
             NotifyResLoadResult(1, "succ");
         }
 
@@ -91,18 +93,30 @@ namespace RalvoRo
 
         public IEnumerator LoadData(LessonResume less)
         {
+            m_loading = true;
             m_strExamID = less.examId;
+            if (less.files.Count > 0)
+            {
+                RaldeDor.LoadLabDataFromZip(less.files[0]);
+                RaldeDor.SetTempFilePath(less.files[0]);
+            }
             RaldeDor.LoadLab2Scene(LabEnv.NodeLab.transform);
+            m_loadSucc = true;
             NotifyResLoadResult(1, "succ");
             yield return null;
+            m_loading = false;
         }
 
         public void RePlay()
         {
+            // Replays the last accepted lab data: PlayTestData keeps the lab's own data, AnalyzeLabData
+            // the host's message with a type.
+            if (!string.IsNullOrEmpty(m_LabData) && !JsonMapper.ToObject(m_LabData).ContainsKey("type"))
+            {
+                PlayTestData(m_LabData);
+                return;
+            }
             VLabApplication.ApplicationImpl.ClearLabData();
-
-            // Reparses the last accepted lab data. m_LabData is set only by PlayTestData and by
-            // AnalyzeLabData when a type was found.
             StartCoroutine(AnalyzeLabData(m_LabData));
         }
 
@@ -131,6 +145,7 @@ namespace RalvoRo
         /// </summary>
         IEnumerator AnalyzeLabData(string LabData)
         {
+            m_loading = true;
             var jsonObj = JsonMapper.ToObject(LabData);
             // 获取类型
             string jsType = "";
@@ -178,6 +193,7 @@ namespace RalvoRo
                 // Success is reported before the scene load is awaited.
                 NotifyResLoadResult(1, "succ");
                 yield return RaldeDor.LoadLab2Scene(LabEnv.NodeLab.transform);
+                m_loadSucc = true;
             }
             else
             {
@@ -186,6 +202,7 @@ namespace RalvoRo
 
 
             yield return null;
+            m_loading = false;
         }
 
         /// <summary>

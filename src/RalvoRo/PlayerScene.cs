@@ -51,6 +51,7 @@ namespace RalvoRo
 
         public override void BuildUI()
         {
+            SingletonBehaviour<VLabUIComponent>.Instance.OpenWnd<LabObjUpdateProgressWnd>();
         }
 
         public override void BuildWorld()
@@ -214,9 +215,8 @@ namespace RalvoRo
         {
             DoMsg();
 
-            // Both keys must go down in the same frame, since GetKeyDown is true only on the frame
-            // a key is pressed.
-            if (Input.GetKeyDown(KeyCode.A) && Input.GetKeyDown(KeyCode.B))
+            // Both keys held, the second one just pressed.
+            if (Input.GetKey(KeyCode.A) && Input.GetKey(KeyCode.B) && (Input.GetKeyDown(KeyCode.A) || Input.GetKeyDown(KeyCode.B)))
             {
                 //播放器专用
                 OpenFileImpl();
@@ -227,8 +227,7 @@ namespace RalvoRo
         /// </summary>
         public void OpenFileImpl()
         {
-            // The native Windows file dialog is also attempted on Android by this check.
-            if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.Android)
+            if (Application.platform == RuntimePlatform.WindowsPlayer)
             {
                 OpenFileName openfilename = new OpenFileName();
                 openfilename.dlgOwner = WindowDll.windowHandle;
@@ -346,8 +345,9 @@ namespace RalvoRo
                     }
                 }
 
-                // Runs last, after all three panels are assigned.
-                MonoSingleton<VLabEditor>.Instance.Load();
+                // Runs last, after all three panels are assigned: the editor is set up and loaded as
+                // the application loads a scene.
+                VLabApplication.ApplicationImpl.LoadScene();
             }
             catch (Exception e)
             {
