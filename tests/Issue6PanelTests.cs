@@ -1,11 +1,9 @@
-using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text.RegularExpressions;
-using LabModel_2_0_0;
 using RalvoRo;
 using RalvoRo.UI;
+using TestPoint;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -13,67 +11,66 @@ using Xunit;
 
 namespace VLab.Tests
 {
-    /// <summary>The diagram, expanded-step, step-content, lab-goal, title and title-bar panels with a lab loaded.</summary>
+    /// <summary>
+    /// The right toolbar with its steps, key-points and data panels, the diagram, the title layer, the mirrored layout,
+    /// the older steps and key-points lists, and the title bar, related-content and lab-goal panels, on a started player.
+    /// </summary>
     public class Issue6PanelTests : UnityTest
     {
         const string Lab = """
         {
+          "settingModel": { "moKuai": "0" },
           "oldStepData": { "Title": "实验步骤", "ContentDataList": [
             [ { "type": 1, "ContentText": "img/wide.png", "transform2D": { "x": 10, "y": -20, "width": 200, "height": 100 } },
               { "type": 0, "ContentText": "第一步：连接电路", "transform2D": { "x": 10, "y": -130, "width": 100, "height": 60 } } ],
             [ { "type": 1, "ContentText": "img/missing.png", "transform2D": { "x": 0, "y": 0, "width": 50, "height": 50 } } ] ] },
+          "oldTestPointData": [ { "Title": "实验器材" },
+            { "Title": "实验目的", "ContentDataList": [ [ { "type": 0, "ContentText": "测电阻", "transform2D": { "width": 100, "height": 30 } } ] ] },
+            { "Title": "注意事项", "ContentDataList": [ [ { "type": 0, "ContentText": "先断电", "transform2D": { "width": 100, "height": 30 } } ] ] },
+            { "Title": "实验用品" } ],
           "listSceneModel": [ {
             "stepsDataModel": { "listStepData": [
               { "title": "连接电路", "content": "把电池、开关和灯泡串联", "image": "img/wide.png" },
               { "title": "闭合开关", "content": "观察灯泡", "image": "img/tall.png" },
               { "title": "记录数据", "content": "记下电流" } ] },
-            "teachInfoModel": { "diagramInfo": { "images": [ "img/wide.png", "img/tiny.png", "img/tall.png", "img/missing.png" ] } }
+            "teachInfoModel": { "diagramInfo": { "images": [ "img/wide.png", "img/tiny.png", "img/tall.png", "img/missing.png" ] },
+              "listTeachInfoData": [ { "title": "欧姆定律", "contents": [ "U=IR" ], "images": [ "img/wide.png" ] },
+                                     { "title": "空的考点" },
+                                     { "title": "电阻的测量方法", "contents": [ "伏安法", "电桥法" ] } ] }
           } ]
         }
         """;
 
         static VLabUIComponent UI => VLabUIComponent.Instance;
 
-        public Issue6PanelTests()
+        /// <summary>Starts the presentation-host player on the lab: wide 400x200, tall 150x300 and tiny 80x40 images.</summary>
+        static RightToolBarWnd Start(string name = null)
         {
-            U3DUtil.InitLitJson();
-        }
-
-        /// <summary>Writes and opens a lab file of the main data and three images: wide 400x200, tall 150x300, tiny 80x40.</summary>
-        static void LoadLab(string name)
-        {
-            string path = Path.Combine(TempDir(), name + LabConstants.LabFileSuffix);
-            using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            string path = WriteLab(Lab, ("img/wide.png", Png(400, 200)), ("img/tall.png", Png(150, 300)), ("img/tiny.png", Png(80, 40)));
+            if (name != null)
             {
-                Entry(zip, LabConstants.LabDataName + LabConstants.LabConfigSuffix, System.Text.Encoding.UTF8.GetBytes(Lab));
-                Entry(zip, "img/wide.png", Png(400, 200));
-                Entry(zip, "img/tall.png", Png(150, 300));
-                Entry(zip, "img/tiny.png", Png(80, 40));
+                string renamed = Path.Combine(Path.GetDirectoryName(path), name + LabConstants.LabFileSuffix);
+                File.Move(path, renamed);
+                path = renamed;
             }
-            Assert.True(RaldeDor.UnPackageLabZip(path));
-            RaldeDor.LoadLabDataFormMainFile();
-        }
-
-        static void Entry(ZipArchive zip, string name, byte[] bytes)
-        {
-            using (Stream s = zip.CreateEntry(name).Open())
-            {
-                s.Write(bytes, 0, bytes.Length);
-            }
+            NDDataHelper.Events.Clear();
+            Host.StartPresentationPlayer(path);
+            Engine.Frame(30);
+            return UI.FindWnd<RightToolBarWnd>();
         }
 
         static string Plain(Text text) => Regex.Replace(text.text, "<[^>]+>", "");
 
+        static GameObject Find(Component c, string path) => c.transform.Find(path).gameObject;
+
+        static void Click(Component c, string path) => Pointer.Click(Find(c, path));
+
         [Fact]
         public void DiagramShowsTheLabNameAndPagesTheShownImagesToTheEnds()
         {
-            LoadLab("电路实验");
-            var diagram = UI.OpenWnd<LabDiagramWnd>();
-            Assert.False(diagram.gameObject.activeSelf);
-            diagram.Load();
-
-            Assert.True(diagram.gameObject.activeSelf);
-            Assert.Equal("电路实验  ", diagram.titleTxt.text);
+            Start();
+            var diagram = UI.FindWnd<LabDiagramWnd>();
+            Assert.Equal("测试实验  ", diagram.titleTxt.text);
             Assert.Equal(28, diagram.titleTxt.fontSize);
             // The tiny and the missing image are left out; the wide one fills 340 wide at its ratio.
             Assert.Equal("1 / 2", Plain(diagram.pageNum));
@@ -96,12 +93,10 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void DiagramTurnsOnePageASwipeAndHidesOnFullScreen()
+        public void DiagramTurnsOnePageASwipe()
         {
-            LoadLab("电路实验");
-            var diagram = UI.OpenWnd<LabDiagramWnd>();
-            diagram.Load();
-            Engine.Frame();
+            Start();
+            var diagram = UI.FindWnd<LabDiagramWnd>();
             var bg = (RectTransform)diagram.imgRect.parent;
 
             Input.MoveMouse(bg.position);
@@ -122,22 +117,192 @@ namespace VLab.Tests
             Engine.Frame();
             Assert.Equal("1 / 2", Plain(diagram.pageNum));
             Input.Release(KeyCode.Mouse0);
-
-            VLabMsgUtil.SendMsgUI("PickFullSceen", false);
-            Assert.False(diagram.gameObject.activeSelf);
-            VLabMsgUtil.SendMsgUI("PickFullSceen", true);
-            Assert.True(diagram.gameObject.activeSelf);
         }
 
         [Fact]
-        public void ExpandedStepPicksItsLayoutByImageShapeAndRowsSwitchTheStep()
+        public void ToolbarFoldsByItsButtonAndOnFullScreenFromTheBottomBar()
         {
-            LoadLab("电路实验");
-            List<StepData> steps = LabModelInstance.Instance.sceneModelInstance.stepsDataModelInstance.data.listStepData;
-            var wnd = UI.OpenWnd<StepsExpandWnd>(null);
-            wnd.UpdateData(steps, 0);
+            RightToolBarWnd bar = Start();
+            GameObject toolBar = Find(bar, "ToolBar"), unfold = Find(bar, "BtnUnFold");
+            var diagram = UI.FindWnd<LabDiagramWnd>();
+            Click(bar, "ToolBar/TogStep");
+            Click(bar, "ToolBar/BtnClose");
+            Assert.False(toolBar.activeSelf);
+            Assert.True(unfold.activeSelf);
+            Assert.False(Find(bar, "ToolBar/TogStep").GetComponent<Toggle>().isOn);
             Engine.Frame();
+            Assert.Null(UI.FindWnd<LabInfoExpandWnd>());
+            Pointer.Click(unfold);
+            Assert.True(toolBar.activeSelf);
+            Assert.False(unfold.activeSelf);
 
+            GameObject fullScreen = Find(UI.FindWnd<BottomToolBarWnd>(), "PickFullSceen");
+            Pointer.Click(fullScreen);
+            Assert.False(diagram.gameObject.activeSelf);
+            Assert.False(toolBar.activeSelf);
+            Assert.True(unfold.activeSelf);
+            Assert.Contains("playbackmode001007", NDDataHelper.Events);
+            Pointer.Click(fullScreen);
+            Assert.True(diagram.gameObject.activeSelf);
+            Assert.True(toolBar.activeSelf);
+            Assert.False(unfold.activeSelf);
+        }
+
+        [Fact]
+        public void StepsToggleShowsTheStepPagesOfImagesAnd3DTextsBesideTheToolbar()
+        {
+            RightToolBarWnd bar = Start();
+            Click(bar, "ToolBar/TogStep");
+            Engine.Frame();
+            var wnd = UI.FindWnd<LabInfoExpandWnd>();
+            // Placed under the toolbar's steps root, as Equipment and Data are under theirs.
+            Assert.Same(bar.transform.Find("ToolBar/StepsWndRoot"), wnd.transform.parent);
+            Assert.Equal("实验步骤", Find(wnd, "Title").GetComponent<Text>().text);
+            Assert.False(Find(wnd, "Labels").activeSelf);
+            LabInfoExpandItem item = wnd.GetComponentsInChildren<LabInfoExpandItem>().Single();
+            Transform content = item.transform.Find("Content");
+            Text pageNum = Find(item, "PageNum").GetComponent<Text>();
+            Button next = Find(item, "BtnNext").GetComponent<Button>(), pre = Find(item, "BtnPre").GetComponent<Button>();
+
+            Assert.Equal(2, content.childCount);
+            var image = content.GetChild(0).GetComponent<LabImageContentItem>();
+            Assert.Equal(400, image.ImageContent.sprite.rect.width);
+            Assert.Equal(new Vector2(200, 100), ((RectTransform)image.transform).sizeDelta);
+            Assert.Equal("UI/GeometryDefault", image.ImageContent.material.shader.name);
+            MeshRenderer[] lines = content.GetChild(1).GetComponentsInChildren<MeshRenderer>();
+            Assert.Equal(new[] { "第一步：连", "接电路" }, lines.Select(l => l.name));
+            Assert.All(lines, l => Assert.Equal(1, l.material.GetInt("_Stencil")));
+            // The page's 400 high content area holds both; the scroll content takes it at the item's scale of 1.2.
+            Assert.Equal(400, item.ContentHeight, 3);
+            Assert.Equal(480, ((RectTransform)wnd.transform.Find("Scroll View/Viewport/Content")).sizeDelta.y, 3);
+            Assert.Equal("1/2", Plain(pageNum));
+            Assert.False(pre.interactable);
+
+            Pointer.Click(next.gameObject);
+            Engine.Frame();
+            Assert.Equal("2/2", Plain(pageNum));
+            Assert.False(content.GetChild(0).gameObject.activeSelf);
+            Assert.False(next.interactable);
+            Pointer.Click(pre.gameObject);
+            Engine.Frame();
+            Assert.Equal(2, content.childCount);
+
+            Click(wnd, "BtnClose");
+            Assert.False(Find(bar, "ToolBar/TogStep").GetComponent<Toggle>().isOn);
+            Engine.Frame();
+            Assert.Null(UI.FindWnd<LabInfoExpandWnd>());
+        }
+
+        [Fact]
+        public void PointsToggleShowsATabAKeyPointSectionLeavingOutEquipmentAndSupplies()
+        {
+            RightToolBarWnd bar = Start();
+            Click(bar, "ToolBar/TogStep");
+            Click(bar, "ToolBar/TogPoint");
+            Engine.Frame();
+            var wnd = UI.FindWnd<LabInfoExpandWnd>();
+            Assert.Same(bar.transform.Find("ToolBar/TestPointWndRoot"), wnd.transform.parent);
+            Assert.Equal("考点数据", Find(wnd, "Title").GetComponent<Text>().text);
+            LabExpandLabelItem[] tabs = wnd.GetComponentsInChildren<LabExpandLabelItem>();
+            Assert.Equal(new[] { "实验目的", "注意事项" }, tabs.Select(t => t.GetComponentInChildren<Text>().text));
+            // The last shown tab has no line after it, though the supplies entry came last.
+            Assert.True(Find(tabs[0], "Line").activeSelf);
+            Assert.False(Find(tabs[1], "Line").activeSelf);
+            Assert.Equal("测电阻", wnd.GetComponentsInChildren<LabInfoExpandItem>().Single().GetComponentInChildren<MeshRenderer>().name);
+
+            Click(tabs[1], "Btn");
+            Assert.Equal("先断电", wnd.GetComponentsInChildren<LabInfoExpandItem>().Single().GetComponentInChildren<MeshRenderer>().name);
+            Assert.Contains("playbackmode001008003", NDDataHelper.Events);
+        }
+
+        [Fact]
+        public void DataToggleShowsTheDataPanelWhoseCloseTurnsItOff()
+        {
+            RightToolBarWnd bar = Start();
+            Toggle data = Find(bar, "ToolBar/TogData").GetComponent<Toggle>();
+            GameObject panel = Find(bar, "ToolBar/ExperimentalDataRoot/DataPanel");
+            Pointer.Click(data.gameObject);
+            Engine.Frame();
+            Assert.True(panel.activeInHierarchy);
+            Assert.Equal("实验数据", Find(panel.GetComponent<ExperimentalData>(), "ExperimentalData/TopPanel/Text").GetComponent<Text>().text);
+            Assert.Equal(new Color(1, 244f / 255, 126f / 255, 1), Find(bar, "ToolBar/TogData/Label").GetComponent<Text>().color);
+
+            Click(panel.GetComponent<ExperimentalData>(), "ExperimentalData/TopPanel/BtnClose");
+            Assert.False(data.isOn);
+            Assert.False(panel.activeInHierarchy);
+            Assert.False(Find(bar, "ToolBar/TogData/LabelBack").activeSelf);
+            Assert.Contains("playbackmode001008004001", NDDataHelper.Events);
+        }
+
+        [Fact]
+        public void FlipButtonMirrorsThePanelsAndBack()
+        {
+            RightToolBarWnd bar = Start();
+            var flip = UI.FindWnd<FlipWnd>();
+            var diagram = UI.FindWnd<LabDiagramWnd>();
+            var barRect = (RectTransform)bar.transform;
+            Vector2 titlePos = ((RectTransform)diagram.titleTxt.transform.parent).anchoredPosition;
+            Click(bar, "ToolBar/TogPoint");
+            var points = UI.FindWnd<LabInfoExpandWnd>();
+
+            Pointer.Click(flip.gameObject);
+            Assert.True(VLabEditor.Instance.Mirror);
+            Assert.Equal(new Vector2(0, 0.5f), barRect.anchorMin);
+            Assert.Equal(new Vector2(1, 0.5f), ((RectTransform)diagram.transform).anchorMin);
+            Assert.Same(flip.sprNormalMirror, flip.GetComponent<Image>().sprite);
+            Assert.Equal(new Vector3(-1, 1, 1), bar.transform.Find("ToolBar/BackGround").localScale);
+            // The open key points follow the toolbar to its mirrored side.
+            Assert.Same(bar.transform.Find("ToolBar/TestPointWndRootMirror"), points.transform.parent);
+            Assert.False(Find(bar, "ToolBar/TestPointWndRoot").activeSelf);
+            Assert.NotEqual(titlePos, ((RectTransform)diagram.titleTxt.transform.parent).anchoredPosition);
+            Assert.Contains("playbackmode001008005", NDDataHelper.Events);
+
+            // A panel opened while mirrored opens on the mirrored side.
+            Click(bar, "ToolBar/TogStep");
+            Assert.Same(bar.transform.Find("ToolBar/StepsWndRootMirror"), UI.FindWnd<LabInfoExpandWnd>().transform.parent);
+
+            Pointer.Click(flip.gameObject);
+            Assert.False(VLabEditor.Instance.Mirror);
+            Assert.Equal(new Vector2(1, 0.5f), barRect.anchorMin);
+            Assert.Same(flip.sprNormal, flip.GetComponent<Image>().sprite);
+            Assert.Same(bar.transform.Find("ToolBar/StepsWndRoot"), UI.FindWnd<LabInfoExpandWnd>().transform.parent);
+            Assert.Equal(titlePos, ((RectTransform)diagram.titleTxt.transform.parent).anchoredPosition);
+        }
+
+        [Fact]
+        public void TitleLayerFillsTheScreenAndShowsThePauseBanner()
+        {
+            Start();
+            var title = UI.FindWnd<LabTitleWnd>();
+            Assert.Equal(new Vector2(Screen.width, Screen.height), ((RectTransform)title.transform).rect.size);
+            Assert.False(title.PauseImg.gameObject.activeSelf);
+            title.IsHidePauseImg(true);
+            Assert.Equal("暂停中", title.PauseImg.GetComponentInChildren<Text>().text);
+            Assert.True(title.PauseImg.gameObject.activeInHierarchy);
+            title.IsHidePauseImg(false);
+            Assert.False(title.PauseImg.gameObject.activeSelf);
+        }
+
+        /// <summary>The older steps list, made from its view, filled with UpdateData.</summary>
+        static StepsWnd StepsList()
+        {
+            var list = Object.Instantiate(Resources.Load<GameObject>("UI/StepsWnd"), UI.GetWndGroupRoot(WndGroupType.InLab), false).GetComponent<StepsWnd>();
+            list.UpdateData();
+            return list;
+        }
+
+        [Fact]
+        public void StepRowExpandsToTheLayoutOfItsImageShapeAndRowsSwitchTheStep()
+        {
+            Start();
+            StepsWnd list = StepsList();
+            Assert.Equal(new[] { "连接电路", "闭合开关", "记录数据" }, list.listItem.Select(i => i.txtTitle.text));
+            Assert.Equal("把电池、开关和灯泡串联", list.listItem[0].txtContent.text);
+            Assert.False(list.listItem[2].line.gameObject.activeSelf);
+
+            Pointer.Click(list.listItem[0].btnExpand.gameObject);
+            var wnd = UI.FindWnd<StepsExpandWnd>();
+            Engine.Frame();
             Assert.True(wnd.style1.gameObject.activeSelf);
             Assert.False(wnd.style2.gameObject.activeSelf || wnd.style3.gameObject.activeSelf);
             Assert.Equal("步骤1 连接电路", wnd.style1.txtStepTitle.text);
@@ -168,19 +333,20 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void ExpandedStepStaysMirroredWhenReopenedAndMirrorsItsHiddenLayouts()
+        public void ExpandedStepOpenedAgainInTheMirroredLayoutStaysMirrored()
         {
-            LoadLab("电路实验");
-            List<StepData> steps = LabModelInstance.Instance.sceneModelInstance.stepsDataModelInstance.data.listStepData;
-            var wnd = UI.OpenWnd<StepsExpandWnd>(null);
-            wnd.UpdateData(steps, 0);
-            wnd.SetMirror(true);
+            Start();
+            Pointer.Click(UI.FindWnd<FlipWnd>().gameObject);
+            StepsWnd list = StepsList();
+            Pointer.Click(list.listItem[0].btnExpand.gameObject);
+            var wnd = UI.FindWnd<StepsExpandWnd>();
             var tallList = (RectTransform)wnd.style2.transform.Find("List");
+            Assert.Equal(new Vector2(1, 0.5f), tallList.anchorMin);
 
-            // A row's expand button opens the window again and mirrors it again.
-            Assert.Same(wnd, UI.OpenWnd<StepsExpandWnd>(null));
-            wnd.UpdateData(steps, 1);
-            wnd.SetMirror(true);
+            // Another row's expand button opens the same window again.
+            Pointer.Click(list.listItem[1].btnExpand.gameObject);
+            Assert.Same(wnd, UI.FindWnd<StepsExpandWnd>());
+            Assert.True(wnd.style2.gameObject.activeSelf);
             Assert.Equal(new Vector2(1, 0.5f), tallList.anchorMin);
             Assert.Equal(new Vector2(-20, 0), tallList.anchoredPosition);
 
@@ -189,79 +355,47 @@ namespace VLab.Tests
             Assert.Equal(new Vector2(20, 0), tallList.anchoredPosition);
         }
 
-        const string ContentItemView = """
-        . : RectTransform LabInfoExpandItem
-        Content : RectTransform
-        BtnPre : RectTransform Image Button
-        BtnNext : RectTransform Image Button
-        PageNum : RectTransform Text
-        . : LabInfoExpandItem._btnPre = #BtnPre
-        . : LabInfoExpandItem._btnNext = #BtnNext
-        . : LabInfoExpandItem.pageNum = #PageNum
-        . : LabInfoExpandItem.contentTrans = #Content
-        """;
-
         [Fact]
-        public void StepContentPagesItsImagesAnd3DTextsFromTheOldData()
+        public void KeyPointsListExpandsAKeyPointToTheLayoutOfItsImage()
         {
-            LoadLab("电路实验");
-            var item = View(ContentItemView).GetComponent<LabInfoExpandItem>();
-            item.Init(OldLabDataAccessor.GetOldStepData());
-            Transform content = item.transform.Find("Content");
-            Button next = item.transform.Find("BtnNext").GetComponent<Button>();
-            Button pre = item.transform.Find("BtnPre").GetComponent<Button>();
-
-            Assert.Equal(2, content.childCount);
-            var image = content.GetChild(0).GetComponent<LabImageContentItem>();
-            Assert.Equal(400, image.ImageContent.sprite.rect.width);
-            Assert.Equal(new Vector2(200, 100), ((RectTransform)image.transform).sizeDelta);
-            Assert.Equal("UI/GeometryDefault", image.ImageContent.material.shader.name);
-            MeshRenderer[] lines = content.GetChild(1).GetComponent<LabTxt3DContentItem>().GetComponentsInChildren<MeshRenderer>();
-            Assert.Equal(new[] { "第一步：连", "接电路" }, lines.Select(l => l.name));
-            Assert.All(lines, l => Assert.Equal(1, l.material.GetInt("_Stencil")));
-            // From the content's top down to the text's bottom.
-            Assert.Equal(190, item.ContentHeight, 3);
-            Assert.Equal("1/2", Plain(item.transform.Find("PageNum").GetComponent<Text>()));
-            Assert.False(pre.interactable);
-
-            Pointer.Click(next.gameObject);
+            Start();
+            var list = UI.OpenWnd<TestPointWnd>();
             Engine.Frame();
-            Assert.Equal("2/2", Plain(item.transform.Find("PageNum").GetComponent<Text>()));
-            Assert.Equal(1, content.childCount);
-            Assert.False(content.GetChild(0).gameObject.activeSelf);
-            Assert.False(next.interactable);
-            Pointer.Click(pre.gameObject);
+            // The key point with neither text nor image is left out.
+            TestPointItem[] rows = list.listItem.ToArray();
+            Assert.Equal(new[] { "欧姆定律", "电阻的测量方法" }, rows.Select(r => Find(r, "Title/Text").GetComponent<Text>().text));
+            Assert.Equal("伏安法\n电桥法", Find(rows[1], "Content").GetComponent<Text>().text);
+            Assert.False(Find(rows[1], "Line").activeSelf);
+
+            Click(rows[0], "Title/BtnExpand");
+            var wnd = UI.FindWnd<TestPointExpandWnd>();
             Engine.Frame();
-            Assert.Equal(2, content.childCount);
-        }
+            Assert.True(wnd.style1.gameObject.activeSelf);
+            Assert.Equal("欧姆定律", wnd.style1.txtStepTitle.text);
+            Assert.Equal(400, wnd.style1.img.sprite.rect.width);
+            Assert.True(wnd.style1.listItem[0].btnStepSelectSmall.gameObject.activeSelf);
 
-        [Fact]
-        public void LabGoalFoldsToTheCornerAndBack()
-        {
-            var goal = UI.OpenWnd<LabIntention>();
-            Pointer.Click(goal.BtnClose.gameObject);
-            Engine.Frame(8);
-            Assert.InRange(goal.transform.localPosition.x, -785, -1);
-            Engine.Frame(10);
-            Assert.True(new Vector3(-785, -4, 0) == goal.transform.localPosition);
-            Assert.True(new Vector3(0.3f, 0.4f, 1) == goal.transform.localScale);
-            Assert.Equal(180, Mathf.Abs(goal.BtnClose.transform.localEulerAngles.z), 3);
+            // A key point without images (null in the data) takes the layout without an image.
+            Pointer.Click(wnd.style1.listItem[1].btnStepSmall.gameObject);
+            Assert.True(wnd.style3.gameObject.activeSelf);
+            Assert.Equal("电阻的测量方法", wnd.style3.txtStepTitle.text);
+            Assert.Equal("伏安法\n电桥法", wnd.style3.txtStepContent.text);
+            Click(rows[1], "Title/BtnExpand");
+            Assert.True(wnd.style3.gameObject.activeSelf);
 
-            Pointer.Click(goal.BtnClose.gameObject);
-            Engine.Frame(18);
-            Assert.True(Vector3.zero == goal.transform.localPosition);
-            Assert.True(Vector3.one == goal.transform.localScale);
+            Click(list, "Title/BtnClose");
+            Assert.Null(UI.FindWnd<TestPointWnd>());
+            Assert.Contains("playbackmode001008003001", NDDataHelper.Events);
         }
 
         [Fact]
         public void TitleBarNamesTheLabAndDrivesTheWindow()
         {
-            LoadLab("电路实验");
             var bar = Object.Instantiate(Resources.Load<GameObject>("UI/UITitlebar")).GetComponent<UITitlebar>();
             Text title = bar.transform.Find("Title").GetComponent<Text>();
-            Assert.Equal("电路实验", title.text);
-            LoadLab("光学实验");
-            Assert.Equal("电路实验", title.text);
+            string before = title.text;
+            Start("光学实验");
+            Assert.Equal(before, title.text);
             VLabMsgUtil.SendMsgUI("Open", null);
             Assert.Equal("光学实验", title.text);
 
@@ -282,23 +416,48 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void ImageGrowsWhileHovered()
+        public void RelatedPanelsAskForTheirSwitchAndTheLabGoalFoldsToTheCornerAndBack()
         {
-            var image = View(". : RectTransform Image LabImageSetSize").GetComponent<LabImageSetSize>();
-            Pointer.Enter(image.gameObject);
-            Assert.True(new Vector3(1.1f, 1.1f, 1.1f) == image.transform.localScale);
-            Pointer.Click(image.gameObject);
-            Assert.True(Vector3.one == image.transform.localScale);
-            Pointer.Enter(image.gameObject);
-            Pointer.Exit(image.gameObject);
-            Assert.True(Vector3.one == image.transform.localScale);
+            var actions = new System.Collections.Generic.List<object>();
+            RalvoRo.LabEvent.MsgReceiverExtent.RegisterMsgUI(null, "LabWndAction", (name, data) => actions.Add(data));
+            var related = UI.OpenWnd<LabRelatedWnd>();
+            related.SetTitle("相关实验");
+            Assert.Equal("相关实验", related.TitleTxt.text);
+            Pointer.Click(related.BtnMinMax.gameObject);
+            Pointer.Click(related.BtnClose.gameObject);
+            Pointer.Click(UI.OpenWnd<LabRelateMinWnd>().BtnClose.gameObject);
+            Assert.Equal(new object[] { "LabRelatedWndToMin", "LabRelatedWndClose", "LabRelateMinWndToMax" }, actions);
+
+            var goal = UI.OpenWnd<LabIntention>();
+            Pointer.Click(goal.BtnClose.gameObject);
+            Engine.Frame(8);
+            Assert.InRange(goal.transform.localPosition.x, -785, -1);
+            Engine.Frame(10);
+            Assert.True(new Vector3(-785, -4, 0) == goal.transform.localPosition);
+            Assert.True(new Vector3(0.3f, 0.4f, 1) == goal.transform.localScale);
+            Assert.Equal(180, Mathf.Abs(goal.BtnClose.transform.localEulerAngles.z), 3);
+
+            Pointer.Click(goal.BtnClose.gameObject);
+            Engine.Frame(18);
+            Assert.True(Vector3.zero == goal.transform.localPosition);
+            Assert.True(Vector3.one == goal.transform.localScale);
         }
 
         [Fact]
-        public void TitleLayerFillsTheScreen()
+        public void ImagesTintAndGrowWhileHovered()
         {
-            var title = UI.OpenWnd<LabTitleWnd>();
-            Assert.Equal(new Vector2(Screen.width, Screen.height), ((RectTransform)title.transform).rect.size);
+            GameObject go = View(". : RectTransform Image ImgItemControl LabImageSetSize");
+            var tint = go.GetComponent<ImgItemControl>();
+            Image image = go.GetComponent<Image>();
+            tint.SetImg(image);
+            Assert.Equal(ResourcesManager.Instance.ColorValue("PlayerNormalColor"), image.color);
+            Pointer.Enter(go);
+            Assert.Equal(ResourcesManager.Instance.ColorValue("PlayerHoverColor"), image.color);
+            Assert.True(new Vector3(1.1f, 1.1f, 1.1f) == go.transform.localScale);
+            Pointer.Click(go);
+            Assert.True(Vector3.one == go.transform.localScale);
+            Pointer.Exit(go);
+            Assert.Equal(ResourcesManager.Instance.ColorValue("PlayerNormalColor"), image.color);
         }
     }
 }

@@ -140,15 +140,14 @@ namespace RalvoRo
                     labelItem.Init(realNum, _contentDatas[i].Title);
                     labelItem.BtnClick = UpdateCurrentData;
                     labelItem.gameObject.SetActive(true);
-                    // Checked against the raw index, so if the last entry was filtered out, no tab
-                    // hides its line.
-                    if (i == _contentDatas.Count - 1)
-                    {
-                        labelItem.CloseLine();
-                    }
                     _listLabelItem.Add(labelItem);
                     realNum++;
                 }
+            }
+            // The last shown tab hides its line, also when the last entries were left out.
+            if (realNum > 0)
+            {
+                _listLabelItem[realNum - 1].CloseLine();
             }
 
             _labelItemPrefab.gameObject.SetActive(false);

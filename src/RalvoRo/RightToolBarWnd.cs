@@ -222,10 +222,10 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
                     TogStepLabelBackImg.SetActive(true);
 
-                    // The steps and test point toggles share one LabInfoExpandWnd type and both
-                    // store it in infoWnd. Whichever opened last fills it with its own data, and
-                    // closing either closes that window.
+                    // The steps and test point toggles share one LabInfoExpandWnd type, so closing
+                    // either closes that window.
                     infoWnd = VLabUIComponent.Instance.OpenWnd<LabInfoExpandWnd>();
+                    OnTogClickStepTogType(VLabEditor.Instance.Mirror);
                    
                     // The step data is wrapped in a one-element list because InitData takes a
                     // list.
@@ -248,8 +248,9 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
                     TogPointLabelBackImg.SetActive(true);
 
-                    infoWnd = VLabUIComponent.Instance.OpenWnd<LabInfoExpandWnd>();
-                    infoWnd.InitData(LabInfoExpandWnd.WndType.LabPoints, OldLabDataAccessor.GetOldTestPointData());
+                    testpointWnd = VLabUIComponent.Instance.OpenWnd<LabInfoExpandWnd>();
+                    OnTogClickTestPointType(VLabEditor.Instance.Mirror);
+                    testpointWnd.InitData(LabInfoExpandWnd.WndType.LabPoints, OldLabDataAccessor.GetOldTestPointData());
                     NDDataHelper.AddEvent("playbackmode001008003");
                 }
                 else
@@ -376,7 +377,6 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
     private void OnTogClickStepTogType(bool mirror)
     {
-        // infoWnd may hold the steps or the test point window, depending on which was opened last.
         freshUI(mirror,
             toolBar.Find("StepsWndRoot"), toolBar.Find("StepsWndRootMirror"),
             infoWnd.transform);        
@@ -391,8 +391,6 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
     private void OnTogClickTestPointType(bool mirror)
     {
-        // testpointWnd is never assigned in this class, so this call throws if the point toggle is
-        // on during SetMirror.
         freshUI(mirror,
             toolBar.Find("TestPointWndRoot"), toolBar.Find("TestPointWndRootMirror"),
             testpointWnd.transform);
