@@ -20,16 +20,21 @@ public static class Host
         new GameObject("LoadPlayerScene").AddComponent<LoadPlayerScene>();
     }
 
-    /// <summary>
-    /// The player in the Android host app, which names the lab file: its first scene holds the
-    /// player's and the copy map's start-up objects and the scene states, which go to the player's
-    /// scene ("NewPlayer"); that scene holds the laboratory room and the LabPlayer the host sends its
-    /// messages to.
-    /// </summary>
+    /// <summary>The player in the Android host app, which names the lab file: the state-driven player on Android.</summary>
     public static void StartAndroidPlayer(string labPath)
     {
         Application.platform = RuntimePlatform.Android;
         PptConnection.LabPath = labPath;
+        StartStatePlayer();
+    }
+
+    /// <summary>
+    /// The player that runs its scene states: its first scene holds the player's and the copy map's
+    /// start-up objects and the scene states, which go to the player's scene ("NewPlayer"); that
+    /// scene holds the laboratory room and the LabPlayer a host sends its messages to.
+    /// </summary>
+    public static void StartStatePlayer()
+    {
         SceneManager.sceneLoaded -= OnSceneLoaded;
         SceneManager.sceneLoaded += OnSceneLoaded;
         new GameObject("InitLoad101PPTPlayer").AddComponent<InitLoad101PPTPlayer>();

@@ -147,5 +147,39 @@ namespace VLab.Tests
             Assert.Equal("E8", LabPlayer.GetExamID());
             Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
         }
+    
+
+        [Fact]
+        public void StatePlayerOpensTheLabDocumentBesideTheProgramWithItsPackagesAndAPickedLab()
+        {
+            Application.platform = RuntimePlatform.WindowsPlayer;
+            string server = TempDir();
+            string name = "Lamp" + System.Guid.NewGuid().ToString("N");
+            string package = Path.Combine(server, name + "_AndroidNoETCSimulator");
+            Directory.CreateDirectory(package);
+            File.WriteAllText(Path.Combine(package, name + ".ndlab"), "{ \"ID\": 103, \"Name\": \"" + name + "\", \"LabObjName\": \"灯泡\" }");
+            RalvoRo.Player.Logic.PlayerConfig.Instance.EleRequestUrl = server;
+            string document = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "实验文档.lab"));
+            File.Copy(WriteLab("{ \"listLabObjZip\": [ { \"Name\": \"" + name + "\", \"ID\": 103 } ], \"listSceneModel\": [ { \"stepsDataModel\": { \"listStepData\": [ { \"title\": \"第一步\" } ] } } ] }"), document, true);
+
+            Host.StartStatePlayer();
+            Engine.Frame();
+            Assert.NotNull(VLabUIComponent.Instance.FindWnd<LabObjUpdateProgressWnd>());
+            Engine.Frame(40);
+            Assert.Null(VLabUIComponent.Instance.FindWnd<LabObjUpdateProgressWnd>());
+            Assert.True(File.Exists(Path.Combine(ConstantData.LabObjDownLoadPath, Path.GetFileName(package), name + ".ndlab")));
+            Assert.Equal("第一步", LabModelInstance.Instance.sceneModelInstance.stepsDataModelInstance.data.listStepData[0].title);
+            Assert.True(VLabEditor.Instance.loadCompleted);
+
+            string picked = WriteLab("{ \"listSceneModel\": [ { \"stepsDataModel\": { \"listStepData\": [ { \"title\": \"另一个\" } ] } } ] }");
+            WindowDll.ChooseFile(picked);
+            Input.Press(KeyCode.A);
+            Engine.Frame();
+            Input.Press(KeyCode.B);
+            Engine.Frame(40);
+            Assert.Equal("另一个", LabModelInstance.Instance.sceneModelInstance.stepsDataModelInstance.data.listStepData[0].title);
+            Assert.Equal(Path.GetDirectoryName(picked), OpenDialog.LoadPath(OpenDialogType.LabFile));
+            File.Delete(document);
+        }
     }
 }

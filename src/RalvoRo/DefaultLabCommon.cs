@@ -12,9 +12,10 @@ namespace RalvoRo
     [Register(Singleton = true)]
 	public class DefaultLabCommon : IVLabCommon {
 		/// <summary>
-		/// Static, so every instance shares one store path and one local-resource flag.
+		/// Static, so every instance shares one store path and one local-resource flag. Packages are
+		/// stored where they are downloaded to.
 		/// </summary>
-		private static string eleDirectory = string.Empty;
+		private static string eleDirectory = ConstantData.LabObjDownLoadPath;
         private static bool isUseLocalResource = false;
         public string LabObjStorePath {
 			get {
