@@ -181,5 +181,17 @@ namespace VLab.Tests
             Assert.Equal(Path.GetDirectoryName(picked), OpenDialog.LoadPath(OpenDialogType.LabFile));
             File.Delete(document);
         }
+    
+
+        [Fact]
+        public void DumpsAreNamedByTimeInTheFolderBesideTheData()
+        {
+            string folder = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "DumpFiles"));
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            string name = CSSDKHelper.GetDumpFileName();
+            Assert.True(Directory.Exists(folder));
+            Assert.Equal(folder, Path.GetFullPath(Path.GetDirectoryName(name)));
+            Assert.Matches(@"^Vlab_Dump_File_\d\d_\d\d_\d\d\.dmp$", Path.GetFileName(name));
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace RalvoRo
         private static extern bool Init(StringBuilder sdkpath, StringBuilder appver,
             StringBuilder path, StringBuilder configs);
 
-        private static string _AppDataPath = string.Empty;
+        private static string _AppDataPath = Application.dataPath;
 
         /// <summary>
         /// initialize sdk
@@ -42,9 +42,8 @@ namespace RalvoRo
             {
                 sdkpath = Application.dataPath + "/Plugins";
             }
-            // Application.dataPath is cached here so the upload thread can build the dump folder
-            // path without calling Unity from off the main thread. InitCSSDK must therefore run
-            // before UploadDumpFile.
+            // Application.dataPath is cached so the upload thread can build the dump folder path
+            // without calling Unity from off the main thread.
             _AppDataPath = Application.dataPath;
             return Init(new StringBuilder(sdkpath), new StringBuilder(appver), 
                 new StringBuilder(filepath), new StringBuilder(configs));
