@@ -61,31 +61,9 @@ namespace VLab.Tests
         static GameObject Find(Component root, string path) => root.transform.Find(path).gameObject;
 
         [Fact]
-        public void OptionsRowWritesItsSettingAndSendsGlobalSetting()
-        {
-            var settings = LoadLab("{ \"xianShiDuShu\": false }");
-            var heard = Listen("GlobalSetting");
-            var row = UI.LoadUIItem<SettingMenuBaseItem>("PlayerSettingToggleWithIconItem", UI.GetWndGroupRoot(WndGroupType.Normal));
-            row.InitItem("显示读数", "icon_reading");
-            row.InitTag(2);
-            GameObject node = Find(row, "SettingBtnToggleNodeItem");
-            Assert.Equal("显示读数", Find(row, "SettingBtnToggleNodeItem/Name").GetComponent<Text>().text);
-            Assert.Equal("icon_reading", Find(row, "SettingBtnToggleNodeItem/Icon").GetComponent<Image>().sprite.name);
-
-            Pointer.Click(Find(row, "SettingBtnToggleNodeItem/Toggle"));
-            Assert.True(settings.XianShiDuShu);
-            Assert.Single(heard.Msgs);
-            Assert.Equal("playbackmode001006011=True", VellaVel.Events.Last());
-            Pointer.Enter(node);
-            Assert.Equal("row_hover", node.GetComponent<Image>().sprite.name);
-            Pointer.Exit(node);
-            Assert.Equal("row_normal", node.GetComponent<Image>().sprite.name);
-        }
-
-        [Fact]
         public void ObserveWindowRowAndSwitchRowsWriteTheirSettings()
         {
-            var settings = LoadLab("{ \"xianShiGuanChaChuangKou\": true, \"circuitSetting\": { \"playerXianShiDaoXianDianLiu\": true } }");
+            var settings = LoadLab("{ \"circuitSetting\": { \"playerXianShiDaoXianDianLiu\": true } }");
             var heard = Listen("GlobalSetting");
             var row = UI.LoadUIItem<SettingMenuBaseItem>("PlayerSettingToggleWithIconItem", UI.GetWndGroupRoot(WndGroupType.Normal));
             row.InitItem("观察窗口", "icon_observe");

@@ -89,6 +89,7 @@ namespace RalvoRo
         /// <param name="mirror"></param>
         public void SetmirrorUI(bool mirror)
         {
+            isRight = !mirror;
             trajectoryDisplay.SetmirrorUI(mirror);
 
             runningStateControlUI.SetmirrorUI(mirror);
@@ -263,7 +264,7 @@ namespace RalvoRo
                 }
                 else
                 {
-                    PickFullSceenImg.sprite = LoadSprite("icon_unfold_hover");
+                    PickFullSceenImg.sprite = LoadSprite("icon_unfold_mirror_hover");
                 }
                 
             }
@@ -304,7 +305,7 @@ namespace RalvoRo
                 }
                 else
                 {
-                    PickFullSceenImg.sprite = LoadSprite("icon_unfold_hover");
+                    PickFullSceenImg.sprite = LoadSprite("icon_unfold_mirror_hover");
                 }
 
             }
@@ -445,12 +446,12 @@ namespace RalvoRo
 
         private void ShowLabSetWnd(bool isShow)
         {
-            // The settings toggle opens the window if absent and otherwise closes the current
-            // window, whatever isShow says.
-            if (VLabUIComponent.Instance.FindWnd<PlayerSettingWnd>() == null)
+            // The toggle follows the window: a close from outside turns it off.
+            if (isShow)
             {
                 var playerSettingWnd = VLabUIComponent.Instance.OpenWnd<PlayerSettingWnd>();
                 playerSettingWnd.toggleTransform = toggleLibSet.transform;
+                playerSettingWnd.wndClose = () => toggleLibSet.SetSelect(false);
 
                 // The window is parented to the right group so it follows the mirrored layout.
                 playerSettingWnd.transform.SetParent(RightGroupTrans);

@@ -22,11 +22,6 @@ namespace RalvoRo
 
         [SerializeField] private Button closeButton;
 
-        void Start()
-        {
-            InitWnd();
-        }
-
         /// <summary>
         /// Looks up a Text under target by child path and fills it from the language table; a null
         /// target is skipped, but a missing child path is not guarded.
@@ -78,7 +73,7 @@ namespace RalvoRo
             // the one shown by default.
             NDDataHelper.AddEvent("playbackmode001006022001");
             viewToggle.onValueChanged.AddListener(delegate(bool b) {
-                NDDataHelper.AddEvent("playbackmode001006022001");
+                if (b) NDDataHelper.AddEvent("playbackmode001006022001");
                 // Each toggle shows its own page and hides the other, so only one content panel is
                 // visible at a time.
                 viewContent.gameObject.SetActive(b);
@@ -86,7 +81,7 @@ namespace RalvoRo
             });
 
             putToggle.onValueChanged.AddListener(delegate(bool b) {
-                NDDataHelper.AddEvent("playbackmode001006022002");
+                if (b) NDDataHelper.AddEvent("playbackmode001006022002");
                 viewContent.gameObject.SetActive(!b);
                 putContent.gameObject.SetActive(b);
             });

@@ -1,6 +1,6 @@
 // Stand-in for the input-device libraries: the device listener, the input event system and the cursor styles.
 // Starting the event system makes the virtual gamepad, which the listener reports; the cursor is the style of
-// the highest priority among those set active.
+// the highest priority among those set active, the latest set among equals.
 using System;
 using System.Collections.Generic;
 
@@ -43,7 +43,7 @@ namespace SRInputInteractiveLib
     {
         public static CursorUtility Instance { get; } = new CursorUtility();
 
-        readonly Dictionary<string, int> m_Active = new Dictionary<string, int>();
+        readonly List<KeyValuePair<string, int>> m_Active = new List<KeyValuePair<string, int>>();
 
         public string ConfigPath { get; private set; }
 
@@ -56,7 +56,7 @@ namespace SRInputInteractiveLib
                 int priority = int.MinValue;
                 foreach (var kv in m_Active)
                 {
-                    if (kv.Value > priority)
+                    if (kv.Value >= priority)
                     {
                         best = kv.Key;
                         priority = kv.Value;
@@ -72,8 +72,12 @@ namespace SRInputInteractiveLib
             m_Active.Clear();
         }
 
-        public void SetActiveCursor(string name, int priority = 0) => m_Active[name] = priority;
+        public void SetActiveCursor(string name, int priority = 0)
+        {
+            DisactiveCursor(name);
+            m_Active.Add(new KeyValuePair<string, int>(name, priority));
+        }
 
-        public void DisactiveCursor(string name, int priority = 0) => m_Active.Remove(name);
+        public void DisactiveCursor(string name, int priority = 0) => m_Active.RemoveAll(kv => kv.Key == name);
     }
 }
