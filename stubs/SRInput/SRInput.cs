@@ -1,6 +1,6 @@
 // Stand-in for the input-device libraries: the device listener, the input event system and the cursor styles.
 // Starting the event system makes the virtual gamepad, which the listener reports; the cursor is the style of
-// the highest priority among those set active.
+// the highest priority among those set active, the latest set among equals.
 using System;
 using System.Collections.Generic;
 
