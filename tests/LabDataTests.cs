@@ -152,7 +152,7 @@ namespace VLab.Tests
             CircuitData data = RaldeDor.GetLabData();
             RaldeDor.LoadLabObjDatafromjson("{ \"settingModel\": { \"xianShiSunHuai\": true } }", ref data);
             Assert.Same(data, LabModelInstance.Instance.data);
-            Assert.Null(LabModelInstance.Instance.sceneModelInstance);
+            Assert.Empty(LabModelInstance.Instance.sceneModelInstance.stepsDataModelInstance.data.listStepData);
 
             SettingModelInstance settings = LabModelInstance.Instance.settingModelInstance;
             var told = new List<object>();

@@ -102,6 +102,7 @@ namespace VLab.Tests
         {
             var player = StartAndroid();
             Assert.Contains("onPlayerLoaded()", AndroidJavaObject.Calls);
+            Assert.True(VLabEditor.Instance.loadCompleted);
             Host.SendToAndroidPlayer("checkPlayState");
             Assert.Equal("onPlayState(1)", LastCall("onPlayState"));
 

@@ -15,19 +15,17 @@ namespace RalvoRo
         public LabModelInstance()
         {
             settingModelInstance = new SettingModelInstance(this);
+            SwitchFirstScene();
         }
 
         /// <summary>
-        /// Makes the lab's first scene the current one, built afresh from its data; null when the
-        /// lab has no scene.
+        /// Makes the lab's first scene the current one, built afresh from its data; an empty scene
+        /// when the lab has none (no lab is open yet).
         /// </summary>
         public void SwitchFirstScene()
         {
-            sceneModelInstance = null;
-            if (data.listSceneModel != null && data.listSceneModel.Count > 0)
-            {
-                sceneModelInstance = new SceneModelInstance(data.listSceneModel[0]);
-            }
+            bool hasScene = data.listSceneModel != null && data.listSceneModel.Count > 0;
+            sceneModelInstance = new SceneModelInstance(hasScene ? data.listSceneModel[0] : new SceneModel());
         }
     }
 
