@@ -1,28 +1,60 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using LabModel_2_0_0;
 using RalvoRo;
+using RalvoRo.LabEvent;
+using RalvoRo.Player.Logic;
 using RalvoRo.UI;
+using SRDevice.VLEventSystems;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using VLabObjDownLoad;
-using VLabObjectMgr;
 using Xunit;
 
 namespace VLab.Tests
 {
-    /// <summary>The equipment search, the package download, the unit catalogue, the intro pages and the category helpers.</summary>
+    /// <summary>
+    /// The equipment window as the player opens it at the start: its tabs, filters and search, the package download,
+    /// placing equipment and giving it back, the intro; then the unit catalogue and the category helpers.
+    /// </summary>
     public class Issue7EquipmentTests : UnityTest
     {
+        readonly string _savedDownLoadPath = ConstantData.LabObjDownLoadPath;
+        readonly string _savedServer = Singleton<PlayerConfig>.Instance.EleRequestUrl;
+        readonly string _server = TempDir();
+
         public Issue7EquipmentTests()
         {
-            U3DUtil.InitLitJson();
             DependencyUtil.DependencyInit();
-            VLabObjectMgrForLua.Instance.DestroyAllLabObject();
+            ConstantData.LabObjDownLoadPath = TempDir();
+            Singleton<PlayerConfig>.Instance.EleRequestUrl = _server;
+            // A new program: no lab objects, and the download service made again on these settings.
+            VLabObjectMgr.VLabObjectMgrForLua.Instance.DestroyAllLabObject();
+            DownLoadManager.Instance.downLoadLab = null;
         }
+
+        public override void Dispose()
+        {
+            base.Dispose();
+            ConstantData.LabObjDownLoadPath = _savedDownLoadPath;
+            Singleton<PlayerConfig>.Instance.EleRequestUrl = _savedServer;
+        }
+
+        static string Describe(int id, string name, string title, string classify, string more = "")
+        {
+            return "{ \"ID\": " + id + ", \"Name\": \"" + name + "\", \"LabObjName\": \"" + title
+                + "\", \"LabObjVersion\": \"1.0\", \"classsificate\": \"" + classify + "\"" + more + " }";
+        }
+
+        const string Intro = ", \"objIntroduct\": \"<Equipment><Subjects><Subject name='模型' />"
+            + "<Subject name='用途'><Contents><Content type='Text' data='提供电压' /></Contents></Subject></Subjects></Equipment>\"";
+        static readonly string Battery = Describe(101, "Battery", "电池", "Circuit", Intro);
+        static readonly string Lamp = Describe(102, "Lamp", "灯泡", "Circuit");
+        static readonly string Beaker = Describe(103, "Beaker", "烧杯", "Chemistry", ", \"SubClassify\": \"ContainerClass\"");
+        static readonly string Ammeter = Describe(104, "Ammeter", "电流表", "Circuit", ", \"Slaves\": \"106\"");
+        static readonly string Wire = Describe(105, "Wire", "长导线五十厘米", "Circuit");
+        static readonly string Probe = Describe(106, "Probe", "表笔", "SubEquipment");
 
         static string Folder(string root, string name) => Path.Combine(root, name + LabConstants.PublishStandalone);
 
@@ -34,143 +66,298 @@ namespace VLab.Tests
             File.WriteAllBytes(Path.Combine(Folder(root, name), name + ".png"), Png(picWidth, picHeight));
         }
 
-        static HashSet<int> Find(string keyword)
+        static string Template(string guid, int type, string name, string resource, int count)
         {
-            var found = Singleton<EquipmentsSearchHelper>.Instance.FindEquipmentsByKeyWord(keyword);
-            return new HashSet<int>(found.Select(e => int.Parse(e.Type)));
+            return "{ \"numCount\": " + count + ", \"equipData\": { \"GUID\": \"" + guid + "\", \"itemData\": { \"labObjType\": " + type
+                + ", \"objName\": \"" + name + "\", \"resourceName\": \"" + resource + "\" }, \"commonJsonData\": \"{}\" } }";
+        }
+
+        /// <summary>
+        /// Starts the player on a lab of these subjects and templates, whose packages are described in the lab, the
+        /// installed ones in the download folder; the server holds Battery, Lamp, Beaker, Ammeter with its probe, Wire.
+        /// </summary>
+        LaboratoryEquipmentWnd StartPlayer(string moKuai, string templates, string[] labPackages, params (string name, string describe)[] installed)
+        {
+            foreach (var (name, describe) in new[] { ("Battery", Battery), ("Lamp", Lamp), ("Beaker", Beaker), ("Ammeter", Ammeter), ("Wire", Wire), ("Probe", Probe) })
+            {
+                WritePackage(_server, name, describe);
+            }
+            foreach (var (name, describe) in installed)
+            {
+                WritePackage(ConstantData.LabObjDownLoadPath, name, describe, 800, 600);
+            }
+            string lab = "{ \"settingModel\": { \"moKuai\": \"" + moKuai + "\" }, \"listSceneModel\": [ { \"listEquipTemplateData\": [ " + templates
+                + " ] } ], \"listLabObjZip\": [ " + string.Join(", ", labPackages.Select(d => d.Substring(0, d.IndexOf(", \"LabObjName")) + " }")) + " ] }";
+            var files = labPackages.Select(d => (LitJson.JsonMapper.ToObject(d)["Name"] + ".json", System.Text.Encoding.UTF8.GetBytes(d))).ToArray();
+            Host.StartPresentationPlayer(WriteLab(lab, files));
+            Engine.Frame(40);
+            return VLabUIComponent.Instance.FindWnd<LaboratoryEquipmentWnd>();
+        }
+
+        /// <summary>A circuit lab: two batteries, a lamp installed in an older version, and the batteries' intro.</summary>
+        LaboratoryEquipmentWnd StartCircuitLab()
+        {
+            return StartPlayer("0#8", Template("T1", 101, "电池", "Battery", 2) + ", " + Template("T2", 102, "灯泡", "Lamp", 1),
+                new[] { Battery, Lamp.Replace("1.0", "2.5") }, ("Battery", Battery), ("Lamp", Lamp.Replace("1.0", "0.9")));
+        }
+
+        static Transform Current(Component wnd) => wnd.transform.Find("CurrentPanel/Scroll View/Viewport/Content");
+
+        static Transform All(Component wnd) => wnd.transform.Find("AllPanel/List/Viewport/Content");
+
+        static Transform Tile(Transform content, string name)
+        {
+            return content.Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Name").GetComponent<Text>().text == name);
+        }
+
+        /// <summary>The tiles shown, as "name:count" (the count as the badge gives it).</summary>
+        static string[] Tiles(Transform content)
+        {
+            return content.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+                .Select(t => t.Find("Name").GetComponent<Text>().text + ":" + t.Find("BgImg/NumImg/MaxNum").GetComponent<Text>().text).ToArray();
+        }
+
+        static string[] Names(Transform content) => Tiles(content).Select(t => t.Split(':')[0]).ToArray();
+
+        static void Click(Component wnd, string path) => Pointer.Click(wnd.transform.Find(path).gameObject);
+
+        static void ClickToggle(Component wnd, string label)
+        {
+            Pointer.Click(wnd.transform.Find("AllPanel/Classify").Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Label").GetComponent<Text>().text == label).gameObject);
         }
 
         [Fact]
-        public void SearchFindsEquipmentByNameFullPinyinAndInitials()
+        public void StartShowsTheLabsTemplatesWithCountsAndThePackagesOfItsSubjectsByFilter()
         {
-            var search = Singleton<EquipmentsSearchHelper>.Instance;
-            search.ClearAllDic();
-            foreach (var (id, name) in new[] { (101, "电流表"), (102, "弹簧测力计"), (103, "U型管"), (104, "长木板") })
-            {
-                var zip = new LocalLabObjZip { linkObjZip = new LabObjZip { ID = id, Name = "P" + id, LabObjName = name } };
-                search.AddSearchEquipment(new VLabEquipmentData.Equipment(zip));
-            }
+            LaboratoryEquipmentWnd wnd = StartCircuitLab();
 
-            Assert.Equal(new HashSet<int> { 101 }, Find("流表"));
-            Assert.Equal(new HashSet<int> { 101 }, Find("DianLiu"));
-            Assert.Equal(new HashSet<int> { 101 }, Find("dlb"));
-            Assert.Equal(new HashSet<int> { 103 }, Find("uxg"));
-            Assert.Empty(Find("qwerty"));
-            Assert.Null(search.FindEquipmentsByKeyWord(""));
-            // The polyphone config gives 弹 and 长 the readings equipment names use.
-            Assert.Equal(new HashSet<int> { 102 }, Find("thclj"));
-            Assert.Empty(Find("dhclj"));
-            Assert.Equal("changmuban", EquipmentsSearchHelper.GetPinyin("长木板"));
+            // The unit catalogue is rebuilt from the lab's describe files, naming those that need a newer player.
+            Assert.Contains("灯泡", VLabUIComponent.Instance.FindWnd<ShowTipWnd>().transform.Find("Text").GetComponent<Text>().text);
+            Assert.Equal("电池", AppData.LabObjUnitManager.FindObjUnit(101).Name);
+            Assert.Equal(new[] { "电池:2", "灯泡:1" }, Tiles(Current(wnd)));
+            Assert.True(Tile(Current(wnd), "灯泡").Find("BgImg/UpdateGroup").gameObject.activeSelf);
+
+            Click(wnd, "Tabs/All");
+            Assert.True(wnd.transform.Find("AllPanel").gameObject.activeSelf);
+            Assert.False(wnd.transform.Find("CurrentPanel").gameObject.activeSelf);
+            Assert.Equal(new[] { "全部", "化学", "电学" }, wnd.transform.Find("AllPanel/Classify").Cast<Transform>()
+                .Where(t => t.gameObject.activeSelf).Select(t => t.Find("Label").GetComponent<Text>().text));
+            Assert.Equal(new[] { "长导线五十...", "灯泡", "电池", "电流表", "烧杯" }, Names(All(wnd)));
+            Assert.True(Tile(All(wnd), "电流表").Find("BgImg/DownGroup").gameObject.activeSelf);
+            // A chemistry tile is classed by its sub-class, yet shows under its subject.
+            ClickToggle(wnd, "化学");
+            Assert.Equal(new[] { "烧杯" }, Names(All(wnd)));
+            ClickToggle(wnd, "电学");
+            Assert.Equal(new[] { "长导线五十...", "灯泡", "电池", "电流表" }, Names(All(wnd)));
+            ClickToggle(wnd, "全部");
+            Assert.Equal(5, Names(All(wnd)).Length);
         }
 
         [Fact]
-        public void LabPackagesAreFetchedFromTheServerAndTheCatalogueNamesThoseNeedingANewerPlayer()
+        public void SearchFindsByNameFullPinyinAndInitialsAndComesBackFromNothingFound()
         {
-            string server = TempDir(), download = TempDir();
-            WritePackage(server, "Battery", "{ \"ID\": 101, \"Name\": \"Battery\", \"LabObjVersion\": \"1.0\" }");
-            WritePackage(server, "Lamp", "{ \"ID\": 103, \"Name\": \"Lamp\", \"LabObjVersion\": \"2.5\" }");
-            WritePackage(download, "Battery", "{ \"ID\": 101, \"Name\": \"Battery\", \"LabObjVersion\": \"0.9\" }");
-            string lab = Path.Combine(TempDir(), "lab" + LabConstants.LabFileSuffix);
-            using (ZipArchive zip = ZipFile.Open(lab, ZipArchiveMode.Create))
+            // The lab names no subject: its packages give it, one of them unknown to the server.
+            LaboratoryEquipmentWnd wnd = StartPlayer("", Template("T1", 101, "电池", "Battery", 1) + ", " + Template("T9", 109, "旧表", "Old", 1),
+                new[] { Battery }, ("Battery", Battery), ("Old", Describe(109, "Old", "旧表", "Circuit")));
+            Click(wnd, "Tabs/All");
+            var input = wnd.transform.Find("AllPanel/Search/InputText").GetComponent<InputField>();
+            string[] Search(string word)
             {
-                var files = new Dictionary<string, string>
-                {
-                    ["LabData.json"] = "{ \"listLabObjZip\": [ { \"Name\": \"Battery\", \"ID\": 101 }, { \"Name\": \"Lamp\", \"ID\": 103 }, { \"Name\": \"Salt\", \"ID\": 102 } ] }",
-                    ["Battery.json"] = "{ \"ID\": 101, \"Name\": \"Battery\", \"LabObjName\": \"电池\", \"LabObjVersion\": \"1.0\" }",
-                    ["Lamp.json"] = "{ \"ID\": 103, \"Name\": \"Lamp\", \"LabObjName\": \"灯泡\", \"LabObjVersion\": \"2.5\" }",
-                };
-                foreach (var f in files)
-                {
-                    using (var w = new StreamWriter(zip.CreateEntry(f.Key).Open()))
-                    {
-                        w.Write(f.Value);
-                    }
-                }
+                input.text = word;
+                Click(wnd, "AllPanel/Search/BtnSearch");
+                Engine.Frame(20);
+                return Names(All(wnd));
             }
-            Assert.True(RaldeDor.UnPackageLabZip(lab));
-            var progress = new List<float>();
 
-            var down = new LabObjDownLoad(RaldeDor.FilePath + "LabData.json", download, "Release", server);
-            down.ProgressAcion = (d, p) => progress.Add(p);
+            Assert.Equal(new[] { "长导线五十...", "灯泡", "电池", "电流表" }, Names(All(wnd)));
+            Assert.Equal(new[] { "电流表" }, Search("流表"));
+            Assert.Equal(new[] { "电池" }, Search("DianChi"));
+            Assert.Equal(new[] { "灯泡" }, Search("dp"));
+            // The polyphone config gives 长 the reading equipment names use.
+            Assert.Equal(new[] { "长导线五十..." }, Search("cdx"));
+            Assert.True(wnd.transform.Find("AllPanel/Search/BtnClear").gameObject.activeSelf);
+            // A long name is shown whole while hovered; a click on the tile closes it.
+            Transform wire = Tile(All(wnd), "长导线五十...");
+            Pointer.Enter(wire.Find("Name").gameObject);
+            Assert.Equal("长导线五十厘米", VLabUIComponent.Instance.FindWnd<LabObjShowNameItem>().GetComponentInChildren<Text>().text);
+            Pointer.Click(wire.gameObject);
+            Assert.Null(VLabUIComponent.Instance.FindWnd<LabObjShowNameItem>());
+
+            Search("qwerty");
+            Assert.True(wnd.transform.Find("AllPanel/SearchNull").gameObject.activeSelf);
+            Assert.False(wnd.transform.Find("AllPanel/List").gameObject.activeSelf);
+            Click(wnd, "AllPanel/SearchNull/BtnBack");
+            Assert.False(wnd.transform.Find("AllPanel/SearchNull").gameObject.activeSelf);
+            Assert.Equal(4, Names(All(wnd)).Length);
+        }
+
+        [Fact]
+        public void DownloadingOrUpdatingAPackageFinishesItsTileWithItsSubEquipment()
+        {
+            LaboratoryEquipmentWnd wnd = StartCircuitLab();
+            Transform ammeter = Tile(All(wnd), "电流表");
+
+            Pointer.Click(ammeter.Find("BgImg/DownGroup").gameObject);
+            Engine.Frame(2);
+            Assert.True(ammeter.Find("BgImg/DownLoadAnimation").gameObject.activeSelf);
             Engine.Frame(10);
 
-            Assert.Same(down, DownLoadManager.Instance.downLoadLab);
-            Assert.Equal(1f, down.Progress);
-            Assert.Equal(new[] { 1f / 3, 2f / 3, 1f }, progress);
-            Assert.Contains("1.0", File.ReadAllText(Path.Combine(Folder(download, "Battery"), "Battery.ndlab")));
-            Assert.True(File.Exists(Path.Combine(Folder(download, "Lamp"), "Lamp.png")));
-            Assert.False(Directory.Exists(Folder(download, "Salt")));
+            Assert.True(File.Exists(Path.Combine(Folder(ConstantData.LabObjDownLoadPath, "Probe"), "Probe.ndlab")));
+            Assert.False(ammeter.Find("BgImg/DownLoadAnimation").gameObject.activeSelf);
+            Assert.False(ammeter.Find("BgImg/DownGroup").gameObject.activeSelf);
+            Assert.True(ammeter.Find("BgImg/ElmImg").gameObject.activeSelf);
+            Assert.Contains("Ammeter", EleLoader.Agents);
+            Assert.Equal(LabDownState.Normal, ammeter.GetComponent<LabEquipmentNewUIItem>().CurrentLabObjZip.currentState);
+            // The intro opens on the downloaded unit; the lab has no template of it, so no preview and no create.
+            Pointer.Click(ammeter.Find("BgImg/Button").gameObject);
+            var intro = VLabUIComponent.Instance.FindWnd<LabObjIntroWnd>();
+            Assert.Equal("电流表", intro.transform.Find("Image/Top/Text").GetComponent<Text>().text);
+            Engine.Frame();
+            Assert.Equal(0, intro.transform.Find("Image/Content/LabObj3DModelItem/Middle/Model").childCount);
+            Assert.False(intro.transform.Find("Image/Content/LabObj3DModelItem/BtnCreate").gameObject.activeSelf);
+            intro.CloseWnd();
 
+            Transform lamp = Tile(Current(wnd), "灯泡");
+            Pointer.Click(lamp.Find("BgImg/UpdateGroup").gameObject);
+            Engine.Frame(10);
+            Assert.Contains("\"1.0\"", File.ReadAllText(Path.Combine(Folder(ConstantData.LabObjDownLoadPath, "Lamp"), "Lamp.ndlab")));
+            Assert.False(lamp.Find("BgImg/UpdateGroup").gameObject.activeSelf);
+            Assert.True(lamp.Find("BgImg/ElmImg").gameObject.activeSelf);
+            Assert.NotNull(lamp.GetComponent<EquipmentDragHandle>());
+        }
+
+        class Listener : IMsgReceiver
+        {
+        }
+
+        /// <summary>What the input device tells a lab object of the drag that places it.</summary>
+        class DeviceEvents : MonoBehaviour, ISRVLBeginDragHandler, ISRVLDragHandler, ISRVLEndDragHandler, ISRVLDropHandler
+        {
+            public readonly List<string> Seen = new List<string>();
+            public void OnSRVLBeginDrag(PointerEventData eventData) => Seen.Add("begin");
+            public void OnSRVLDrag(PointerEventData eventData) => Seen.Add("drag");
+            public void OnSRVLEndDrag(PointerEventData eventData) => Seen.Add("end");
+            public void OnSRVLDrop(PointerEventData eventData) => Seen.Add("drop");
+        }
+
+        [Fact]
+        public void ADragOrClickOnATilePlacesTheEquipmentAndClearingTheBenchGivesItBack()
+        {
+            LaboratoryEquipmentWnd wnd = StartCircuitLab();
+            var made = new List<GameObject>();
+            var dragging = new List<string>();
+            var listener = new Listener();
+            listener.RegisterMsgByChannel(MsgChannel.Data, "Create", (n, d) =>
+            {
+                GameObject go = LabObjectManager.Instance.GetLabObjGoByID(((LabObjectId)d).guid);
+                go.AddComponent<DeviceEvents>();
+                made.Add(go);
+            });
+            listener.RegisterMsgLabAction("Dragging", (n, d) => dragging.Add(((LabObjectActionData)d).id));
+            Transform battery = Tile(Current(wnd), "电池");
+
+            Pointer.Drag(battery.gameObject, new Vector2(50, 0), 2);
+            Assert.Same(LabEnv.NodeLab.transform, made.Single().transform.parent);
+            Assert.Equal(new[] { "begin", "drag", "end" }, made[0].GetComponent<DeviceEvents>().Seen);
+            Assert.Equal(MonoSingleton<LabObjectIdManager>.Instance.GetEntityId(made[0].name), dragging.Single());
+            Assert.Equal(new[] { "电池:1", "灯泡:1" }, Tiles(Current(wnd)));
+
+            // Equipment placed from the all tab is not counted, neither when placed nor when given back.
+            Click(wnd, "Tabs/All");
+            Pointer.Click(Tile(All(wnd), "电池").gameObject);
+            Assert.Equal(2, made.Count);
+            Assert.Equal(new[] { "drop" }, made[1].GetComponent<DeviceEvents>().Seen);
+            Click(wnd, "Tabs/Current");
+            Assert.Equal(new[] { "电池:1", "灯泡:1" }, Tiles(Current(wnd)));
+
+            var bottom = VLabUIComponent.Instance.FindWnd<BottomToolBarWnd>();
+            Pointer.Click(bottom.transform.Find("Bar/RightGroup/BtnClear").gameObject);
+            Pointer.Click(VLabUIComponent.Instance.FindWnd<ClearTipWnd>().transform.Find("BtnYes").gameObject);
+            Assert.Empty(LabObjectManager.Instance.GetAllKeys());
+            Assert.Equal(new[] { "电池:2", "灯泡:1" }, Tiles(Current(wnd)));
+
+            Pointer.Click(battery.gameObject);
+            Pointer.Click(battery.gameObject);
+            Assert.Equal(new[] { "灯泡:1" }, Tiles(Current(wnd)));
+            Assert.Equal(Vector3.zero, made[3].transform.localPosition);
+        }
+
+        [Fact]
+        public void IntroShowsTheUnitsTabsAndCreatesFromItsModelPage()
+        {
+            LaboratoryEquipmentWnd wnd = StartCircuitLab();
+            Transform battery = Tile(Current(wnd), "电池");
+
+            Pointer.Click(battery.Find("BgImg/Button").gameObject);
+            Engine.Frame();
+            var intro = VLabUIComponent.Instance.FindWnd<LabObjIntroWnd>();
+            Transform tabs = intro.transform.Find("Image/Bottom/Scroll View/Viewport/Content");
+            Assert.Equal(new[] { "模型", "用途" }, tabs.Cast<Transform>().Select(t => t.Find("Label").GetComponent<Text>().text));
+            Transform page = intro.transform.Find("Image/Content").GetChild(0);
+            Assert.Equal(LayerMasker.Model3DLayer, page.Find("Middle/Model").GetChild(0).gameObject.layer);
+
+            Pointer.Click(tabs.GetChild(1).gameObject);
+            Engine.Frame(2);
+            page = intro.transform.Find("Image/Content").GetChild(0);
+            Assert.Contains("提供电压", page.GetComponentsInChildren<Text>().Select(t => t.text));
+            // The installed picture, 800 x 600, is capped at 400 wide.
+            Assert.Equal(new Vector2(400, 300), page.Find("Image").GetComponent<RectTransform>().sizeDelta);
+
+            Pointer.Click(tabs.GetChild(0).gameObject);
+            Engine.Frame();
+            Pointer.Click(intro.transform.Find("Image/Content").GetChild(0).Find("BtnCreate").gameObject);
+            Engine.Frame();
+            Assert.Null(VLabUIComponent.Instance.FindWnd<LabObjIntroWnd>());
+            Assert.Single(LabObjectManager.Instance.GetAllKeys());
+            Assert.Equal(new[] { "电池:1", "灯泡:1" }, Tiles(Current(wnd)));
+        }
+
+        [Fact]
+        public void ChemistryLabFiltersByClassAndADrugFetchesItsInstrumentFromAnotherSubject()
+        {
+            string salt = Describe(201, "Salt", "精盐", "Chemistry", ", \"IsDrug\": true, \"DrugInfo\": { \"DrugName\": \"食盐\", "
+                + "\"DrugABName\": \"Salt\", \"UsedSubject\": \"固体\", \"InstrumnetId\": 202 }");
+            WritePackage(_server, "Salt", salt);
+            WritePackage(_server, "Scale", Describe(202, "Scale", "天平", "Physics"));
+            // The lab's one template is not installed: the current tab is empty.
+            LaboratoryEquipmentWnd wnd = StartPlayer("8", Template("T1", 103, "烧杯", "Beaker", 1), new[] { Beaker, salt });
+
+            Assert.Empty(Tiles(Current(wnd)));
+            Assert.Equal(0, ((RectTransform)Current(wnd)).rect.height);
+            Assert.Equal(8, wnd.transform.Find("AllPanel/Classify").Cast<Transform>().Count(t => t.gameObject.activeSelf));
+            Assert.Equal(new[] { "食盐", "烧杯" }, Names(All(wnd)));
+            ClickToggle(wnd, "固体");
+            Assert.Equal(new[] { "食盐" }, Names(All(wnd)));
+            ClickToggle(wnd, "容器类");
+            Assert.Equal(new[] { "烧杯" }, Names(All(wnd)));
+
+            ClickToggle(wnd, "全部");
+            Transform tile = Tile(All(wnd), "食盐");
+            Pointer.Click(tile.Find("BgImg/DownGroup").gameObject);
+            Engine.Frame(10);
+            Assert.True(File.Exists(Path.Combine(Folder(ConstantData.LabObjDownLoadPath, "Scale"), "Scale.ndlab")));
+            Assert.False(tile.Find("BgImg/DownLoadAnimation").gameObject.activeSelf);
+            Assert.True(tile.Find("BgImg/ElmImg").gameObject.activeSelf);
+            Pointer.Click(tile.gameObject);
+            Assert.Single(LabObjectManager.Instance.GetAllKeys());
+        }
+
+        [Fact]
+        public void DownloadSceneRebuildsTheCatalogueNamingThePackagesThatNeedANewerPlayer()
+        {
+            static (string, byte[]) Entry(string name, string describe) => (name + ".json", System.Text.Encoding.UTF8.GetBytes(describe));
+            Assert.True(RaldeDor.UnPackageLabZip(WriteLab("{ \"listLabObjZip\": [ { \"Name\": \"Battery\", \"ID\": 101 }, "
+                + "{ \"Name\": \"Lamp\", \"ID\": 102 }, { \"Name\": \"Salt\", \"ID\": 201 } ] }",
+                Entry("Battery", Battery), Entry("Lamp", Lamp.Replace("1.0", "2.5")))));
+            var down = new LabObjDownLoad(RaldeDor.FilePath + LabConstants.LabDataName + LabConstants.LabConfigSuffix, TempDir(), "Release", _server);
+
+            // As the download scene does once the lab's packages are in.
             string msg = "";
             new LabUnitCategoryDataHandle().UpdateLabObjUnitFile(down, ref msg);
+
             Assert.Equal("灯泡", msg);
             Assert.Equal("电池", AppData.LabObjUnitManager.FindObjUnit(101).Name);
-            Assert.Null(AppData.LabObjUnitManager.FindObjUnit(102));
-        }
-
-        /// <summary>A lab with one template of type 101 whose unit is in the catalogue.</summary>
-        static LabObjUnit LoadLab(string introduce)
-        {
-            var template = new EquipTemplateData { numCount = 2, equipData = new EquipData { GUID = "T1", commonJsonData = "{}" } };
-            template.equipData.itemData.labObjType = 101;
-            var lab = new CircuitData();
-            lab.listSceneModel.Add(new SceneModel());
-            lab.listSceneModel[0].listEquipTemplateData.Add(template);
-            CircuitData data = RaldeDor.GetLabData();
-            RaldeDor.LoadLabObjDatafromjson(LitJson.JsonMapper.ToJson(lab), ref data);
-            var unit = new LabObjUnit { type = 101, Name = "电池", ResourceName = "Battery", Introduce = introduce };
-            AppData.LabObjUnitManager.AddObjUnit(unit);
-            return unit;
-        }
-
-        [Fact]
-        public void ModelPageShowsAPreviewOfTheTemplateAndNoneWithoutOne()
-        {
-            LabObjUnit unit = LoadLab(null);
-            Transform parent = new GameObject("page", typeof(RectTransform)).transform;
-            var page = VLabUIComponent.Instance.LoadUIItem<LabObj3DModelItem>("LabObj3DModelItem", parent);
-
-            page.Show3DLabObject(unit, out string guid, true);
-
-            GameObject model = LabObjectManager.Instance.GetLabObjGoByID(guid);
-            Assert.Same(page.transform.Find("Middle/Model"), model.transform.parent);
-            Assert.Equal(LayerMasker.Model3DLayer, model.layer);
-            Assert.Equal("T1", LabEquipmentListDataManger.Instance.GetItem(guid));
-
-            page.Show3DLabObject(new LabObjUnit { type = 999 }, out string none, false);
-            Assert.Null(none);
-            Object.Destroy(page.gameObject);
-            Engine.Frame();
-            Assert.Null(LabObjectManager.Instance.GetLabObjGoByID(guid));
-        }
-
-        [Fact]
-        public void TextPageListsTheSubjectAndCapsTheLoadedPicture()
-        {
-            string saved = ConstantData.LabObjDownLoadPath;
-            ConstantData.LabObjDownLoadPath = TempDir();
-            try
-            {
-                WritePackage(ConstantData.LabObjDownLoadPath, "Battery", "{}", 800, 600);
-                Transform parent = new GameObject("page", typeof(RectTransform)).transform;
-                var page = VLabUIComponent.Instance.LoadUIItem<LabObjIntroItem>("LabObjIntroItem", parent);
-                var sub = new LabObjIntroConfig.Subject
-                {
-                    Name = "电学",
-                    Contents = new[] { new LabObjIntroConfig.Content { Type = "Text", Data = "提供电压" }, new LabObjIntroConfig.Content { Type = "Video", Data = "x" } }
-                };
-
-                page.SetData(sub, "Battery", true);
-                Engine.Frame(2);
-
-                var texts = page.GetComponentsInChildren<LabObjTextItem>().Select(t => t.GetComponent<Text>().text).ToArray();
-                Assert.Equal(new[] { "\n电学\n".Replace("\n", System.Environment.NewLine), "提供电压", " " }, texts);
-                Assert.Equal(new Vector2(400, 300), page.transform.Find("Image").GetComponent<RectTransform>().sizeDelta);
-            }
-            finally
-            {
-                ConstantData.LabObjDownLoadPath = saved;
-            }
+            Assert.Null(AppData.LabObjUnitManager.FindObjUnit(201));
         }
 
         [Fact]

@@ -31,6 +31,9 @@ namespace VLab.Tests
             // A new program: no receiver of an earlier test hears this test's messages.
             var listeners = typeof(RalvoRo.LabEvent.MsgReceiverExtent).GetField("_listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             ((System.Collections.IDictionary)listeners.GetValue(null)).Clear();
+            // Nor the lab model's setting listeners or the input device's cursors that an earlier start left.
+            typeof(Singleton<RalvoRo.LabModelInstance>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            SRInputInteractiveLib.CursorUtility.Instance.InitData(null);
         }
 
         public virtual void Dispose()

@@ -49,7 +49,7 @@ namespace RalvoRo
 
 		public RalvoRo.LabFramework.ApplicationType ApplicationType {
 			get {
-				return ApplicationType.Desktop;
+				return ApplicationType.Simulate;
 			}
 		}
 

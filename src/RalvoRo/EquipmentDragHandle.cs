@@ -291,12 +291,9 @@ namespace RalvoRo
             }
             _go = LabObjectManager.Instance.GetLabObjGoByID(_goId);
             // If creation failed, both the drag flag and the id are reset so that no further drag
-            // events reach a missing object. OnDrag here forwards the current event to the new
-            // object right away.
+            // events reach a missing object.
             if (_go != null)
             {
-                _isDrag = true;
-                OnDrag(eventData);
                 SetDraggedPosition(eventData, _labObjZip.ID, isClick);
             }
             else

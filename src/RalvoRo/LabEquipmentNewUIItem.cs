@@ -8,7 +8,7 @@ using Graphic = UnityEngine.UI.Graphic;
 
 namespace RalvoRo
 {
-    public class LabEquipmentNewUIItem : MonoBehaviour
+    public class LabEquipmentNewUIItem : MonoBehaviour, IPointerClickHandler
     {
         private Text _nameTxt;
 
@@ -69,6 +69,7 @@ namespace RalvoRo
         {
             _nameTxt = transform.Find("Name").GetComponent<Text>();
             _btn = transform.Find("BgImg/Button").GetComponent<Button>();
+            _btn.onClick.AddListener(OnBtnClick);
             _maxNum = transform.Find("BgImg/NumImg/MaxNum").GetComponent<Text>();
             _numImage = transform.Find("BgImg/NumImg").GetComponent<Image>();
             _nameTxt.raycastTarget = false;
@@ -177,6 +178,8 @@ namespace RalvoRo
             DownGroup.gameObject.SetActive(false);
             UpdateGroup.gameObject.SetActive(false);
             CurrentLabObjZip.linkObjZip = labObjZip;
+            CurrentLabObjZip.currentState = CurrentState = LabDownState.Normal;
+            AppData.LabObjUnitManager.AddObjUnit(labObjZip.ToLabObjUnit());
             SetIcon();
             _itemImage.enabled = true;
             downloadprogress.fillAmount = 0;

@@ -400,10 +400,10 @@ namespace RalvoRo
 
                 // currentClassify holds package IDs, which are looked up here to get their
                 // classification. The experiment's own equipment thus decides which subjects to
-                // list.
+                // list; a package the server does not list gives none.
                 foreach(int classify in currentClassify)
                 {
-                    if (!subjects.Contains(equipClassifyInfo[classify]))
+                    if (equipClassifyInfo.ContainsKey(classify) && !subjects.Contains(equipClassifyInfo[classify]))
                         subjects.Add(equipClassifyInfo[classify]);
                 }
             }
@@ -788,9 +788,10 @@ namespace RalvoRo
 
         void DownloadInstrument(int instrumentId, Action onFinished)
         {
-            // Throws if the instrument ID was not loaded as main equipment for the current
-            // subjects.
-            LocalLabObjZip labObjZip = locallabObjZipls[instrumentId];
+            // The caller found the instrument online; one not listed for the current subjects is
+            // fetched from the online list.
+            LocalLabObjZip labObjZip = locallabObjZipls.ContainsKey(instrumentId) ? locallabObjZipls[instrumentId]
+                : new LocalLabObjZip { linkObjZip = onlineEquipmentInfo[instrumentId] };
             labObjZip.currentState = LabDownState.Loading;
 
             DownLoadManager.Instance.downLoadLab.LoadLabObj(labObjZip, delegate (VLabObjDownLoad.LabObjDownLoad labObjDownLoad, float progress)
@@ -863,7 +864,8 @@ namespace RalvoRo
             verscrollbar.value = 1f;
             foreach (LabEquipmentNewUIItem item in allEquipment)
             {
-                if (name == "All" || item.ClassifyType == name)
+                // A chemistry tile's ClassifyType is its sub-class, so its subject is matched too.
+                if (name == "All" || item.ClassifyType == name || item.CurrentLabObjZip.linkObjZip.classsificate == name)
                 {
                     item.gameObject.SetActive(true);
                 }
@@ -1111,7 +1113,7 @@ namespace RalvoRo
                         line++;
                     }
                     GridLayoutGroup group = currentequipmentcontent.GetComponent<GridLayoutGroup>();
-                    _curPanelHeight = group.cellSize.y * line + group.spacing.y * (line - 1);
+                    _curPanelHeight = group.cellSize.y * line + group.spacing.y * Mathf.Max(line - 1, 0);
                     // Only the bottom edge moves, so the content stays pinned at the top and grows
                     // downward.
                     rt.offsetMin = new Vector2(rt.offsetMin.x, rt.offsetMax.y - _curPanelHeight);

@@ -299,14 +299,15 @@ namespace RalvoRo
                 }
             }
 
-            MonoSingleton<LabObjectIdManager>.instance.RemoveGuidInAllEquipPanelList(ids);
-
             if (DependencyInjection.Container.Resolve<IVLabCommon>().ApplicationType == ApplicationType.Simulate)
             {
                 // Only the Simulate application type keeps an equipment list to update.
                 if(_RightToolWnd.EquipmentWnd != null)
                     _RightToolWnd.EquipmentWnd.UpdateItems(ids);
             }
+
+            // After the list update, which skips the objects placed from the all-equipment panel.
+            MonoSingleton<LabObjectIdManager>.instance.RemoveGuidInAllEquipPanelList(ids);
 
             if (_BottomWnd != null)
             {
