@@ -38,6 +38,8 @@ namespace VLab.Tests
             {
                 typeof(Singleton<>).MakeGenericType(type).GetField("_instance", statics).SetValue(null, null);
             }
+            // Nor the input device's cursors that an earlier start left.
+            SRInputInteractiveLib.CursorUtility.Instance.InitData(null);
         }
 
         public virtual void Dispose()
