@@ -78,6 +78,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             Time.Reset();
             Input.Reset();
+            QualitySettings.Reset();
             SceneManagement.SceneManager.Reset();
             QuitRequested = false;
             s_QuitSent = false;

@@ -283,5 +283,7 @@ namespace UnityEngine
         public static int GetQualityLevel() => s_Level;
 
         public static void SetQualityLevel(int index) => s_Level = Mathf.Clamp(index, 0, names.Length - 1);
+
+        internal static void Reset() => s_Level = 3;
     }
 }
