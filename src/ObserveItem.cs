@@ -22,6 +22,7 @@ public class ObserveItem : MonoBehaviour
 
     RawImage _rawImage;
     Camera _camera;
+    bool _isAddedCamera;
     RenderTexture _renderTexture;
     GameObject _imageNormal;
     GameObject _imageFixed;
@@ -162,8 +163,12 @@ public class ObserveItem : MonoBehaviour
             {
                 GameObject.Destroy(observeCamera);
             }
-            // Removes only the Camera component; its GameObject belongs to the lab object.
-            GameObject.Destroy(_camera);
+            // Removes only a Camera component it added; the GameObject, and a camera it had,
+            // belong to the lab object.
+            if (_isAddedCamera)
+            {
+                GameObject.Destroy(_camera);
+            }
             _camera = null;
         }
     }
@@ -362,6 +367,7 @@ public class ObserveItem : MonoBehaviour
                         // A camera is added at the configured child path when none is there;
                         // OnDestroy removes it again.
                         _camera = tmptrans.gameObject.AddComponent<Camera>();
+                        _isAddedCamera = true;
                     }
 
                     ObserveCamera observeCamera = tmptrans.GetComponent<ObserveCamera>();

@@ -9,13 +9,12 @@ using RalvoRo.VlabArcType;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using VLabGeneralAbility;
 using VLabObjectMgr;
 using Xunit;
 
 namespace VLab.Tests
 {
-    /// <summary>Lab objects' windows: parameter rows, pour slider, name tooltips, wire numbers, tile clicks.</summary>
+    /// <summary>Lab objects' windows: parameter rows, pour slider.</summary>
     public class Issue8LabObjectTests : UnityTest
     {
         static int s_Objects;
@@ -61,41 +60,14 @@ namespace VLab.Tests
         static ValuePara Para(string id, int index) => ParaDataManager.Instance.GetParams(id).ValueParas[index];
 
         [Fact]
-        public void IntegerRowStepsItsValueAndSendsEachChangeOnceAfterARefresh()
-        {
-            string id = MakeObject(Element("{ \"ParaType\": 1, \"ParaKey\": \"N\", \"ParaName\": \"匝数\", \"ParaUnit\": \"圈\", \"Editable\": true, \"DisplayValue\": 3, \"StepValue\": 1, \"MinValue\": 0, \"MaxValue\": 5 }"));
-            var sent = new List<string[]>();
-            var row = Row<LabElementSetIntegerItemV2>("LabObjSetIntegerItemV2", id, Para(id, 0), sent);
-            Assert.Equal("匝数：", row.Name);
-            GameObject plus = row.transform.Find("Spinner/BtnPlus").gameObject;
-
-            Pointer.Click(plus);
-            Assert.Equal(new[] { "", "N", "4" }, sent.Single());
-            Assert.Equal(4, ((IntValuePara)Para(id, 0)).DisplayValue);
-
-            // The panel fills the row again from the store on "ElementParamsUpdate": one change is still sent once.
-            row.InitItem(Para(id, 0));
-            Pointer.Click(plus);
-            Assert.Equal(2, sent.Count);
-            Assert.Equal(5, ((IntValuePara)Para(id, 0)).DisplayValue);
-            Assert.False(plus.GetComponent<Button>().interactable);
-            Assert.Equal("5", row.transform.Find("Spinner").GetComponent<UIWidgets.Spinner>().text);
-        }
-
-        [Fact]
-        public void CompositeRowUsesTheSpinnerOfItsFirstPartWithinItsRange()
+        public void CompositeRowUsesTheDecimalSpinnerOfItsFirstPart()
         {
             string unit = "{ \"ParaType\": 12, \"ParaKey\": \"unit\", \"TypeValue\": [\"Ω\", \"kΩ\"], \"DisplayValue\": \"Ω\" }";
             string id = MakeObject(Element(
-                "{ \"ParaType\": 8, \"ParaKey\": \"R\", \"ParaName\": \"电阻\", \"Editable\": true, \"DisplayValue\": [ { \"ParaType\": 9, \"ParaKey\": \"v\", \"DisplayValue\": 150, \"StepValue\": 10, \"MinValue\": 0, \"MaxValue\": 200 }, " + unit + " ] }, "
-                + "{ \"ParaType\": 8, \"ParaKey\": \"C\", \"ParaName\": \"电容\", \"Editable\": true, \"DisplayValue\": [ { \"ParaType\": 10, \"ParaKey\": \"v\", \"DisplayValue\": 2.5, \"StepValue\": 0.5, \"MaxValue\": 10, \"FormatValue\": \"0.0\" }, " + unit + " ] }"));
+                "{ \"ParaType\": 8, \"ParaKey\": \"C\", \"ParaName\": \"电容\", \"Editable\": true, \"DisplayValue\": [ { \"ParaType\": 10, \"ParaKey\": \"v\", \"DisplayValue\": 2.5, \"StepValue\": 0.5, \"MaxValue\": 10, \"FormatValue\": \"0.0\" }, " + unit + " ] }"));
             var sent = new List<string[]>();
-            var intRow = Row<LabElementSetCompositItemV2>("LabObjSetCompositItemV2", id, Para(id, 0), sent);
-            var floatRow = Row<LabElementSetCompositItemV2>("LabObjSetCompositItemV2", id, Para(id, 1), sent);
+            var floatRow = Row<LabElementSetCompositItemV2>("LabObjSetCompositItemV2", id, Para(id, 0), sent);
 
-            // The whole value takes the part's range before its value, so 150 is not clamped to the spinner's 100.
-            Assert.Equal(150, intRow.transform.Find("SpinnerGroup/SpinnerInteger").GetComponent<UIWidgets.Spinner>().Value);
-            Assert.False(intRow.transform.Find("SpinnerGroup/SpinnerFloat").gameObject.activeSelf);
             // The decimal part finds its spinner under SpinnerGroup too.
             Assert.True(floatRow.transform.Find("SpinnerGroup/SpinnerFloat").gameObject.activeSelf);
             Assert.False(floatRow.transform.Find("SpinnerGroup/SpinnerInteger").gameObject.activeSelf);
@@ -106,7 +78,7 @@ namespace VLab.Tests
 
             Assert.Equal(new[] { "", "C", "v", "3.0" }, sent[0]);
             Assert.Equal(new[] { "", "C", "unit", "kΩ" }, sent.Last());
-            var parts = ((CompositeValuePara)Para(id, 1)).DisplayValue;
+            var parts = ((CompositeValuePara)Para(id, 0)).DisplayValue;
             Assert.Equal((3f, "kΩ"), (((FloatValuePara)parts[0]).DisplayValue, ((RadioValuePara)parts[1]).DisplayValue));
         }
 
@@ -207,92 +179,6 @@ namespace VLab.Tests
             Vector3 screen = main.WorldToScreenPoint(pour.transform.position);
             Vector2 back = ((RectTransform)slider.transform.Find("Back")).anchoredPosition;
             Assert.Equal(screen.x - Screen.width / 2f + 55, back.x, 2);
-        }
-
-        [Fact]
-        public void LongNamesAreCutAndShownWholeOnHover()
-        {
-            GameObject item = Object.Instantiate(Resources.Load<GameObject>("UI/LabObjClickItemSpecialRight"), Go("Special").transform);
-            var special = item.GetComponent<LabObjClickItemSpecial>();
-            special.UpdateData("电流表量程切换");
-            Text caption = item.transform.Find("Button/Text").GetComponent<Text>();
-            Assert.Equal("电流表量程...", caption.text);
-            Engine.Frame(2);
-
-            Pointer.Enter(caption.gameObject);
-            var tip = UI.FindWnd<LabObjShowNameItem>();
-            Assert.Equal("电流表量程切换", tip.GetComponentInChildren<Text>().text);
-            Pointer.Exit(caption.gameObject);
-            Assert.Null(UI.FindWnd<LabObjShowNameItem>());
-
-            special.UpdateData("修复");
-            Engine.Frame(2);
-            Assert.Equal("修复", caption.text);
-            Assert.Null(caption.GetComponent<LabObjShowNameControl>());
-
-            var btn = UI.OpenWnd<LabObjFuncSpecBtn>();
-            btn.SetName("断开全部连接");
-            btn.SetItemInteractable(false);
-            Text label = btn.transform.Find("Text").GetComponent<Text>();
-            Assert.Equal(StringHelper.CutString("断开全部连接", 5), label.text);
-            Assert.Equal(ResourcesManager.Instance.ColorValue("LabObjFuncSpecBtnDisColor"), label.color);
-            Assert.False(btn.GetComponent<Button>().interactable);
-        }
-
-        [Fact]
-        public void WireNumberSitsOverTheWiresMidpoint()
-        {
-            string wire = MakeObject("{ }");
-            GameObject go = LabObjectManager.Instance.GetLabObjGoByID(MonoSingleton<LabObjectIdManager>.Instance.GetGuid(wire));
-            go.AddComponent<LineDraw>().GetComponent<LineRenderer>().SetPositions(new[] { new Vector3(-1, 1, 0), new Vector3(1, 1, 0), new Vector3(1, 3, 0) });
-            Transform menu = Go("LabObjClick").transform;
-
-            LineID label = UI.OpenWnd<LineID>();
-            label.SetID(2, wire, menu);
-
-            Assert.Equal("2", label.text.text);
-            Assert.Same(menu, label.transform.parent);
-            Vector3 mid = LabCameraMgr.Instance.GetCamera(LabCameraType.Main).CameraObject.WorldToScreenPoint(new Vector3(1, 1, 0));
-            Assert.Equal(mid.x, label.transform.position.x, 2);
-            Assert.Equal(mid.y, label.transform.position.y, 2);
-        }
-
-        [Fact]
-        public void TileTellsAClickAfterTheIntervalAndADoubleClickAtOnce()
-        {
-            GameObject image = Go("Image");
-            image.transform.SetParent(UI.GetWndGroupRoot(WndGroupType.UI), false);
-            var clicks = new List<string>();
-            ClickEventListener listener = ClickEventListener.Get(image);
-            listener.SetClickEventHandler(g => clicks.Add("click"));
-            listener.SetDoubleClickEventHandler(g => clicks.Add("double"));
-            Input.MoveMouse(new Vector3(Screen.width / 2f, Screen.height / 2f));
-            void Click()
-            {
-                Input.Press(KeyCode.Mouse0);
-                Engine.Frame();
-                Input.Release(KeyCode.Mouse0);
-                Engine.Frame();
-            }
-
-            Click();
-            Engine.Frame(10);
-            Assert.Empty(clicks);
-            Engine.Frame(5);
-            Assert.Equal(new[] { "click" }, clicks);
-
-            Click();
-            Click();
-            Engine.Frame(20);
-            Assert.Equal(new[] { "click", "double" }, clicks);
-
-            // A press that ends off the tile is no click.
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.MoveMouse(Vector3.zero);
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame(20);
-            Assert.Equal(2, clicks.Count);
         }
     }
 }

@@ -31,6 +31,9 @@ namespace VLab.Tests
             // A new program: no receiver of an earlier test hears this test's messages.
             var listeners = typeof(RalvoRo.LabEvent.MsgReceiverExtent).GetField("_listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             ((System.Collections.IDictionary)listeners.GetValue(null)).Clear();
+            // Nor of its settings; and it has set no cursor.
+            typeof(Singleton<RalvoRo.LabModelInstance>).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            SRInputInteractiveLib.CursorUtility.Instance.InitData(SRInputInteractiveLib.CursorUtility.Instance.ConfigPath);
         }
 
         public virtual void Dispose()

@@ -707,6 +707,8 @@ namespace RalvoRo
         private void updateSpecialItems()
         {
             clearAllSpecialItems();
+            // Shown while the items are added, so that their name tooltips can start.
+            scrollRectSpecial.transform.parent.gameObject.SetActive(true);
 
             if (paras.LabObjectType == Singleton<LabObjTypeDict>.Instance.Get("EleLine").ToString())
             {
@@ -955,14 +957,15 @@ namespace RalvoRo
                 }
             }
 
+            // A hidden section has no collider to hit.
             //特殊
-            if ((scrollRectSpecial.transform.parent.GetComponentInChildren<PolygonCollider2D>()).OverlapPoint(pos))
+            if (scrollRectSpecial.transform.parent.GetComponentInChildren<PolygonCollider2D>()?.OverlapPoint(pos) == true)
             {
                 return true;
             }
 
             //normal
-            if (scrollRectNormal.transform.parent.GetComponentInChildren<PolygonCollider2D>().OverlapPoint(pos))
+            if (scrollRectNormal.transform.parent.GetComponentInChildren<PolygonCollider2D>()?.OverlapPoint(pos) == true)
             {
                 return true;
             }
@@ -991,6 +994,8 @@ namespace RalvoRo
             //禁用能够正常操作等Left
             Transform leftTransForm = base.transform.Find("Left");
             leftTransForm.gameObject.SetActive(false);
+            // And Right, which the menu of an object clicked before may show.
+            base.transform.Find("Right").gameObject.SetActive(false);
         }
 
         /// <summary>

@@ -99,12 +99,15 @@ namespace RalvoRo
         {
             if (_para == null)//参数不正确
             {
+                // The menu has shown the tip already.
+                CloseSelf();
                 return;
             }
             
             // Empties the old rows before rebuilding; without this, rows from an earlier SetData
             // would remain and be counted in the size.
             U3DUtil.DestroyAllChild(rectTransParaContent.gameObject, true);
+            _paramsItemList.Clear();
             if (string.IsNullOrEmpty(_para.LabObjectName)  //没有名字
                 || string.IsNullOrEmpty(_para.LabObjectType))//没有类型
             {
@@ -447,7 +450,7 @@ namespace RalvoRo
 
                 // Rows measured in the first loop, and button rows, which follow the window width,
                 // are skipped; every other row must carry LabObjInitWidth.
-                if (child.name.Equals("LabObjSetNameItemV2")||child.name.Equals("LabObjSetEnumItemV2")||child.name.Equals("LabObjSetBtnItem"))
+                if (child.name.Equals("LabObjSetNameItemV2")||child.name.Equals("LabObjSetEnumItemV2")||child.name.Equals("LabObjSetCompositItemV2")||child.name.Equals("LabObjSetBtnItem"))
                 {
                     continue;
                 }

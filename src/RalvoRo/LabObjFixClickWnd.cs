@@ -90,6 +90,12 @@ namespace RalvoRo
             }
         }
 
+        // BtnSubMenu leaves the polling of its hotkey (F) to its owner.
+        void Update()
+        {
+            fixMenu.DoHotKey();
+        }
+
         protected override bool IsPointerOn(Vector3 pos)
         {
             return U3DUtil.IsPointerOnUI(pos, transform as RectTransform, null);
@@ -105,6 +111,7 @@ namespace RalvoRo
             InitMenu();
             float reasonHeight = 0;
             _id = objID;
+            rectTransReason.gameObject.SetActive(false);
             // A right-click opens the window without a reason section, so its height adds nothing
             // for the reason.
             if (isRightClick == false)

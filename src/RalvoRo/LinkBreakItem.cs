@@ -88,7 +88,7 @@ namespace RalvoRo
         /// </summary>
         public void OnPointerExit(PointerEventData eventData)
         {
-            text.text = "<color=#333333><size=14>断开</size></color><color=#0087ef><size=14>" + num.ToString() + "</size></color>";
+            text.text = "<color=#333333><size=14>断开</size></color><color=#0087ef><size=14><b>" + num.ToString() + "</b></size></color>";
             for (int i = 0; i < m_link.Count; i++)
             {
                 if (i != num - 1)

@@ -1,0 +1,423 @@
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+using RalvoRo;
+using RalvoRo.LabEvent;
+using RalvoRo.UI;
+using RalvoRo.VLabDataManager;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using VLabGeneralAbility;
+using VLabObjectMgr;
+using Xunit;
+
+namespace VLab.Tests
+{
+    /// <summary>
+    /// Lab objects' windows as the player opens them: the engine's clicks on objects, wires and junctions, its
+    /// data messages, and the user's clicks in the menu, the parameter panel, the observe window and the dialogs.
+    /// </summary>
+    public class Issue8JobsTests : UnityTest, IMsgSender
+    {
+        const string Resistor = """
+        { "ObjName": "电阻", "NeedReadingItem": true, "BrokenReason": "电流过大", "NumberText": "1",
+          "LabObjectParameter": { "LabObjectName": "电阻", "LabObjectType": "101", "LabObjectState": false, "CanDelete": true,
+            "ValueParas": [ { "ParaType": 1, "ParaKey": "N", "ParaName": "匝数", "ParaUnit": "圈", "Editable": true, "DisplayValue": 3, "StepValue": 1, "MinValue": 0, "MaxValue": 5 } ],
+            "OperateParas": [ { "ParaType": 0, "ParaKey": "Reset", "CanOperate": true, "DisplayName": "复位" },
+                              { "ParaType": 1, "ParaKey": "Sw", "CanOperate": true, "ParaState": false, "TrueName": "断开", "FalseName": "闭合" } ] },
+          "ObserveCamera": { "Path": "Cam", "Size": 1, "Near": 0.1, "Far": 10, "IsCanObserve": true } }
+        """;
+
+        static VLabUIComponent UI => VLabUIComponent.Instance;
+
+        static string Obj(string guid, int type, string json, bool isFixed = true)
+        {
+            return "{ \"isFixed\": " + (isFixed ? "true" : "false") + ", \"equipData\": { \"GUID\": \"" + guid + "\", \"itemData\": { \"labObjType\": " + type
+                + " }, \"commonJsonData\": " + System.Text.Json.JsonSerializer.Serialize(json) + " } }";
+        }
+
+        static string Element(string guid, string name, string operation = null)
+        {
+            return Obj(guid, 101, "{ \"ObjName\": \"" + name + "\", \"LabObjectParameter\": { \"LabObjectName\": \"" + name + "\", \"LabObjectType\": \"101\", \"LabObjectState\": true"
+                + (operation == null ? "" : ", \"OperateParas\": [ { \"ParaType\": 0, \"ParaKey\": \"Op\", \"CanOperate\": true, \"DisplayName\": \"" + operation + "\" } ]") + " } }");
+        }
+
+        static string Wire(string guid)
+        {
+            return Obj(guid, 120, "{ \"ObjName\": \"导线\", \"LabObjectParameter\": { \"LabObjectName\": \"导线\", \"LabObjectType\": \"120\", \"LabObjectState\": true } }");
+        }
+
+        static string Lamp(string guid)
+        {
+            return Obj(guid, 103, Resistor.Replace("电阻", "灯泡"), false);
+        }
+
+        /// <summary>Starts the player on a lab of these objects; gives the entity id of "O1".</summary>
+        static string Start(params string[] objects)
+        {
+            string lab = """
+            { "settingModel": { "moKuai": "0", "xuanZhongGuanChaChuangKou": true, "xianShiDuShu": true, "xianShiXuHao": true, "xianShiSunHuai": true },
+              "listLabObjZip": [ { "Name": "EleLine", "ID": 120 } ],
+              "listSceneModel": [ { "listEquipObjectData": [
+            """ + string.Join(",", objects) + "] } ] }";
+            Host.StartPresentationPlayer(WriteLab(lab, ("EleLine.json", System.Text.Encoding.UTF8.GetBytes("{ \"ID\": 120, \"Name\": \"EleLine\", \"LabObjName\": \"导线\" }"))));
+            Engine.Frame(30);
+            return Eid("O1");
+        }
+
+        static string Eid(string guid) => MonoSingleton<LabObjectIdManager>.Instance.GetEntityId(guid);
+
+        static JsonData Json(string guid) => LabObjectManager.Instance.GetLabObjJsonDataByID(guid);
+
+        static T Overlay<T>() where T : Component => UI.GetWndGroupRoot(WndGroupType.World).GetComponentInChildren<T>(true);
+
+        /// <summary>An action of the engine on an object at a screen point, and the frame it comes in.</summary>
+        void Action(string name, string id, float x = 500, float y = 400)
+        {
+            this.SendMsgLabAction(name, new LabObjectActionData { id = id, screenPos = new Vector3(x, y) });
+            Engine.Frame();
+        }
+
+        static LabObjClickItemSpecial Special(string caption)
+        {
+            return UI.FindWnd<LabObjClick>().GetComponentsInChildren<LabObjClickItemSpecial>().Single(i => i.txtButton.text == caption);
+        }
+
+        static GameObject Normal(string name)
+        {
+            return UI.FindWnd<LabObjClick>().transform.Find("Right/Normal/Scroll View/Viewport/Content (1)/LabObjClickItemNormal" + name).gameObject;
+        }
+
+        /// <summary>Links a wire to nodes as the engine does: its ends over them, drawn between its ends, and both sides' data.</summary>
+        static void Link(string wire, params string[] nodes)
+        {
+            GameObject go = LabObjectManager.Instance.GetLabObjGoByID(wire);
+            var leaps = JsonMapper.ToObject("[]");
+            var points = new List<Vector3>();
+            for (int i = 0; i < nodes.Length; i++)
+            {
+                var end = new GameObject("End" + i).transform;
+                end.SetParent(go.transform, false);
+                end.localPosition = new Vector3(i, 0.5f * i, 0);
+                points.Add(end.position);
+                leaps.Add(JsonMapper.ToObject("{ \"id\": \"" + Eid(nodes[i]) + "\", \"path\": \"End" + i + "\" }"));
+                if (!Json(nodes[i]).ContainsKey("LinkLines"))
+                {
+                    Json(nodes[i])["LinkLines"] = JsonMapper.ToObject("[]");
+                }
+                Json(nodes[i])["LinkLines"].Add(Eid(wire));
+            }
+            go.AddComponent<LineDraw>().GetComponent<LineRenderer>().SetPositions(points.ToArray());
+            Json(wire)["LineLeaps"] = leaps;
+        }
+
+        static void MouseClick(GameObject target)
+        {
+            Input.MoveMouse(target.transform.position);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
+        }
+
+        [Fact]
+        public void RightClickOpensTheMenuAndItsParameterPanelWhoseEditsGoToTheStore()
+        {
+            string id = Start(Obj("O1", 101, Resistor));
+            this.SendMsgByChannel(MsgChannel.Data, "LabObjectReadingValueChanged", new LabObjectReadingData { id = id, readingText = "3圈" });
+            GameObject reading = Overlay<LabObjShowReadingItem>().transform.Find("Reading").gameObject;
+            Assert.True(reading.activeInHierarchy);
+
+            Action("RightClick", id);
+            Assert.NotNull(UI.FindWnd<LabObjClick>());
+            Assert.False(reading.activeInHierarchy);
+            var row = UI.FindWnd<LabObjEdit>().GetComponentsInChildren<LabElementSetBaseItem>().Single();
+            Assert.Equal("匝数：", row.Name);
+            var calls = VLabObjectMgrForLua.Instance.Calls;
+            calls.Clear();
+            Pointer.Click(row.transform.Find("Spinner/BtnPlus").gameObject);
+            Assert.Equal(new[] { "SetParam(" + id + ",N,4)" }, calls.Where(c => c.StartsWith("SetParam")));
+            Assert.Equal(4, ((IntValuePara)ParaDataManager.Instance.GetParams(id).ValueParas[0]).DisplayValue);
+
+            // The engine changes the value itself and tells it: the row shows it, and the next edit is sent once.
+            Json("O1")["LabObjectParameter"]["ValueParas"][0]["DisplayValue"] = 1;
+            this.SendMsgByChannel(MsgChannel.UIEHS, "ElementParamsUpdate", id);
+            Assert.Equal(1, row.transform.Find("Spinner").GetComponent<UIWidgets.Spinner>().Value);
+            Pointer.Click(row.transform.Find("Spinner/BtnPlus").gameObject);
+            Assert.Equal("SetParam(" + id + ",N,2)", calls.Where(c => c.StartsWith("SetParam")).Skip(1).Single());
+
+            Action("BlankClick", null, 1800, 1000);
+            Assert.Null(UI.FindWnd<LabObjClick>());
+            Assert.Null(UI.FindWnd<LabObjEdit>());
+            Assert.True(reading.activeInHierarchy);
+        }
+
+        [Fact]
+        public void MenuWorksItsOperationsAndClosesAfterEach()
+        {
+            string id = Start(Obj("O1", 101, Resistor));
+            Action("LeftClick", id);
+            Assert.Equal(new[] { "修复", "复位", "闭合" }, UI.FindWnd<LabObjClick>().GetComponentsInChildren<LabObjClickItemSpecial>().Select(i => i.txtButton.text));
+            Pointer.Click(Special("复位").btn.gameObject);
+            Assert.Contains("SetParam(" + id + ",Reset)", VLabObjectMgrForLua.Instance.Calls);
+            Assert.Null(UI.FindWnd<LabObjClick>());
+
+            Action("LeftClick", id);
+            Pointer.Click(Special("闭合").btn.gameObject);
+            Action("LeftClick", id);
+            Pointer.Click(Special("断开").btn.gameObject);
+            Action("LeftClick", id);
+            Pointer.Click(Special("修复").btn.gameObject);
+            Assert.True(ParaDataManager.Instance.GetParams(id).LabObjectState);
+
+            Transform view = FreeCameraController.Instance.transform;
+            Vector3 before = view.position;
+            Action("LeftClick", id);
+            Assert.False(Normal("Small").activeSelf);
+            Pointer.Click(Normal("Big").transform.Find("Button").gameObject);
+            Assert.Null(UI.FindWnd<LabObjClick>());
+            Assert.NotEqual(before, view.position);
+            Action("LeftClick", id);
+            Assert.False(Normal("Big").activeSelf);
+            Pointer.Click(Normal("Small").transform.Find("Button").gameObject);
+            Assert.Equal(before, view.position);
+
+            Action("LeftClick", id);
+            Pointer.Click(Normal("Delete").transform.Find("Button").gameObject);
+            Engine.Frame();
+            Assert.Null(LabObjectManager.Instance.GetLabObjGoByID("O1"));
+            Assert.Null(UI.FindWnd<LabObjClick>());
+            Assert.Null(Overlay<LabObjShowReadingItem>());
+        }
+
+        [Fact]
+        public void WireMenuBreaksAllLinksOrOneByTheButtonOverItsEnd()
+        {
+            Start(Wire("W1"), Element("N1", "接线柱"), Element("N2", "接线柱"));
+            Link("W1", "N1", "N2");
+            Action("LeftClick", Eid("W1"));
+            Assert.Equal("断开连接", UI.FindWnd<LabObjClick>().GetComponentInChildren<LabObjClickItemSpecial>().txtButton.text);
+            var ends = UI.FindWnd<LabObjClick>().GetComponentsInChildren<LineBreakBtnItem>();
+            Assert.Equal(2, ends.Length);
+            Pointer.Click(ends[0].gameObject);
+            Assert.Null(UI.FindWnd<LabObjClick>());
+            // The ends' buttons come from the last node to the first.
+            Assert.Equal((1, Eid("N1")), (Json("W1")["LineLeaps"].Count, Json("W1")["LineLeaps"][0]["id"].ToString()));
+            Assert.Equal(0, Json("N2")["LinkLines"].Count);
+
+            Action("LeftClick", Eid("W1"));
+            Pointer.Click(UI.FindWnd<LabObjClick>().GetComponentInChildren<LabObjClickItemSpecial>().btn.gameObject);
+            Assert.Equal(0, Json("W1")["LineLeaps"].Count + Json("N1")["LinkLines"].Count);
+        }
+
+        [Fact]
+        public void JunctionFanNumbersItsWiresAndBreaksTheOneClicked()
+        {
+            Start(Wire("W1"), Wire("W2"), Element("N1", "接线柱"), Element("N2", "接线柱"), Element("N3", "接线柱"));
+            Link("W1", "N1", "N2");
+            Link("W2", "N1", "N3");
+            Action("LeapClick", Eid("N1"), 800, 500);
+            var menu = UI.FindWnd<LabObjClick>();
+            Assert.Equal(new[] { "1", "2" }, menu.GetComponentsInChildren<LineID>().Select(l => l.text.text));
+            var buttons = menu.GetComponentsInChildren<LinkBreakItem>();
+            Assert.Equal(2, buttons.Length);
+
+            // A hover highlights its wire and fades the other button; leaving undoes both, the number bold again.
+            string text = buttons[1].text.text;
+            Pointer.Enter(buttons[1].gameObject);
+            Assert.Equal(new Vector3(0.9f, 0.9f, 0.9f), buttons[0].transform.localScale);
+            Assert.Contains("HighlightLine(" + Eid("W2") + ",True)", VLabObjectMgrForLua.Instance.Calls);
+            Pointer.Exit(buttons[1].gameObject);
+            Assert.Equal(Vector3.one, buttons[0].transform.localScale);
+            Assert.Equal(text, buttons[1].text.text);
+
+            Pointer.Click(buttons[1].gameObject);
+            Assert.Null(UI.FindWnd<LabObjClick>());
+            Assert.Equal(new[] { Eid("W1") }, JsonMapper.ToObject<string[]>(Json("N1")["LinkLines"].ToJson()));
+        }
+
+        [Fact]
+        public void ObserveWindowShowsATileAnObjectPinsFocusesAndCloses()
+        {
+            string fixedId = Start(Obj("O1", 101, Resistor), Obj("O3", 101, Resistor), Lamp("L1"), Lamp("L2"));
+            var wnd = UI.FindWnd<ObserveWnd>();
+            Assert.Equal(new[] { fixedId, Eid("O3") }, wnd.GetComponentsInChildren<ObserveItem>().Select(t => t.entityId));
+
+            // A loose object's tile comes with its click and goes with a click on empty space; its own camera stays.
+            var cam = new GameObject("Cam").AddComponent<Camera>();
+            cam.transform.SetParent(LabObjectManager.Instance.GetLabObjGoByID("L1").transform, false);
+            Action("LeftClick", Eid("L1"));
+            Assert.Equal(3, wnd.GetComponentsInChildren<ObserveItem>().Length);
+            Action("BlankClick", null, 1800, 1000);
+            Engine.Frame();
+            Assert.Equal(2, wnd.GetComponentsInChildren<ObserveItem>().Length);
+            Engine.Frame();
+            Assert.True(cam != null);
+
+            Action("LeftClick", Eid("L1"));
+            ObserveItem tile = wnd.GetComponentsInChildren<ObserveItem>().Last();
+            Pointer.Click(wnd.transform.Find("BtnExpand").gameObject);
+            Pointer.Click(tile.transform.Find("Bottom/BtnGuDing").gameObject);
+            Assert.True(tile.IsFixed);
+            Action("LeftClick", Eid("L2"));
+            Assert.Equal(3, wnd.GetComponentsInChildren<ObserveItem>().Length);
+            this.SendMsgByChannel(MsgChannel.Data, "IsCanObserveChange", new IsCanObserveChange { entityId = Eid("O3"), isCanObserve = false });
+            Assert.Equal(2, wnd.GetComponentsInChildren<ObserveItem>().Length);
+            Engine.Frame();
+
+            Transform view = FreeCameraController.Instance.transform;
+            Vector3 before = view.position;
+            MouseClick(tile.transform.Find("Top/Image").gameObject);
+            Engine.Frame(20);
+            Assert.NotEqual(before, view.position);
+
+            // A double click: the observation mode of the object, the other windows hidden until it is left.
+            MouseClick(tile.transform.Find("Top/Image").gameObject);
+            MouseClick(tile.transform.Find("Top/Image").gameObject);
+            Assert.Equal("灯泡", UI.FindWnd<ObverseModeWnd>().transform.Find("Name").GetComponent<Text>().text);
+            Assert.False(UI.FindWnd<BottomToolBarWnd>().gameObject.activeSelf);
+            Pointer.Click(UI.FindWnd<ObverseModeWnd>().transform.Find("BtnExit").gameObject);
+            Assert.Null(UI.FindWnd<ObverseModeWnd>());
+            Assert.True(UI.FindWnd<BottomToolBarWnd>().gameObject.activeSelf);
+
+            Pointer.Click(wnd.transform.Find("BtnExpand").gameObject);
+            Engine.Frame(260);
+            Assert.False(tile.transform.Find("Bottom").gameObject.activeSelf);
+            Assert.True(wnd.transform.Find("BtnExpand").gameObject.activeSelf);
+
+            // The session's first close only tells where the setting is.
+            Pointer.Click(wnd.transform.Find("BtnExpand").gameObject);
+            GameObject close = wnd.transform.Find("BackGround/BtnClose").gameObject;
+            Pointer.Click(close);
+            if (UI.FindWnd<ObserveWnd>() != null)
+            {
+                Pointer.Click(close);
+            }
+            Assert.Null(UI.FindWnd<ObserveWnd>());
+            Assert.False(LabModelInstance.Instance.settingModelInstance.XuanZhongGuanChaChuangKou);
+        }
+
+        [Fact]
+        public void OverlaysFollowTheSettingsAndTheEnginesMessages()
+        {
+            string id = Start(Obj("O1", 101, Resistor));
+            Transform reading = Overlay<LabObjShowReadingItem>().transform;
+            GameObject marker = Overlay<LabObjFixItem>().gameObject;
+            this.SendMsgByChannel(MsgChannel.Data, "LabObjectReadingValueChanged", new LabObjectReadingData { id = id, readingText = "0.5A" });
+            Assert.Equal(("1", "0.5A"), (reading.Find("Number").GetComponent<Text>().text, reading.Find("Reading").GetComponent<Text>().text));
+            Assert.True(reading.Find("Reading").gameObject.activeSelf && reading.Find("Number").gameObject.activeSelf && marker.activeSelf);
+
+            // Dragged, the object leaves its number and reading behind until it is put down.
+            this.SendMsgLabAction("Dragging", new LabObjectActionData { id = id, type = "Moving" });
+            Assert.False(reading.Find("Reading").gameObject.activeSelf || reading.Find("Number").gameObject.activeSelf);
+            this.SendMsgLabAction("Dragging", new LabObjectActionData { id = id, type = "EndMove" });
+            Assert.True(reading.Find("Reading").gameObject.activeSelf && reading.Find("Number").gameObject.activeSelf);
+
+            var settings = LabModelInstance.Instance.settingModelInstance;
+            settings.XianShiDuShu = false;
+            settings.XianShiXuHao = false;
+            settings.XianShiSunHuai = false;
+            Assert.False(reading.Find("Reading").gameObject.activeSelf || reading.Find("Number").gameObject.activeSelf || marker.activeSelf);
+            settings.XianShiSunHuai = true;
+            Assert.True(marker.activeSelf);
+            this.SendMsgByChannel(MsgChannel.Data, "LabObjectStateChanged", new LabObjectBoolData { id = id, isTrue = true });
+            Assert.False(marker.activeSelf);
+
+            this.SendMsgByChannel(MsgChannel.Data, "CameraViewState", new LabObjectBoolData { id = id, isTrue = true });
+            Assert.False(UI.FindWnd<BottomToolBarWnd>().gameObject.activeSelf);
+            Assert.True(reading.gameObject.activeInHierarchy);
+            Assert.Equal("电阻", UI.FindWnd<ObverseModeWnd>().transform.Find("Name").GetComponent<Text>().text);
+            this.SendMsgByChannel(MsgChannel.Data, "CameraViewState", new LabObjectBoolData { id = id, isTrue = false });
+            Assert.True(UI.FindWnd<BottomToolBarWnd>().gameObject.activeSelf);
+            Assert.Null(UI.FindWnd<ObverseModeWnd>());
+        }
+
+        [Fact]
+        public void DamageMarkerOpensTheDialogWhoseFixRepairsTheElement()
+        {
+            string id = Start(Obj("O1", 101, Resistor));
+            GameObject marker = Overlay<LabObjFixItem>().gameObject;
+            Action("LeftClick", id);
+            Pointer.Click(marker);
+            Assert.Null(UI.FindWnd<LabObjClick>());
+            var dialog = UI.FindWnd<LabObjFixClickWnd>();
+            GameObject reason = dialog.transform.Find("Content/Reason").gameObject;
+            Assert.Contains("电流过大", reason.transform.Find("Text").GetComponent<Text>().text);
+            // A right click opens it without the reason.
+            Pointer.Click(marker, PointerEventData.InputButton.Right);
+            Assert.False(reason.activeSelf);
+
+            Engine.Frame();
+            Input.Press(KeyCode.F);
+            Engine.Frame();
+            Input.Release(KeyCode.F);
+            Assert.True(ParaDataManager.Instance.GetParams(id).LabObjectState);
+            Assert.Null(UI.FindWnd<LabObjFixClickWnd>());
+        }
+
+        [Fact]
+        public void LongOperationNamesShowWholeOnHoverAndANamelessElementOnlyATip()
+        {
+            Start(Element("A", "开关", "电流表量程切换"), Obj("B", 101, "{ \"LabObjectParameter\": { \"LabObjectType\": \"101\", \"LabObjectState\": true } }"));
+            Action("LeftClick", Eid("A"));
+            Engine.Frame(2);
+            Text caption = Special("电流表量程...").txtButton;
+            Pointer.Enter(caption.gameObject);
+            Assert.Equal("电流表量程切换", UI.FindWnd<LabObjShowNameItem>().GetComponentInChildren<Text>().text);
+            Pointer.Exit(caption.gameObject);
+            Assert.Null(UI.FindWnd<LabObjShowNameItem>());
+
+            Action("RightClick", Eid("B"));
+            Assert.Null(UI.FindWnd<LabObjEdit>());
+            Assert.Equal("元件参数错误", UI.FindWnd<ShowTipWnd>().GetComponentInChildren<Text>().text);
+        }
+
+        [Fact]
+        public void MenuWithAHiddenSectionClosesOnABlankClickAndServesTheNextClick()
+        {
+            Start(Element("A", "开关"), Element("B", "电流表", "电流表量程切换"), Element("N1", "接线柱"), Wire("W1"), Wire("W2"), Obj("C", 101, "{ \"ObjName\": \"烧杯\" }"));
+            Action("LeftClick", Eid("A"));
+            Action("BlankClick", null, 1800, 1000);
+            Assert.Null(UI.FindWnd<LabObjClick>());
+
+            // Another object clicked while the menu is open: its long names still get their tooltip.
+            Action("LeftClick", Eid("A"));
+            Action("LeftClick", Eid("B"));
+            Engine.Frame(2);
+            Pointer.Enter(Special("电流表量程...").txtButton.gameObject);
+            Assert.Equal("电流表量程切换", UI.FindWnd<LabObjShowNameItem>().GetComponentInChildren<Text>().text);
+
+            // A junction clicked while it is open: only the fan shows, none of the object's operations.
+            Link("W1", "N1");
+            Link("W2", "N1");
+            Action("LeapClick", Eid("N1"));
+            var menu = UI.FindWnd<LabObjClick>();
+            Assert.Equal(2, menu.GetComponentsInChildren<LinkBreakItem>().Length);
+            Assert.Empty(menu.GetComponentsInChildren<Button>().Where(b => b.GetComponent<LinkBreakItem>() == null));
+
+            // An object without parameters: the tip, and no empty panel left open.
+            Action("RightClick", Eid("C"));
+            Assert.NotNull(UI.FindWnd<ShowTipWnd>());
+            Assert.Null(UI.FindWnd<LabObjEdit>());
+        }
+
+        [Fact]
+        public void PanelOpenedAgainByItsMenuSendsEachEditOnceAndShowsACompositeRow()
+        {
+            string composite = "{ \"ParaType\": 8, \"ParaKey\": \"R\", \"ParaName\": \"电阻\", \"Editable\": true, \"DisplayValue\": [ "
+                + "{ \"ParaType\": 9, \"ParaKey\": \"v\", \"DisplayValue\": 150, \"StepValue\": 10, \"MaxValue\": 200 }, "
+                + "{ \"ParaType\": 12, \"ParaKey\": \"unit\", \"TypeValue\": [\"Ω\", \"kΩ\"], \"DisplayValue\": \"Ω\" } ] }";
+            string id = Start(Obj("O1", 101, Resistor.Replace("\"ValueParas\": [", "\"ValueParas\": [" + composite + ", ")));
+            Action("RightClick", id);
+            Pointer.Click(UI.FindWnd<LabObjClick>().btnEdit.gameObject);
+            Engine.Frame();
+            var edit = UI.FindWnd<LabObjEdit>();
+            Assert.Equal(150, edit.GetComponentInChildren<LabElementSetCompositItemV2>().transform.Find("SpinnerGroup/SpinnerInteger").GetComponent<UIWidgets.Spinner>().Value);
+            var calls = VLabObjectMgrForLua.Instance.Calls;
+            calls.Clear();
+            Pointer.Click(edit.GetComponentInChildren<LabElementSetIntegerItemV2>().transform.Find("Spinner/BtnPlus").gameObject);
+            Assert.Equal(new[] { "SetParam(" + id + ",N,4)" }, calls);
+        }
+    }
+}
