@@ -22,7 +22,7 @@ namespace VLab.Tests
             "stepsDataModel": { "listStepData": [ { "title": "连接电路", "content": "把电池和灯泡串联" } ] },
             "teachInfoModel": { "diagramInfo": { "images": [ "d1.png" ] }, "listTeachInfoData": [] },
             "listEquipTemplateData": [ { "numCount": 2, "equipData": { "GUID": "T1", "itemData": { "labObjType": 101, "objName": "电池", "resourceName": "Battery" } } } ],
-            "listEquipObjectData": [ { "equipData": { "GUID": "O1", "itemData": { "labObjType": 101 }, "commonJsonData": "{\"ObjName\":\"电池\",\"LabObjectParameter\":{\"LabObjectName\":\"电池\",\"LabObjectType\":\"Battery\",\"CanDelete\":true}}" } } ]
+            "listEquipObjectData": [ { "equipData": { "GUID": "O1", "itemData": { "labObjType": 101 }, "commonJsonData": "{\"ObjName\":\"电池\",\"LabObjectParameter\":{\"LabObjectName\":\"电池\",\"LabObjectType\":\"101\",\"CanDelete\":true}}" } } ]
           } ]
         }
         """;
@@ -144,6 +144,23 @@ namespace VLab.Tests
             Engine.Frame(10);
             Assert.Equal(0.5f, edit.transform.localScale.x, 3);
             Assert.Single(resizes.Heard);
+        }
+
+        [Fact]
+        public void DeleteKeyDeletesTheClickedObjectAndClosesItsMenu()
+        {
+            Host.StartPresentationPlayer(WriteLab(Lab));
+            Engine.Frame(30);
+            string entity = MonoSingleton<LabObjectIdManager>.Instance.GetEntityId("O1");
+            VLabObjectMgrForLua.Instance.SendMsgLabAction("RightClick", new LabObjectActionData { id = entity, screenPos = new Vector3(500, 500) });
+            Assert.NotNull(VLabUIComponent.Instance.FindWnd<LabObjClick>());
+            Input.Press(KeyCode.Delete);
+            Engine.Frame(2);
+            Input.Release(KeyCode.Delete);
+            Engine.Frame();
+            Assert.Null(LabObjectManager.Instance.GetLabObjGoByID("O1"));
+            Assert.Null(VLabUIComponent.Instance.FindWnd<LabObjClick>());
+            Assert.Null(MonoSingleton<LabObjectIdManager>.Instance.GetEntityId("O1"));
         }
 
         [Fact]
