@@ -75,6 +75,19 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void PlayerComesUpInTheConfiguredLanguageAndSwitchingRelabelsItsWindows()
+        {
+            Singleton<RalvoRo.Player.Logic.PlayerConfig>.Instance.Language = "en";
+            Host.StartPresentationPlayer(WriteLab(Lab));
+            Engine.Frame(30);
+            Assert.Contains("Equipment", Screen());
+            Assert.Contains("Clear bench", Screen());
+            MultiLanguage.MultiLanguageManager.Instance.SetLanguage("zh-CN");
+            Assert.Contains("器材", Screen());
+            Assert.Contains("清空桌面", Screen());
+        }
+
+        [Fact]
         public void BrokenLabIsLoggedAndThePlayerComesUpEmpty()
         {
             string broken = Path.Combine(TempDir(), "坏的.lab");
