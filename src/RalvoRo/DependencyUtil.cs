@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Autofac;
 
@@ -12,10 +13,31 @@ namespace RalvoRo
         public static void DependencyInit()
         {
             var builder = new ContainerBuilder();
+            foreach (var type in ProgramTypes())
+            {
+                var attr = type.GetCustomAttribute<RegisterAttribute>();
+                if (attr == null || type.IsAbstract)
+                {
+                    continue;
+                }
+                var registration = builder.RegisterType(type).AsSelf().AsImplementedInterfaces();
+                if (attr.Singleton)
+                {
+                    registration.SingleInstance();
+                }
+            }
+            DependencyInjection.Container = builder.Build();
+        }
+
+        /// <summary>
+        /// The types of the program's assembly and of those built on it, the only ones that can
+        /// mark classes [Register] or hold windows.
+        /// </summary>
+        internal static IEnumerable<Type> ProgramTypes()
+        {
             Assembly own = typeof(RegisterAttribute).Assembly;
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                // Only the program's assembly and those built on it can mark classes [Register].
                 if (assembly != own && !Array.Exists(assembly.GetReferencedAssemblies(), a => a.FullName == own.FullName))
                 {
                     continue;
@@ -31,19 +53,9 @@ namespace RalvoRo
                 }
                 foreach (var type in types)
                 {
-                    var attr = type.GetCustomAttribute<RegisterAttribute>();
-                    if (attr == null || type.IsAbstract)
-                    {
-                        continue;
-                    }
-                    var registration = builder.RegisterType(type).AsSelf().AsImplementedInterfaces();
-                    if (attr.Singleton)
-                    {
-                        registration.SingleInstance();
-                    }
+                    yield return type;
                 }
             }
-            DependencyInjection.Container = builder.Build();
         }
     }
 }

@@ -17,5 +17,12 @@ namespace RalvoRo
             scale.y = y;
             transform.localScale = scale;
         }
+
+        public static void SetLocalPositionX(this Transform trans, float x)
+        {
+            Vector3 position = trans.localPosition;
+            position.x = x;
+            trans.localPosition = position;
+        }
     }
 }

@@ -221,29 +221,11 @@ namespace RalvoRo.UI
             if (_wndTypes == null)
             {
                 _wndTypes = new Dictionary<string, Type>();
-                Assembly own = typeof(VLabWndBase).Assembly;
-                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (var type in DependencyUtil.ProgramTypes())
                 {
-                    // Windows live in the program's assembly and in those built on it.
-                    if (assembly != own && !Array.Exists(assembly.GetReferencedAssemblies(), a => a.FullName == own.FullName))
+                    if (typeof(VLabWndBase).IsAssignableFrom(type))
                     {
-                        continue;
-                    }
-                    Type[] types;
-                    try
-                    {
-                        types = assembly.GetTypes();
-                    }
-                    catch (ReflectionTypeLoadException)
-                    {
-                        continue;
-                    }
-                    foreach (var type in types)
-                    {
-                        if (typeof(VLabWndBase).IsAssignableFrom(type))
-                        {
-                            _wndTypes[type.Name] = type;
-                        }
+                        _wndTypes[type.Name] = type;
                     }
                 }
             }
