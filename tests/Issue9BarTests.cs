@@ -268,8 +268,11 @@ namespace VLab.Tests
         {
             // A preview player, the battery fixed and observable: the observe window shows from the start.
             AppConfig.Instance.AppIsPreView = true;
-            // A new session: its first close has not been made yet.
-            typeof(ObserveWnd).GetField("isFirstClickClose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+            // A new session: its first show and first close have not been made yet.
+            foreach (string first in new[] { "isFirstShow", "isFirstClickClose" })
+            {
+                typeof(ObserveWnd).GetField(first, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+            }
             try
             {
                 Start(Lab.Replace("{ \"equipData\": { \"GUID\": \"O1\"", "{ \"isFixed\": true, \"equipData\": { \"GUID\": \"O1\"")
