@@ -394,7 +394,7 @@ namespace VLab.Tests
             Action("LeapClick", Eid("N1"));
             var menu = UI.FindWnd<LabObjClick>();
             Assert.Equal(2, menu.GetComponentsInChildren<LinkBreakItem>().Length);
-            Assert.Empty(menu.GetComponentsInChildren<Button>().Where(b => b.GetComponent<LinkBreakItem>() == null));
+            Assert.DoesNotContain(menu.GetComponentsInChildren<Button>(), b => b.GetComponent<LinkBreakItem>() == null);
 
             // An object without parameters: the tip, and no empty panel left open.
             Action("RightClick", Eid("C"));
