@@ -1,5 +1,6 @@
 // Stand-in for the Windows host calls (user32 window functions, the borderless frame, the file dialog and the
-// saved screen resolution). It keeps the windows' state in memory: handles, parents, styles, sizes.
+// saved screen resolution). It keeps the windows' state in memory: handles, parents, styles; the only window it
+// knows the place of is the player's own, which covers the screen.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -29,16 +30,10 @@ public static class Win32
 
     static readonly Dictionary<IntPtr, IntPtr> s_Parents = new Dictionary<IntPtr, IntPtr>();
     static readonly Dictionary<IntPtr, uint> s_Styles = new Dictionary<IntPtr, uint>();
-    static readonly Dictionary<IntPtr, RECT> s_Rects = new Dictionary<IntPtr, RECT>();
-
-    public static IntPtr Foreground { get; private set; }
-    public static IntPtr Focus { get; private set; }
+    static IntPtr s_Focus;
 
     /// <summary>The player's window: its handle is the process id.</summary>
     public static IntPtr GetCurrentWindowHandle() => new IntPtr(Process.GetCurrentProcess().Id);
-
-    /// <summary>Gives a window (the host's) its place on the screen.</summary>
-    public static void SetWindowRect(IntPtr hWnd, RECT rect) => s_Rects[hWnd] = rect;
 
     public static IntPtr GetParent(IntPtr hWnd) => s_Parents.TryGetValue(hWnd, out var p) ? p : IntPtr.Zero;
 
@@ -58,25 +53,21 @@ public static class Win32
 
     public static int SendMessage(IntPtr hWnd, int msg, int wParam, int lParam) => 0;
 
-    public static bool ShowWindow(IntPtr hWnd, int nCmdShow) => s_Rects.ContainsKey(hWnd) || hWnd == GetCurrentWindowHandle();
+    public static bool ShowWindow(IntPtr hWnd, int nCmdShow) => hWnd == GetCurrentWindowHandle();
 
-    public static bool SetForegroundWindow(IntPtr hWnd)
-    {
-        Foreground = hWnd;
-        return true;
-    }
+    public static bool SetForegroundWindow(IntPtr hWnd) => hWnd == GetCurrentWindowHandle();
 
     public static IntPtr SetFocus(IntPtr hWnd)
     {
-        IntPtr old = Focus;
-        Focus = hWnd;
+        IntPtr old = s_Focus;
+        s_Focus = hWnd;
         return old;
     }
 
     public static bool GetWindowRect(IntPtr hWnd, ref RECT rect)
     {
-        if (!s_Rects.TryGetValue(hWnd, out RECT r)) return false;
-        rect = r;
+        if (hWnd != GetCurrentWindowHandle()) return false;
+        rect = new RECT { right = Screen.width, bottom = Screen.height };
         return true;
     }
 
@@ -90,14 +81,13 @@ public class Win32Frame : MonoBehaviour
     public static Win32Frame Instance { get; private set; }
     public static event Action<WStyle> OnWindowModeChangeCallback;
     public static WStyle Style { get; private set; }
-    static readonly List<GameObject> s_HitTests = new List<GameObject>();
 
     void Awake() => Instance = this;
 
     public void OnInitActive(IntPtr hWnd, bool resizable, string companyName) { }
 
     /// <summary>The UI objects the window is dragged by.</summary>
-    public static void AddNCHitTest(GameObject go) => s_HitTests.Add(go);
+    public static void AddNCHitTest(GameObject go) { }
 
     public static void ShowWindow(WStyle style, int x, int y, int width, int height, bool resize)
     {
