@@ -1,7 +1,5 @@
-// Stand-in for the chemistry reaction engine: it keeps its database folder, the reacting components and whether
-// a reaction runs; there is no chemistry behind it.
-using System.Collections.Generic;
-
+// Stand-in for the chemistry reaction engine: it keeps its database folder; there is no chemistry behind it, so
+// there are no components to remove and no reaction to stop.
 namespace RalvoRo.ChemistryEngine.Interface
 {
     public class ChemistryEngineMgr
@@ -11,11 +9,8 @@ namespace RalvoRo.ChemistryEngine.Interface
         /// <summary>Where the reaction database lies; set once, from a worker thread, at start.</summary>
         public static volatile string DatabaseRoot;
 
-        public readonly List<string> Components = new List<string>();
-        public bool Reacting { get; set; }
+        public void RemoveAllComponents() { }
 
-        public void RemoveAllComponents() => Components.Clear();
-
-        public void StopReaction() => Reacting = false;
+        public void StopReaction() { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the FlyingText3D package that builds 3D text meshes: it keeps its settings and lays a text out
+// Stand-in for the FlyingText3D package that builds 3D text meshes: it takes its settings and lays a text out
 // in lines, one object with a MeshRenderer a line; no meshes are made.
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,9 +7,7 @@ namespace PriviZo.FlyingText3D
 {
     public static class FlyingText
     {
-        public static bool Initialized { get; private set; }
-
-        public static void Initialize() => Initialized = true;
+        public static void Initialize() { }
 
         /// <summary>
         /// The 3D text of a string, its top left at the origin: the lines, wrapped at wrapWidth (a
@@ -50,7 +48,6 @@ namespace PriviZo.FlyingText3D
 
     public static class Text3DSetting
     {
-        public static string FontBundlePath { get; private set; }
         public static float HightlightZOffset;
         public static float BackgroundColorZOffset;
         public static float Depth;
@@ -63,6 +60,6 @@ namespace PriviZo.FlyingText3D
         public static float FontSize;
 
         /// <summary>Takes the font bundle the 3D texts are made from.</summary>
-        public static void Init(string fontBundlePath) => FontBundlePath = fontBundlePath;
+        public static void Init(string fontBundlePath) { }
     }
 }

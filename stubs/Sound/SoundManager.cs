@@ -1,18 +1,12 @@
-// Stand-in for the sound player: no audio device; it keeps whether sound is on and what was played last.
+// Stand-in for the sound player: there is no audio device, so nothing is played.
 using UnityEngine;
 
 namespace RalvoRo
 {
     public static class SoundManager
     {
-        public static bool Enabled { get; private set; }
-        public static AudioClip LastPlayed { get; private set; }
+        public static void EnableSoundImmediate() { }
 
-        public static void EnableSoundImmediate() => Enabled = true;
-
-        public static void PlaySFX(AudioClip clip, bool loop, float volume)
-        {
-            if (Enabled && clip != null) LastPlayed = clip;
-        }
+        public static void PlaySFX(AudioClip clip, bool loop, float volume) { }
     }
 }
