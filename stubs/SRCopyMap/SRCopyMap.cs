@@ -1,8 +1,6 @@
-// Stand-in for the copy-map player and its VLab adapter: entering a copy map reads the map folder's files and
-// then reports the load finished.
+// Stand-in for the copy-map player and its VLab adapter: entering a copy map keeps the map folder and reports
+// the load finished.
 using System;
-using System.Collections.Generic;
-using System.IO;
 using Autofac;
 
 namespace SRVLAdapterVLab
@@ -14,7 +12,6 @@ namespace SRVLAdapterVLab
 
     public class CCopyMapManager
     {
-        public readonly List<string> Files = new List<string>();
         public string Root { get; internal set; }
     }
 }
@@ -36,8 +33,6 @@ namespace SRCopyMapPlayer
         public void EnterCopyMap(string root, Action onFinished)
         {
             CopyMapManager.Root = root;
-            CopyMapManager.Files.Clear();
-            if (Directory.Exists(root)) CopyMapManager.Files.AddRange(Directory.GetFiles(root, "*", SearchOption.AllDirectories));
             onFinished?.Invoke();
         }
     }

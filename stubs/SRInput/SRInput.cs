@@ -18,11 +18,8 @@ namespace SRInputEventSystemLib
 {
     public class InputEventSystemManager
     {
-        public string InputName { get; private set; }
-
         public void StartSystem(string inputName, string configRoot)
         {
-            InputName = inputName;
             SRInputDeviceLib.SRDeviceInputListener.GamePadCreated(0);
         }
     }
@@ -45,8 +42,6 @@ namespace SRInputInteractiveLib
 
         readonly List<KeyValuePair<string, int>> m_Active = new List<KeyValuePair<string, int>>();
 
-        public string ConfigPath { get; private set; }
-
         /// <summary>The style shown: the active one with the highest priority (the latest among equals), or "None".</summary>
         public string Current
         {
@@ -66,11 +61,7 @@ namespace SRInputInteractiveLib
             }
         }
 
-        public void InitData(string configPath)
-        {
-            ConfigPath = configPath;
-            m_Active.Clear();
-        }
+        public void InitData(string configPath) => m_Active.Clear();
 
         public void SetActiveCursor(string name, int priority = 0)
         {
