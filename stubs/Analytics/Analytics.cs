@@ -1,5 +1,5 @@
-// Stand-in for the analytics services (the NDData SDK, ZalvaNex and VellaVel): events are kept in memory in the
-// order they were recorded instead of being uploaded.
+// Stand-in for the analytics services (the NDData SDK, ZalvaNex and VellaVel): NDData's and VellaVel's events are
+// kept in memory in the order they were recorded instead of being uploaded; ZalvaNex's are let go.
 using System;
 using System.Collections.Generic;
 
@@ -26,11 +26,9 @@ namespace RalvoRo
 
     public static class ZalvaNexHelper
     {
-        public static readonly List<string> Events = new List<string>();
-
-        public static void AddEvent(string eventId, string value) => Events.Add(eventId + "=" + value);
+        public static void AddEvent(string eventId, string value) { }
         public static string GetTime() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-        public static void ReleaseZalvaNexSDK() => Events.Clear();
+        public static void ReleaseZalvaNexSDK() { }
     }
 
     public static class VellaVel
