@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace RalvoRo
@@ -9,14 +8,10 @@ namespace RalvoRo
     /// </summary>
     public class ChildPointEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
-        public class PointerEvent : UnityEvent<PointerEventData>
-        {
-        }
-
-        public PointerEvent onPointerDown = new PointerEvent();
-        public PointerEvent onPointerUp = new PointerEvent();
-        public PointerEvent onPointerEnter = new PointerEvent();
-        public PointerEvent onPointerExit = new PointerEvent();
+        public CommonEvent1<PointerEventData> onPointerDown = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onPointerUp = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onPointerEnter = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onPointerExit = new CommonEvent1<PointerEventData>();
 
         public void OnPointerDown(PointerEventData eventData)
         {
