@@ -26,7 +26,7 @@ namespace RalvoRo
             get
             {
                 GameObject node = GameObject.Find("LabNode") ?? new GameObject("LabNode");
-                return node.GetComponent<LabNode>() ?? node.AddComponent<LabNode>();
+                return node.GetOrAddComponent<LabNode>();
             }
         }
     }
