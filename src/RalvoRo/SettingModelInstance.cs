@@ -34,11 +34,11 @@ namespace RalvoRo
             m_Listeners[name] = listeners + listener;
         }
 
-        private bool Set<T>(ref T field, T value, string name)
+        private void Set<T>(ref T field, T value, string name, CommonEvent1<T> changed = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
             {
-                return false;
+                return;
             }
             field = value;
             Action<object> listeners;
@@ -46,7 +46,10 @@ namespace RalvoRo
             {
                 listeners(value);
             }
-            return true;
+            if (changed != null)
+            {
+                changed.Invoke(value);
+            }
         }
 
         public string MoKuai
@@ -73,37 +76,19 @@ namespace RalvoRo
         public bool XianShiDuShu
         {
             get { return Data.xianShiDuShu; }
-            set
-            {
-                if (Set(ref Data.xianShiDuShu, value, nameof(XianShiDuShu)))
-                {
-                    OnXianShiDuShuChanged.Invoke(value);
-                }
-            }
+            set { Set(ref Data.xianShiDuShu, value, nameof(XianShiDuShu), OnXianShiDuShuChanged); }
         }
 
         public bool XianShiXuHao
         {
             get { return Data.xianShiXuHao; }
-            set
-            {
-                if (Set(ref Data.xianShiXuHao, value, nameof(XianShiXuHao)))
-                {
-                    OnXianShiXuHaoChanged.Invoke(value);
-                }
-            }
+            set { Set(ref Data.xianShiXuHao, value, nameof(XianShiXuHao), OnXianShiXuHaoChanged); }
         }
 
         public bool XianShiSunHuai
         {
             get { return Data.xianShiSunHuai; }
-            set
-            {
-                if (Set(ref Data.xianShiSunHuai, value, nameof(XianShiSunHuai)))
-                {
-                    OnXianShiSunHuaiChanged.Invoke(value);
-                }
-            }
+            set { Set(ref Data.xianShiSunHuai, value, nameof(XianShiSunHuai), OnXianShiSunHuaiChanged); }
         }
 
         public bool XianShiGuanChaChuangKou
