@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace RalvoRo
@@ -9,14 +8,10 @@ namespace RalvoRo
     /// </summary>
     public class LabSwitch : MonoBehaviour, IPointerClickHandler
     {
-        public class SwitchEvent : UnityEvent<bool>
-        {
-        }
-
         [SerializeField]
         private bool _isOn;
 
-        public SwitchEvent OnValueChanged = new SwitchEvent();
+        public CommonEvent1<bool> OnValueChanged = new CommonEvent1<bool>();
 
         public bool IsOn
         {
