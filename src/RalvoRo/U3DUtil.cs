@@ -59,11 +59,6 @@ namespace RalvoRo
             return rect != null && RectTransformUtility.RectangleContainsScreenPoint(rect, pos, camera);
         }
 
-        public static bool IsPointerOnUI(Vector3 pos, RectTransform rect, Camera camera)
-        {
-            return IsPointerOnUI((Vector2)pos, rect, camera);
-        }
-
         /// <summary>
         /// Destroys the children of a GameObject, at once when immediate, else at the end of the frame.
         /// </summary>
