@@ -9,14 +9,6 @@ namespace VLabObjDownLoad
     /// </summary>
     public static class JsonDataConveter
     {
-        public static void ToObjFromJson(string json, object obj)
-        {
-            if (!string.IsNullOrEmpty(json))
-            {
-                ToObjFromJson(JsonMapper.ToObject(json), obj);
-            }
-        }
-
         public static void ToObjFromJson(JsonData jsonData, object obj)
         {
             if (jsonData == null || !jsonData.IsObject)
