@@ -1,26 +1,9 @@
-using UnityEngine;
-
 namespace RalvoRo
 {
     /// <summary>
-    /// The bottom bar's motion trail part; its Mirror parts flip to the other side for the mirrored
-    /// layout.
+    /// The bottom bar's motion trail part.
     /// </summary>
-    public class TrajectoryDisplay : MonoBehaviour
+    public class TrajectoryDisplay : MirrorPanel
     {
-        private bool _mirror;
-
-        public void SetmirrorUI(bool mirror)
-        {
-            if (_mirror == mirror)
-            {
-                return;
-            }
-            _mirror = mirror;
-            foreach (Mirror m in GetComponentsInChildren<Mirror>(true))
-            {
-                m.DoMirror();
-            }
-        }
     }
 }
