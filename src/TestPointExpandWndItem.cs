@@ -201,8 +201,8 @@ public class TestPointExpandWndItem : MonoBehaviour
         if (isSelected)
         {
             //两位数
-            var shi = num / 10;
-            var ge = num % 10;
+            var shi = num / CBigButtonTitleLen;
+            var ge = num % CBigButtonTitleLen;
 
             //初始化两位数对应的imgNumberSelect*Shi和imgNumberSelect*Ge
             if (imgNumberSelectBigShi == null)
