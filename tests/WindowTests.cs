@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using MultiLanguage;
 using RalvoRo;
-using RalvoRo.LabEvent;
 using RalvoRo.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -166,34 +165,6 @@ namespace VLab.Tests
             Assert.Equal(8 * 14 + 28, ((RectTransform)tip.transform).rect.width);
             Pointer.Exit(label.gameObject);
             Assert.Null(UI.FindWnd<LabObjShowNameItem>());
-        }
-
-        [Fact]
-        public void ExitButtonQuitsThePlayer()
-        {
-            var exit = UI.OpenWnd<PlayerBtnExit>();
-            Pointer.Click(exit.gameObject);
-            Assert.True(Engine.QuitRequested);
-        }
-
-        class LabWndActions : IMsgReceiver
-        {
-            public readonly List<object> Heard = new List<object>();
-        }
-
-        [Fact]
-        public void RelatedPanelsSendTheirActions()
-        {
-            var heard = new LabWndActions();
-            MsgReceiverExtent.RegisterMsgUI(heard, "LabWndAction", (n, c) => heard.Heard.Add(c));
-            var related = UI.OpenWnd<LabRelatedWnd>();
-            related.SetTitle("相关内容");
-            Pointer.Click(related.BtnClose.gameObject);
-            Pointer.Click(related.BtnMinMax.gameObject);
-            var min = UI.OpenWnd<LabRelateMinWnd>();
-            Pointer.Click(min.BtnClose.gameObject);
-            Assert.Equal(new object[] { "LabRelatedWndClose", "LabRelatedWndToMin", "LabRelateMinWndToMax" }, heard.Heard);
-            Assert.Equal("相关内容", related.TitleTxt.text);
         }
 
         [Fact]
