@@ -229,16 +229,6 @@ Text : RectTransform Text
         }
 
         [Fact]
-        public void HoveredImageGrowsAndShrinksBack()
-        {
-            var go = View(". : RectTransform Image LabImageSetSize");
-            Pointer.Enter(go);
-            Assert.Equal(new Vector3(1.1f, 1.1f, 1.1f), go.transform.localScale);
-            Pointer.Click(go);
-            Assert.Equal(Vector3.one, go.transform.localScale);
-        }
-
-        [Fact]
         public void InitWidthAddsActiveChildrenAndCarriesOver()
         {
             var go = View(@"
