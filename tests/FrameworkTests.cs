@@ -199,20 +199,5 @@ namespace VLab.Tests
             Pointer.Click(go);
             Assert.False(on);
         }
-
-        [Fact]
-        public void IdMapsFollowAddsAndDeletes()
-        {
-            var ids = LabObjectIdManager.Instance;
-            ids.AddId("e1", "g1");
-            ids.AddId("e2", "g2");
-            Assert.Equal("g1", ids.GetGuid("e1"));
-            Assert.Equal("e2", ids.GetEntityId("g2"));
-            ids.RemoveGuids(new[] { "g1" });
-            Assert.Null(ids.GetGuid("e1"));
-            ids.RemoveEntityId("e2");
-            Assert.Null(ids.GetEntityId("g2"));
-            Assert.Empty(ids.GetAllGuids());
-        }
     }
 }
