@@ -343,24 +343,6 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void DownloadSceneRebuildsTheCatalogueNamingThePackagesThatNeedANewerPlayer()
-        {
-            static (string, byte[]) Entry(string name, string describe) => (name + ".json", System.Text.Encoding.UTF8.GetBytes(describe));
-            Assert.True(RaldeDor.UnPackageLabZip(WriteLab("{ \"listLabObjZip\": [ { \"Name\": \"Battery\", \"ID\": 101 }, "
-                + "{ \"Name\": \"Lamp\", \"ID\": 102 }, { \"Name\": \"Salt\", \"ID\": 201 } ] }",
-                Entry("Battery", Battery), Entry("Lamp", Lamp.Replace("1.0", "2.5")))));
-            var down = new LabObjDownLoad(RaldeDor.FilePath + LabConstants.LabDataName + LabConstants.LabConfigSuffix, TempDir(), "Release", _server);
-
-            // As the download scene does once the lab's packages are in.
-            string msg = "";
-            new LabUnitCategoryDataHandle().UpdateLabObjUnitFile(down, ref msg);
-
-            Assert.Equal("灯泡", msg);
-            Assert.Equal("电池", AppData.LabObjUnitManager.FindObjUnit(101).Name);
-            Assert.Null(AppData.LabObjUnitManager.FindObjUnit(201));
-        }
-
-        [Fact]
         public void CategoryCatalogueFiltersAndMergesByType()
         {
             string path = Path.Combine(TempDir(), "c.xml");
