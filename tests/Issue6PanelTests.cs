@@ -41,8 +41,6 @@ namespace VLab.Tests
         }
         """;
 
-        static VLabUIComponent UI => VLabUIComponent.Instance;
-
         /// <summary>Starts the presentation-host player on the lab: wide 400x200, tall 150x300 and tiny 80x40 images.</summary>
         static RightToolBarWnd Start(string name = null)
         {
@@ -60,10 +58,6 @@ namespace VLab.Tests
         }
 
         static string Plain(Text text) => Regex.Replace(text.text, "<[^>]+>", "");
-
-        static GameObject Find(Component c, string path) => c.transform.Find(path).gameObject;
-
-        static void Click(Component c, string path) => Pointer.Click(Find(c, path));
 
         [Fact]
         public void DiagramShowsTheLabNameAndPagesTheShownImagesToTheEnds()

@@ -119,8 +119,6 @@ namespace VLab.Tests
 
         static string[] Names(Transform content) => Tiles(content).Select(t => t.Split(':')[0]).ToArray();
 
-        static void Click(Component wnd, string path) => Pointer.Click(wnd.transform.Find(path).gameObject);
-
         static void ClickToggle(Component wnd, string label)
         {
             Pointer.Click(wnd.transform.Find("AllPanel/Classify").Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Label").GetComponent<Text>().text == label).gameObject);

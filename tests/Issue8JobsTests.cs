@@ -29,8 +29,6 @@ namespace VLab.Tests
           "ObserveCamera": { "Path": "Cam", "Size": 1, "Near": 0.1, "Far": 10, "IsCanObserve": true } }
         """;
 
-        static VLabUIComponent UI => VLabUIComponent.Instance;
-
         static string Obj(string guid, int type, string json, bool isFixed = true)
         {
             return "{ \"isFixed\": " + (isFixed ? "true" : "false") + ", \"equipData\": { \"GUID\": \"" + guid + "\", \"itemData\": { \"labObjType\": " + type
@@ -110,15 +108,6 @@ namespace VLab.Tests
             }
             go.AddComponent<LineDraw>().GetComponent<LineRenderer>().SetPositions(points.ToArray());
             Json(wire)["LineLeaps"] = leaps;
-        }
-
-        static void MouseClick(GameObject target)
-        {
-            Input.MoveMouse(target.transform.position);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
         }
 
         [Fact]
@@ -268,13 +257,13 @@ namespace VLab.Tests
 
             Transform view = FreeCameraController.Instance.transform;
             Vector3 before = view.position;
-            MouseClick(tile.transform.Find("Top/Image").gameObject);
+            ClickAt(tile.transform.Find("Top/Image").position);
             Engine.Frame(20);
             Assert.NotEqual(before, view.position);
 
             // A double click: the observation mode of the object, the other windows hidden until it is left.
-            MouseClick(tile.transform.Find("Top/Image").gameObject);
-            MouseClick(tile.transform.Find("Top/Image").gameObject);
+            ClickAt(tile.transform.Find("Top/Image").position);
+            ClickAt(tile.transform.Find("Top/Image").position);
             Assert.Equal("灯泡", UI.FindWnd<ObverseModeWnd>().transform.Find("Name").GetComponent<Text>().text);
             Assert.False(UI.FindWnd<BottomToolBarWnd>().gameObject.activeSelf);
             Pointer.Click(UI.FindWnd<ObverseModeWnd>().transform.Find("BtnExit").gameObject);

@@ -19,8 +19,6 @@ namespace VLab.Tests
     {
         static int s_Objects;
 
-        static VLabUIComponent UI => VLabUIComponent.Instance;
-
         public Issue8LabObjectTests()
         {
             U3DUtil.InitLitJson();

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using RalvoRo;
 using RalvoRo.LabEvent;
@@ -15,11 +14,6 @@ namespace VLab.Tests
     /// <summary>The playback bottom bar and what it opens, on a lab brought up as the player's scene starts it.</summary>
     public class Issue9BarTests : UnityTest
     {
-        class Heard : IMsgReceiver, IMsgSender
-        {
-            public readonly List<(string, object)> Msgs = new List<(string, object)>();
-        }
-
         // A lab offering the circuit and the mechanics settings in the player, with a saved camera
         // view and one battery on the bench.
         const string Lab = """
@@ -37,8 +31,6 @@ namespace VLab.Tests
         }
         """;
 
-        static VLabUIComponent UI => VLabUIComponent.Instance;
-
         public Issue9BarTests()
         {
             VLabObjectMgrForLua.Instance.DestroyAllLabObject();
@@ -54,29 +46,11 @@ namespace VLab.Tests
             return UI.FindWnd<BottomToolBarWnd>();
         }
 
-        static Heard Listen(string name)
-        {
-            var heard = new Heard();
-            MsgReceiverExtent.RegisterMsgUI(heard, name, (n, c) => heard.Msgs.Add((n, c)));
-            return heard;
-        }
-
-        static GameObject Find(Component root, string path) => root.transform.Find(path).gameObject;
-
         static Rect WorldRect(Transform t)
         {
             var c = new Vector3[4];
             ((RectTransform)t).GetWorldCorners(c);
             return new Rect(c[0].x, c[0].y, c[2].x - c[0].x, c[2].y - c[0].y);
-        }
-
-        static void ClickAt(Vector3 screenPos)
-        {
-            Input.MoveMouse(screenPos);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
         }
 
         [Fact]

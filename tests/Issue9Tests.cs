@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using DG.Tweening;
 using LabModel_2_0_0;
 using MultiLanguage;
 using RalvoRo;
-using RalvoRo.LabEvent;
 using RalvoRo.UI;
 using SRInputInteractiveLib;
 using UIWidgets;
@@ -20,13 +18,6 @@ namespace VLab.Tests
     /// <summary>Options rows, help, trajectory settings, the menu bar and the small widgets of the bottom bar's area.</summary>
     public class Issue9Tests : UnityTest
     {
-        class Heard : IMsgReceiver
-        {
-            public readonly List<(string, object)> Msgs = new List<(string, object)>();
-        }
-
-        static VLabUIComponent UI => VLabUIComponent.Instance;
-
         public Issue9Tests()
         {
             MultiLanguageManager.Instance.Initialize(Path.Combine(Application.streamingAssetsPath, "Language"));
@@ -38,27 +29,9 @@ namespace VLab.Tests
         static SettingModelInstance LoadLab(string settingModel)
         {
             U3DUtil.InitLitJson();
-            string path = Path.Combine(TempDir(), "设置" + LabConstants.LabFileSuffix);
-            using (ZipArchive zip = ZipFile.Open(path, ZipArchiveMode.Create))
-            using (var w = new StreamWriter(zip.CreateEntry(LabConstants.LabDataName + LabConstants.LabConfigSuffix).Open()))
-            {
-                w.Write("{ \"settingModel\": " + settingModel + " }");
-            }
-            RaldeDor.LoadLabDataFromZip(path);
+            RaldeDor.LoadLabDataFromZip(WriteLab("{ \"settingModel\": " + settingModel + " }"));
             return LabModelInstance.Instance.settingModelInstance;
         }
-
-        static Heard Listen(params string[] names)
-        {
-            var heard = new Heard();
-            foreach (var name in names)
-            {
-                MsgReceiverExtent.RegisterMsgUI(heard, name, (n, c) => heard.Msgs.Add((n, c)));
-            }
-            return heard;
-        }
-
-        static GameObject Find(Component root, string path) => root.transform.Find(path).gameObject;
 
         [Fact]
         public void ObserveWindowRowAndSwitchRowsWriteTheirSettings()

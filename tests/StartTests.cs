@@ -138,11 +138,7 @@ namespace VLab.Tests
             var clicks = Listen(MsgChannel.Stage, "SingleClick");
             var resizes = Listen(MsgChannel.UI, "ScreenSizeChange");
 
-            Input.MoveMouse(new Vector3(100, 100));
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
+            ClickAt(new Vector3(100, 100));
             Assert.Single(clicks.Heard);
 
             Input.Press(KeyCode.LeftControl);
@@ -187,11 +183,7 @@ namespace VLab.Tests
 
             var corners = new Vector3[4];
             ((RectTransform)VLabUIComponent.Instance.FindWnd<FlipWnd>().transform).GetWorldCorners(corners);
-            Input.MoveMouse((corners[0] + corners[2]) / 2);
-            Input.Press(KeyCode.Mouse0);
-            Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
-            Engine.Frame();
+            ClickAt((corners[0] + corners[2]) / 2);
             Assert.Null(VLabUIComponent.Instance.FindWnd<LabObjClick>());
         }
     }

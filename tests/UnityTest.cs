@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using RalvoRo.LabEvent;
+using RalvoRo.UI;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,6 +49,38 @@ namespace VLab.Tests
         public virtual void Dispose()
         {
             Engine.Reset();
+        }
+
+        protected static VLabUIComponent UI => VLabUIComponent.Instance;
+
+        protected static GameObject Find(Component root, string path) => root.transform.Find(path).gameObject;
+
+        protected static void Click(Component root, string path) => Pointer.Click(Find(root, path));
+
+        /// <summary>A left click of the mouse at a screen point, over two frames.</summary>
+        protected static void ClickAt(Vector3 screenPos)
+        {
+            Input.MoveMouse(screenPos);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
+        }
+
+        /// <summary>The UI messages heard, with their contents.</summary>
+        protected class Heard : IMsgReceiver, IMsgSender
+        {
+            public readonly List<(string, object)> Msgs = new List<(string, object)>();
+        }
+
+        protected static Heard Listen(params string[] names)
+        {
+            var heard = new Heard();
+            foreach (var name in names)
+            {
+                MsgReceiverExtent.RegisterMsgUI(heard, name, (n, c) => heard.Msgs.Add((n, c)));
+            }
+            return heard;
         }
 
         /// <summary>Writes a view (a prefab in the view format), loads it and instantiates it into the scene.</summary>

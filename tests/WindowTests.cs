@@ -42,8 +42,6 @@ namespace VLab.Tests
             File.WriteAllText(Path.Combine(dir, "TestItem.prefab"), ". : RectTransform Text\n");
         }
 
-        static VLabUIComponent UI => VLabUIComponent.Instance;
-
         [Fact]
         public void WindowRunsItsLifecycleInOrderUnderItsGroupRoot()
         {
