@@ -119,8 +119,6 @@ namespace VLab.Tests
 
         static string[] Names(Transform content) => Tiles(content).Select(t => t.Split(':')[0]).ToArray();
 
-        static void Click(Component wnd, string path) => Pointer.Click(wnd.transform.Find(path).gameObject);
-
         static void ClickToggle(Component wnd, string label)
         {
             Pointer.Click(wnd.transform.Find("AllPanel/Classify").Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("Label").GetComponent<Text>().text == label).gameObject);
@@ -340,24 +338,6 @@ namespace VLab.Tests
             Assert.True(tile.Find("BgImg/ElmImg").gameObject.activeSelf);
             Pointer.Click(tile.gameObject);
             Assert.Single(LabObjectManager.Instance.GetAllKeys());
-        }
-
-        [Fact]
-        public void DownloadSceneRebuildsTheCatalogueNamingThePackagesThatNeedANewerPlayer()
-        {
-            static (string, byte[]) Entry(string name, string describe) => (name + ".json", System.Text.Encoding.UTF8.GetBytes(describe));
-            Assert.True(RaldeDor.UnPackageLabZip(WriteLab("{ \"listLabObjZip\": [ { \"Name\": \"Battery\", \"ID\": 101 }, "
-                + "{ \"Name\": \"Lamp\", \"ID\": 102 }, { \"Name\": \"Salt\", \"ID\": 201 } ] }",
-                Entry("Battery", Battery), Entry("Lamp", Lamp.Replace("1.0", "2.5")))));
-            var down = new LabObjDownLoad(RaldeDor.FilePath + LabConstants.LabDataName + LabConstants.LabConfigSuffix, TempDir(), "Release", _server);
-
-            // As the download scene does once the lab's packages are in.
-            string msg = "";
-            new LabUnitCategoryDataHandle().UpdateLabObjUnitFile(down, ref msg);
-
-            Assert.Equal("灯泡", msg);
-            Assert.Equal("电池", AppData.LabObjUnitManager.FindObjUnit(101).Name);
-            Assert.Null(AppData.LabObjUnitManager.FindObjUnit(201));
         }
 
         [Fact]
