@@ -8,7 +8,7 @@ namespace RalvoRo.VlabArcType
     /// </summary>
     public class ArcImgeClick : MonoBehaviour, IPointerClickHandler
     {
-        public HandleDrag.PointerEvent onPointerClick = new HandleDrag.PointerEvent();
+        public CommonEvent1<PointerEventData> onPointerClick = new CommonEvent1<PointerEventData>();
 
         public void OnPointerClick(PointerEventData eventData)
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace RalvoRo.VlabArcType
@@ -10,18 +9,14 @@ namespace RalvoRo.VlabArcType
     public class HandleDrag : MonoBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler,
         IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler
     {
-        public class PointerEvent : UnityEvent<PointerEventData>
-        {
-        }
-
-        public PointerEvent onInitializePotentialDrag = new PointerEvent();
-        public PointerEvent onBeginDrag = new PointerEvent();
-        public PointerEvent onDrag = new PointerEvent();
-        public PointerEvent onEndDrag = new PointerEvent();
-        public PointerEvent onPointerEnter = new PointerEvent();
-        public PointerEvent onPointerExit = new PointerEvent();
-        public PointerEvent onPointerDown = new PointerEvent();
-        public PointerEvent onPointerUp = new PointerEvent();
+        public CommonEvent1<PointerEventData> onInitializePotentialDrag = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onBeginDrag = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onDrag = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onEndDrag = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onPointerEnter = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onPointerExit = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onPointerDown = new CommonEvent1<PointerEventData>();
+        public CommonEvent1<PointerEventData> onPointerUp = new CommonEvent1<PointerEventData>();
 
         public void OnInitializePotentialDrag(PointerEventData eventData)
         {
