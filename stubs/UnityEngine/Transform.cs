@@ -62,7 +62,15 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
-        public Matrix4x4 worldToLocalMatrix => Matrix4x4.InverseTRS(position, rotation, lossyScale);
+        // Where InverseTransformPoint takes the origin and the axes.
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Vector3 o = InverseTransformPoint(Vector3.zero);
+                return new Matrix4x4 { offset = o, column0 = InverseTransformPoint(Vector3.right) - o, column1 = InverseTransformPoint(Vector3.up) - o, column2 = InverseTransformPoint(Vector3.forward) - o };
+            }
+        }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -70,14 +78,6 @@ namespace UnityEngine
             Vector3 l = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : l.x / s.x, s.y == 0 ? 0 : l.y / s.y, s.z == 0 ? 0 : l.z / s.z);
         }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, Vector3.up);
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position);
 
         public Transform parent
         {
