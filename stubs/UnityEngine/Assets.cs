@@ -79,15 +79,12 @@ namespace UnityEngine
             m_Alive = false;
         }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Rect textureRect => rect;
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
         {
-            var s = new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
+            var s = new Sprite { rect = rect };
             s.m_Alive = true;
             s.name = texture.name;
             return s;

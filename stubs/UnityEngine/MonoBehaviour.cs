@@ -8,14 +8,7 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.Start(this, routine);
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) Engine.Stop(routine);
-        }
-
         public void StopAllCoroutines() => Engine.StopAll(this, c => true);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction
@@ -46,7 +39,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
             set { m_Name = value ?? ""; }
         }
 
-        public int GetInstanceID() => m_Id;
-
         public static implicit operator bool(Object o) => !IsNull(o);
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || !o.m_Alive;
@@ -103,24 +101,6 @@ namespace UnityEngine
             copy.name = original.name + "(Clone)";
             copy.m_Alive = true;
             return copy;
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T t = Instantiate(original, null, false);
-            Transform tr = (t as GameObject)?.transform ?? (t as Component)?.transform;
-            tr.position = position;
-            tr.rotation = rotation;
-            return t;
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            T t = Instantiate(original, parent, false);
-            Transform tr = (t as GameObject)?.transform ?? (t as Component)?.transform;
-            tr.position = position;
-            tr.rotation = rotation;
-            return t;
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)

@@ -53,15 +53,13 @@ namespace UnityEngine
         RightAlt = 307,
         LeftAlt = 308,
         Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        Mouse1 = 324
     }
 
     public enum TouchPhase
     {
         Began,
         Moved,
-        Stationary,
         Ended,
         Canceled
     }
@@ -70,7 +68,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -94,7 +91,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
         public static bool GetMouseButton(int button) => s_Held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => s_Up.Contains(KeyCode.Mouse0 + button);
@@ -193,7 +189,6 @@ namespace UnityEngine
         /// <summary>The platform the player reports; the start sets it for the host it stands in for.</summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
 
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Assets").Replace('\\', '/');

@@ -42,7 +42,7 @@ namespace UnityEngine
             {
                 foreach (var c in Object.FindObjectsOfType<Camera>())
                 {
-                    if (c.enabled && c.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.tag == "MainCamera") return c;
                 }
                 return null;
             }
@@ -221,8 +221,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     /// <summary>
@@ -231,12 +230,9 @@ namespace UnityEngine.SceneManagement
     /// </summary>
     public static class SceneManager
     {
-        static Scene s_Active;
         static readonly List<(string, AsyncOperation)> s_Pending = new List<(string, AsyncOperation)>();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static Scene GetActiveScene() => s_Active;
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -255,17 +251,14 @@ namespace UnityEngine.SceneManagement
                 {
                     if (!root.m_Persistent) Engine.DestroyNow(root);
                 }
-                s_Active = new Scene { name = name };
-                op.progress = 1;
                 op.isDone = true;
-                sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
+                sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
             }
         }
 
         internal static void Reset()
         {
             s_Pending.Clear();
-            s_Active = default;
         }
     }
 }
