@@ -21,7 +21,6 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public GameObject selectedObject => EventSystem.current.currentSelectedGameObject;
     }
 
     public class PointerEventData : BaseEventData
@@ -38,21 +37,13 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public bool dragging { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public float distance;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
     }
 
     public class EventSystem
@@ -73,7 +64,7 @@ namespace UnityEngine.EventSystems
                 if (c is UI.Graphic g && g.raycastTarget && g.isActiveAndEnabled && g.rectTransform != null
                     && RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, null))
                 {
-                    raycastResults.Insert(0, new RaycastResult { gameObject = g.gameObject, screenPosition = eventData.position });
+                    raycastResults.Insert(0, new RaycastResult { gameObject = g.gameObject });
                 }
             }
         }
@@ -144,13 +135,11 @@ namespace UnityEngine.EventSystems
     {
         public static PointerEventData Data(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
-            Vector2 pos = Input.mousePosition;
             return new PointerEventData(EventSystem.current)
             {
                 button = button,
-                position = pos,
-                pressPosition = pos,
-                pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = pos }
+                position = Input.mousePosition,
+                pointerCurrentRaycast = new RaycastResult { gameObject = target }
             };
         }
 
@@ -166,7 +155,6 @@ namespace UnityEngine.EventSystems
             GameObject press = ExecuteEvents.ExecuteHierarchy(target, d, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IDragHandler>(target), d, ExecuteEvents.initializePotentialDrag);
             d.pointerPress = press ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
-            d.clickCount = 1;
             return d;
         }
 
@@ -187,17 +175,15 @@ namespace UnityEngine.EventSystems
         public static void Drag(GameObject target, Vector2 delta, int steps = 1)
         {
             var d = Data(target);
-            d.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target) ?? target;
-            d.dragging = true;
-            ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.beginDragHandler);
+            GameObject drag = ExecuteEvents.GetEventHandler<IDragHandler>(target) ?? target;
+            ExecuteEvents.Execute(drag, d, ExecuteEvents.beginDragHandler);
             for (int i = 0; i < steps; i++)
             {
                 d.delta = delta / steps;
                 d.position += d.delta;
-                ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.dragHandler);
+                ExecuteEvents.Execute(drag, d, ExecuteEvents.dragHandler);
             }
-            d.dragging = false;
-            ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.endDragHandler);
+            ExecuteEvents.Execute(drag, d, ExecuteEvents.endDragHandler);
         }
     }
 
