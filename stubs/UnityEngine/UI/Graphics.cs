@@ -7,23 +7,13 @@ namespace UnityEngine
 {
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        UpperLeft
     }
 
     public enum FontStyle
     {
         Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Bold
     }
 
     public sealed class Canvas : Behaviour
@@ -56,61 +46,48 @@ namespace UnityEngine.UI
         public CanvasRenderer canvasRenderer => m_CanvasRenderer;
 
         public virtual void SetNativeSize() { }
-
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) => m_CanvasRenderer.SetColor(targetColor);
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type
         {
             Simple,
-            Sliced,
-            Tiled,
             Filled
         }
 
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Type m_Type;
         [SerializeField] float m_FillAmount = 1;
-        Sprite m_OverrideSprite;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_OverrideSprite ?? m_Sprite; } set { m_OverrideSprite = value; } }
         public Type type { get { return m_Type; } set { m_Type = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 
         public override void SetNativeSize()
         {
-            Sprite s = overrideSprite;
-            if (s == null) return;
+            if (m_Sprite == null) return;
             rectTransform.anchorMax = rectTransform.anchorMin;
-            rectTransform.sizeDelta = s.rect.size;
+            rectTransform.sizeDelta = m_Sprite.rect.size;
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         [SerializeField] Texture m_Texture;
 
         public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
         [SerializeField] int m_FontSize = 14;
         [SerializeField] FontStyle m_FontStyle;
-        [SerializeField] TextAnchor m_Alignment;
 
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
         public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
-        public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
 
         // A full-width (CJK) character is one font size wide, any other half of it.
         float Width(string line)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's controls: Selectable with its colour and sprite transitions, Button, Toggle,
+// Stand-in for UnityEngine.UI's controls: Selectable with its colour transition, Button, Toggle,
 // ToggleGroup, Scrollbar, Slider, InputField, Dropdown and ScrollRect, driven by pointer events.
 using System;
 using System.Collections.Generic;
@@ -33,21 +33,11 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite selectedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition
-        {
-            None,
-            ColorTint,
-            SpriteSwap
-        }
-
         [SerializeField] bool m_Interactable = true;
-        [SerializeField] Transition m_Transition = Transition.ColorTint;
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] SpriteState m_SpriteState;
         [SerializeField] Graphic m_TargetGraphic;
@@ -61,11 +51,9 @@ namespace UnityEngine.UI
             set { m_Interactable = value; Refresh(); }
         }
 
-        public Transition transition { get { return m_Transition; } set { m_Transition = value; Refresh(); } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; Refresh(); } }
-        public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; Refresh(); } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+        public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; } }
+        public Image image => m_TargetGraphic as Image;
 
         public virtual bool IsInteractable() => m_Interactable;
 
@@ -126,19 +114,13 @@ namespace UnityEngine.UI
             Refresh();
         }
 
-        // Shows the state: disabled, pressed, selected, highlighted or normal, as Unity ranks them.
+        // Tints the graphic for the state: disabled, pressed, selected, highlighted or normal, as Unity ranks them.
         void Refresh()
         {
+            if (m_TargetGraphic == null) return;
             int state = !IsInteractable() ? 4 : m_PointerDown ? 2 : m_HasSelection ? 3 : m_PointerInside ? 1 : 0;
-            if (m_Transition == Transition.ColorTint && m_TargetGraphic != null)
-            {
-                Color c = new[] { m_Colors.normalColor, m_Colors.highlightedColor, m_Colors.pressedColor, m_Colors.selectedColor, m_Colors.disabledColor }[state];
-                m_TargetGraphic.CrossFadeColor(c * m_Colors.colorMultiplier, 0, true, true);
-            }
-            else if (m_Transition == Transition.SpriteSwap && image != null)
-            {
-                image.overrideSprite = new[] { null, m_SpriteState.highlightedSprite, m_SpriteState.pressedSprite, m_SpriteState.selectedSprite, m_SpriteState.disabledSprite }[state];
-            }
+            Color c = new[] { m_Colors.normalColor, m_Colors.highlightedColor, m_Colors.pressedColor, m_Colors.selectedColor, m_Colors.disabledColor }[state];
+            m_TargetGraphic.canvasRenderer.SetColor(c * m_Colors.colorMultiplier);
         }
     }
 
@@ -169,7 +151,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get { return m_IsOn; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
         public ToggleGroup group
@@ -178,11 +160,9 @@ namespace UnityEngine.UI
             set
             {
                 SetGroup(value);
-                if (m_IsOn && m_Group != null && IsActive()) m_Group.NotifyToggleOn(this, true);
+                if (m_IsOn && m_Group != null && IsActive()) m_Group.NotifyToggleOn(this);
             }
         }
-
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         void SetGroup(ToggleGroup g)
         {
@@ -204,7 +184,7 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
-        void Set(bool value, bool sendCallback)
+        void Set(bool value)
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
@@ -213,11 +193,11 @@ namespace UnityEngine.UI
                 if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
                 {
                     m_IsOn = true;
-                    m_Group.NotifyToggleOn(this, sendCallback);
+                    m_Group.NotifyToggleOn(this);
                 }
             }
             ShowCheck();
-            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+            onValueChanged.Invoke(m_IsOn);
         }
 
         void ShowCheck()
@@ -253,31 +233,15 @@ namespace UnityEngine.UI
 
         public void UnregisterToggle(Toggle toggle) => m_Toggles.Remove(toggle);
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        public void NotifyToggleOn(Toggle toggle)
         {
             foreach (var t in m_Toggles.ToArray())
             {
-                if (t == toggle) continue;
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
+                if (t != toggle) t.isOn = false;
             }
         }
 
         public bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
-
-        public IEnumerable<Toggle> ActiveToggles() => m_Toggles.FindAll(t => t.isOn);
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
-        }
 
         void EnsureValidState()
         {
@@ -290,7 +254,6 @@ namespace UnityEngine.UI
         public class ScrollEvent : UnityEvent<float> { }
 
         [SerializeField] float m_Value;
-        [SerializeField] float m_Size = 0.2f;
         [SerializeField] ScrollEvent m_OnValueChanged = new ScrollEvent();
 
         public float value
@@ -305,7 +268,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
         public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
     }
 
@@ -365,7 +327,6 @@ namespace UnityEngine.UI
     {
         public enum MovementType
         {
-            Unrestricted,
             Elastic,
             Clamped
         }
@@ -420,12 +381,11 @@ namespace UnityEngine.UI
             m_Content.anchoredPosition = p;
         }
 
-        public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(0, value); } }
         public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(1, value); } }
 
         public Vector2 normalizedPosition
         {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
+            get { return new Vector2(GetNormalized(0), GetNormalized(1)); }
             set
             {
                 SetNormalized(0, value.x);
@@ -442,7 +402,6 @@ namespace UnityEngine.UI
             if (!m_Horizontal) d.x = 0;
             if (!m_Vertical) d.y = 0;
             m_Content.anchoredPosition += d;
-            if (m_MovementType == MovementType.Unrestricted) return;
             // Kept inside the view when released; clamped here at once.
             for (int axis = 0; axis < 2; axis++)
             {
