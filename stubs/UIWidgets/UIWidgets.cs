@@ -188,28 +188,11 @@ namespace EasyLayout
             return rows;
         }
 
-        static float RowWidth(List<RectTransform> row, float spacing)
-        {
-            float w = 0;
-            foreach (var c in row) w += c.rect.width;
-            return w + spacing * (row.Count - 1);
-        }
-
         static float RowHeight(List<RectTransform> row)
         {
             float h = 0;
             foreach (var c in row) h = Math.Max(h, c.rect.height);
             return h;
-        }
-
-        public override float preferredWidth
-        {
-            get
-            {
-                float w = 0;
-                foreach (var row in Rows()) w = Math.Max(w, RowWidth(row, spacing.x));
-                return padding.horizontal + w;
-            }
         }
 
         public override float preferredHeight

@@ -25,11 +25,9 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         [SerializeField] bool m_IgnoreLayout;
-        [SerializeField] float m_PreferredWidth = -1;
         [SerializeField] float m_PreferredHeight = -1;
 
         public bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
-        public float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
         public float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
     }
 
@@ -38,14 +36,11 @@ namespace UnityEngine.UI
         public enum FitMode
         {
             Unconstrained,
-            MinSize,
             PreferredSize
         }
 
-        [SerializeField] FitMode m_HorizontalFit;
         [SerializeField] FitMode m_VerticalFit;
 
-        public FitMode horizontalFit { get { return m_HorizontalFit; } set { m_HorizontalFit = value; } }
         public FitMode verticalFit { get { return m_VerticalFit; } set { m_VerticalFit = value; } }
     }
 
@@ -73,7 +68,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public abstract float preferredWidth { get; }
         public abstract float preferredHeight { get; }
 
         internal abstract void Arrange();
@@ -89,55 +83,41 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         [SerializeField] protected float m_Spacing;
-        [SerializeField] protected bool m_ChildControlWidth;
-        [SerializeField] protected bool m_ChildControlHeight;
 
         public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-        public bool childControlWidth { get { return m_ChildControlWidth; } set { m_ChildControlWidth = value; } }
-        public bool childControlHeight { get { return m_ChildControlHeight; } set { m_ChildControlHeight = value; } }
 
-        protected float Size(RectTransform c, int axis)
-        {
-            bool control = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
-            return control ? LayoutRebuilder.Preferred(c, axis) : c.rect.size[axis];
-        }
-
-        // Along the group's axis the children add up with spacing; across it the widest one counts.
-        protected float Preferred(int axis, int along)
+        // Down a vertical group (along 1) the heights add up with spacing; across a horizontal one the highest counts.
+        protected float PreferredHeight(int along)
         {
             var children = Children;
             float total = 0;
-            foreach (var c in children) total = axis == along ? total + Size(c, axis) : Math.Max(total, Size(c, axis));
-            if (axis == along && children.Count > 1) total += m_Spacing * (children.Count - 1);
-            return total + (axis == 0 ? m_Padding.horizontal : m_Padding.vertical);
+            foreach (var c in children) total = along == 1 ? total + c.rect.height : Math.Max(total, c.rect.height);
+            if (along == 1 && children.Count > 1) total += m_Spacing * (children.Count - 1);
+            return total + m_Padding.vertical;
         }
 
         protected void Arrange(int along)
         {
             float pos = along == 0 ? m_Padding.left : m_Padding.top;
-            Rect r = rectTransform.rect;
             foreach (var c in Children)
             {
-                float w = m_ChildControlWidth && along == 1 ? r.width - m_Padding.horizontal : Size(c, 0);
-                float h = m_ChildControlHeight && along == 0 ? r.height - m_Padding.vertical : Size(c, 1);
-                if (along == 1) Place(c, m_Padding.left, pos, w, h);
-                else Place(c, pos, m_Padding.top, w, h);
-                pos += (along == 0 ? w : h) + m_Spacing;
+                Vector2 size = c.rect.size;
+                if (along == 1) Place(c, m_Padding.left, pos, size.x, size.y);
+                else Place(c, pos, m_Padding.top, size.x, size.y);
+                pos += size[along] + m_Spacing;
             }
         }
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
-        public override float preferredWidth => Preferred(0, 1);
-        public override float preferredHeight => Preferred(1, 1);
+        public override float preferredHeight => PreferredHeight(1);
         internal override void Arrange() => Arrange(1);
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
-        public override float preferredWidth => Preferred(0, 0);
-        public override float preferredHeight => Preferred(1, 0);
+        public override float preferredHeight => PreferredHeight(0);
         internal override void Arrange() => Arrange(0);
     }
 
@@ -172,15 +152,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public override float preferredWidth
-        {
-            get
-            {
-                int n = Children.Count, cols = Math.Min(n, Columns(n, 0));
-                return m_Padding.horizontal + cols * m_CellSize.x + Math.Max(0, cols - 1) * m_Spacing.x;
-            }
-        }
-
         public override float preferredHeight
         {
             get
@@ -205,17 +176,16 @@ namespace UnityEngine.UI
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) => Rebuild(layoutRoot);
 
-        // The size an element asks for along an axis (0 width, 1 height).
-        internal static float Preferred(RectTransform rt, int axis)
+        // The height an element asks for.
+        static float PreferredHeight(RectTransform rt)
         {
             LayoutElement e = rt.GetComponent<LayoutElement>();
-            float set = e == null || !e.enabled ? -1 : axis == 0 ? e.preferredWidth : e.preferredHeight;
-            if (set >= 0) return set;
+            if (e != null && e.enabled && e.preferredHeight >= 0) return e.preferredHeight;
             LayoutGroup g = rt.GetComponent<LayoutGroup>();
-            if (g != null && g.enabled) return axis == 0 ? g.preferredWidth : g.preferredHeight;
+            if (g != null && g.enabled) return g.preferredHeight;
             Text t = rt.GetComponent<Text>();
-            if (t != null) return axis == 0 ? t.preferredWidth : t.preferredHeight;
-            return rt.rect.size[axis];
+            if (t != null) return t.preferredHeight;
+            return rt.rect.height;
         }
 
         internal static void RebuildAll()
@@ -229,10 +199,9 @@ namespace UnityEngine.UI
             if (t is RectTransform rt)
             {
                 ContentSizeFitter f = t.GetComponent<ContentSizeFitter>();
-                if (f != null && f.enabled)
+                if (f != null && f.enabled && f.verticalFit == ContentSizeFitter.FitMode.PreferredSize)
                 {
-                    if (f.horizontalFit == ContentSizeFitter.FitMode.PreferredSize) rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Preferred(rt, 0));
-                    if (f.verticalFit == ContentSizeFitter.FitMode.PreferredSize) rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Preferred(rt, 1));
+                    rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, PreferredHeight(rt));
                 }
                 LayoutGroup g = t.GetComponent<LayoutGroup>();
                 if (g != null && g.enabled) g.Arrange();
