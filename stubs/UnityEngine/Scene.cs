@@ -9,18 +9,13 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Depth = 3
     }
 
     public enum RenderingPath
     {
         UsePlayerSettings = -1,
-        VertexLit = 0,
-        Forward = 1,
-        DeferredLighting = 2,
-        DeferredShading = 3
+        DeferredLighting = 2
     }
 
     public sealed class Camera : Behaviour
@@ -193,22 +188,12 @@ namespace UnityEngine.Rendering
 {
     public enum CompareFunction
     {
-        Disabled,
-        Never,
-        Less,
-        Equal,
-        LessEqual,
-        Greater,
-        NotEqual,
-        GreaterEqual,
-        Always
+        LessEqual = 4
     }
 
     public enum StencilOp
     {
-        Keep,
-        Zero,
-        Replace
+        Zero = 1
     }
 }
 
