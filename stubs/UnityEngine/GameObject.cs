@@ -126,7 +126,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy && !m_Asset) return default;
+            if (!includeInactive && !activeInHierarchy) return default;
             T t = GetComponent<T>();
             if (t != null) return t;
             foreach (Transform child in m_Transform)
@@ -158,7 +158,7 @@ namespace UnityEngine
         {
             for (Transform t = m_Transform; t != null; t = t.parent)
             {
-                if (!t.gameObject.activeInHierarchy && !m_Asset) continue;
+                if (!t.gameObject.activeInHierarchy) continue;
                 T c = t.gameObject.GetComponent<T>();
                 if (c != null) return c;
             }
