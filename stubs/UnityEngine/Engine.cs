@@ -216,14 +216,8 @@ namespace UnityEngine
         internal static List<Component> AllComponents()
         {
             var list = new List<Component>();
-            foreach (var r in s_Roots.ToArray()) Collect(r, list);
+            foreach (var r in s_Roots.ToArray()) list.AddRange(r.GetComponentsInChildren<Component>(true));
             return list;
-        }
-
-        static void Collect(GameObject go, List<Component> list)
-        {
-            list.AddRange(go.m_Components);
-            foreach (var t in go.transform.m_Children.ToArray()) Collect(t.gameObject, list);
         }
 
         static List<Behaviour> Behaviours()
@@ -308,8 +302,7 @@ namespace UnityEngine
             if (!o.m_Alive) return;
             if (o is GameObject go)
             {
-                var comps = new List<Component>();
-                Collect(go, comps);
+                Component[] comps = go.GetComponentsInChildren<Component>(true);
                 foreach (var c in comps) Retire(c as Behaviour, "OnDisable");
                 foreach (var c in comps) Retire(c as Behaviour, "OnDestroy");
                 foreach (var c in comps)
