@@ -136,23 +136,19 @@ namespace UnityEngine
             string key = type.Name + ":" + path;
             if (s_Cache.TryGetValue(key, out var o) && o != null) return o;
             o = null;
-            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            if (type == typeof(GameObject))
             {
                 string file = Path.Combine(Root, path + ".prefab");
-                if (File.Exists(file))
-                {
-                    GameObject go = ViewLoader.Load(file, Path.GetFileName(path));
-                    o = type == typeof(GameObject) ? go : go.GetComponent(type);
-                }
+                if (File.Exists(file)) o = ViewLoader.Load(file, Path.GetFileName(path));
             }
-            else if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Texture))
+            else if (type == typeof(Sprite))
             {
                 string file = Path.Combine(Root, path + ".png");
                 if (File.Exists(file))
                 {
                     var tex = new Texture2D(2, 2) { name = Path.GetFileName(path) };
                     tex.LoadImage(File.ReadAllBytes(file));
-                    o = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
+                    o = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 }
             }
             if (o != null) s_Cache[key] = o;
