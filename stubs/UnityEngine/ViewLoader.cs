@@ -56,8 +56,6 @@ namespace UnityEngine
                 if (typeName == "GameObject")
                 {
                     if (memberName == "active") node.m_ActiveSelf = bool.Parse(a.value);
-                    else if (memberName == "tag") node.tag = a.value;
-                    else if (memberName == "layer") node.layer = int.Parse(a.value);
                     continue;
                 }
                 Type t = FindType(typeName, file, a.line);
@@ -153,7 +151,6 @@ namespace UnityEngine
             if (type == typeof(Vector2)) return new Vector2(n[0], n[1]);
             if (type == typeof(Vector3)) return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
             if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1);
-            if (type == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
             if (typeof(Object).IsAssignableFrom(type) && (text.StartsWith("#") || text.StartsWith("@")))
             {
                 GameObject go;
