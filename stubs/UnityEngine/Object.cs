@@ -84,23 +84,14 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject || original is Component)
-            {
-                GameObject src = original as GameObject ?? ((Component)(object)original).gameObject;
-                var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                GameObject clone = CloneTree(src, map);
-                clone.name = src.name + "(Clone)";
-                RemapAll(map);
-                if (parent != null) clone.transform.SetParent(parent, worldPositionStays);
-                Engine.Adopt(clone);
-                return (T)map[original];
-            }
-            // Assets: a shallow copy with the same values.
-            var copy = (T)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, copy, original.GetType(), null, true);
-            copy.name = original.name + "(Clone)";
-            copy.m_Alive = true;
-            return copy;
+            GameObject src = original as GameObject ?? ((Component)(object)original).gameObject;
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            GameObject clone = CloneTree(src, map);
+            clone.name = src.name + "(Clone)";
+            RemapAll(map);
+            if (parent != null) clone.transform.SetParent(parent, worldPositionStays);
+            Engine.Adopt(clone);
+            return (T)map[original];
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
@@ -140,25 +131,25 @@ namespace UnityEngine
             var pairs = new List<KeyValuePair<object, object>>(map);
             foreach (var kv in pairs)
             {
-                if (kv.Key is Component src) CopyFields(src, kv.Value, src.GetType(), map, false);
+                if (kv.Key is Component src) CopyFields(src, kv.Value, src.GetType(), map);
             }
         }
 
         // Copies what Unity would serialize: public or [SerializeField] fields, remapping references into the clone.
-        internal static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map, bool all)
+        static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)
         {
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
             {
                 if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) break;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!all && !IsSerialized(f)) continue;
-                    f.SetValue(dst, CloneValue(f.GetValue(src), f.FieldType, map));
+                    if (!IsSerialized(f)) continue;
+                    f.SetValue(dst, CloneValue(f.GetValue(src), map));
                 }
             }
         }
 
-        internal static bool IsSerialized(FieldInfo f)
+        static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) return false;
             if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
@@ -167,12 +158,12 @@ namespace UnityEngine
             return !typeof(Delegate).IsAssignableFrom(t) && !typeof(IDictionary).IsAssignableFrom(t);
         }
 
-        static object CloneValue(object v, Type declared, Dictionary<object, object> map)
+        static object CloneValue(object v, Dictionary<object, object> map)
         {
             if (v == null) return null;
             if (v is Object uo)
             {
-                if (map != null && map.TryGetValue(uo, out var m)) return m;
+                if (map.TryGetValue(uo, out var m)) return m;
                 return v;
             }
             Type t = v.GetType();
@@ -182,22 +173,21 @@ namespace UnityEngine
             {
                 var a = (Array)v;
                 var na = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), t.GetElementType(), map), i);
+                for (int i = 0; i < a.Length; i++) na.SetValue(CloneValue(a.GetValue(i), map), i);
                 return na;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var l = (IList)v;
                 var nl = (IList)Activator.CreateInstance(t);
-                Type et = t.GetGenericArguments()[0];
-                foreach (var e in l) nl.Add(CloneValue(e, et, map));
+                foreach (var e in l) nl.Add(CloneValue(e, map));
                 return nl;
             }
             if (t.IsValueType) return v;
             if (t.GetCustomAttribute<SerializableAttribute>() != null && !(v is IEnumerable))
             {
                 var n = Activator.CreateInstance(t, true);
-                CopyFields(v, n, t, map, false);
+                CopyFields(v, n, t, map);
                 return n;
             }
             return null;
