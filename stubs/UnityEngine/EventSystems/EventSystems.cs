@@ -100,11 +100,8 @@ namespace UnityEngine.EventSystems
         // Sends to the object or its nearest parent that handles T; returns the one that did.
         public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
-            for (Transform t = root == null ? null : root.transform; t != null; t = t.parent)
-            {
-                if (Execute(t.gameObject, eventData, functor)) return t.gameObject;
-            }
-            return null;
+            GameObject handler = GetEventHandler<T>(root);
+            return Execute(handler, eventData, functor) ? handler : null;
         }
 
         public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
