@@ -9,18 +9,13 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Depth = 3
     }
 
     public enum RenderingPath
     {
         UsePlayerSettings = -1,
-        VertexLit = 0,
-        Forward = 1,
-        DeferredLighting = 2,
-        DeferredShading = 3
+        DeferredLighting = 2
     }
 
     public sealed class Camera : Behaviour
@@ -42,7 +37,7 @@ namespace UnityEngine
             {
                 foreach (var c in Object.FindObjectsOfType<Camera>())
                 {
-                    if (c.enabled && c.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.tag == "MainCamera") return c;
                 }
                 return null;
             }
@@ -193,22 +188,12 @@ namespace UnityEngine.Rendering
 {
     public enum CompareFunction
     {
-        Disabled,
-        Never,
-        Less,
-        Equal,
-        LessEqual,
-        Greater,
-        NotEqual,
-        GreaterEqual,
-        Always
+        LessEqual = 4
     }
 
     public enum StencilOp
     {
-        Keep,
-        Zero,
-        Replace
+        Zero = 1
     }
 }
 
@@ -221,8 +206,7 @@ namespace UnityEngine.SceneManagement
 
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     /// <summary>
@@ -231,12 +215,9 @@ namespace UnityEngine.SceneManagement
     /// </summary>
     public static class SceneManager
     {
-        static Scene s_Active;
         static readonly List<(string, AsyncOperation)> s_Pending = new List<(string, AsyncOperation)>();
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static Scene GetActiveScene() => s_Active;
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
@@ -255,17 +236,14 @@ namespace UnityEngine.SceneManagement
                 {
                     if (!root.m_Persistent) Engine.DestroyNow(root);
                 }
-                s_Active = new Scene { name = name };
-                op.progress = 1;
                 op.isDone = true;
-                sceneLoaded?.Invoke(s_Active, LoadSceneMode.Single);
+                sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
             }
         }
 
         internal static void Reset()
         {
             s_Pending.Clear();
-            s_Active = default;
         }
     }
 }
