@@ -174,7 +174,14 @@ namespace UnityEngine
                 MethodInfo m = Engine.FindMessage(c.GetType(), methodName, value == null ? 0 : 1);
                 if (m == null) continue;
                 found = true;
-                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+                try
+                {
+                    m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { value });
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException);
+                }
             }
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }

@@ -83,7 +83,8 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T>(T handler, BaseEventData eventData);
 
-        // Runs the handler on every active, enabled component of the object that implements T.
+        // Runs the handler on every active, enabled component of the object that implements T; a handler's
+        // exception is logged.
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             if (target == null || !target.activeInHierarchy) return false;
@@ -91,7 +92,14 @@ namespace UnityEngine.EventSystems
             foreach (var c in target.GetComponents<T>())
             {
                 if (c is Behaviour b && !b.isActiveAndEnabled) continue;
-                functor(c, eventData);
+                try
+                {
+                    functor(c, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
                 any = true;
             }
             return any;
