@@ -15,11 +15,20 @@ using Xunit;
 namespace VLab.Tests
 {
     /// <summary>
-    /// Lab objects' windows as the player opens them: the engine's clicks on objects, wires and junctions, its
-    /// data messages, and the user's clicks in the menu, the parameter panel, the observe window and the dialogs.
+    /// Lab objects' windows as the player opens them: the user's clicks on objects, wires and junctions of the
+    /// bench, the engine's data messages, and the clicks in the menu, the parameter panel, the observe window and
+    /// the dialogs.
     /// </summary>
     public class Issue8JobsTests : UnityTest, IMsgSender
     {
+        /// <summary>The objects of a lab stand side by side on the table, in the order they are written.</summary>
+        static int s_Placed;
+
+        public Issue8JobsTests()
+        {
+            s_Placed = 0;
+        }
+
         const string Resistor = """
         { "ObjName": "电阻", "NeedReadingItem": true, "BrokenReason": "电流过大", "NumberText": "1",
           "LabObjectParameter": { "LabObjectName": "电阻", "LabObjectType": "101", "LabObjectState": false, "CanDelete": true,
@@ -31,19 +40,28 @@ namespace VLab.Tests
 
         static string Obj(string guid, int type, string json, bool isFixed = true)
         {
+            json = System.FormattableString.Invariant($"{{ \"Position\": [{0.4 * s_Placed++ - 1.2}, 0.8, 0], ") + json.Trim().Substring(1);
             return "{ \"isFixed\": " + (isFixed ? "true" : "false") + ", \"equipData\": { \"GUID\": \"" + guid + "\", \"itemData\": { \"labObjType\": " + type
                 + " }, \"commonJsonData\": " + System.Text.Json.JsonSerializer.Serialize(json) + " } }";
         }
 
-        static string Element(string guid, string name, string operation = null)
+        static string Element(string guid, string name, string operation = null, string members = "")
         {
-            return Obj(guid, 101, "{ \"ObjName\": \"" + name + "\", \"LabObjectParameter\": { \"LabObjectName\": \"" + name + "\", \"LabObjectType\": \"101\", \"LabObjectState\": true"
+            return Obj(guid, 101, "{ " + members + "\"ObjName\": \"" + name + "\", \"LabObjectParameter\": { \"LabObjectName\": \"" + name + "\", \"LabObjectType\": \"101\", \"LabObjectState\": true"
                 + (operation == null ? "" : ", \"OperateParas\": [ { \"ParaType\": 0, \"ParaKey\": \"Op\", \"CanOperate\": true, \"DisplayName\": \"" + operation + "\" } ]") + " } }");
         }
 
-        static string Wire(string guid)
+        /// <summary>A junction linked to the wires of these entity ids (the objects are numbered from 1 as written).</summary>
+        static string Node(string guid, params string[] lines)
         {
-            return Obj(guid, 120, "{ \"ObjName\": \"导线\", \"LabObjectParameter\": { \"LabObjectName\": \"导线\", \"LabObjectType\": \"120\", \"LabObjectState\": true } }");
+            return Element(guid, "接线柱", null, "\"LinkLines\": [" + string.Join(", ", lines.Select(l => "\"" + l + "\"")) + "], ");
+        }
+
+        /// <summary>A wire whose ends, "Ends/0", "Ends/1"..., are linked to the nodes of these entity ids.</summary>
+        static string Wire(string guid, params string[] nodes)
+        {
+            string leaps = string.Join(", ", nodes.Select((n, i) => "{ \"id\": \"" + n + "\", \"path\": \"Ends/" + i + "\" }"));
+            return Obj(guid, 120, "{ \"LineLeaps\": [" + leaps + "], \"ObjName\": \"导线\", \"LabObjectParameter\": { \"LabObjectName\": \"导线\", \"LabObjectType\": \"120\", \"LabObjectState\": true } }");
         }
 
         static string Lamp(string guid)
@@ -70,10 +88,10 @@ namespace VLab.Tests
 
         static T Overlay<T>() where T : Component => UI.GetWndGroupRoot(WndGroupType.World).GetComponentInChildren<T>(true);
 
-        /// <summary>An action of the engine on an object at a screen point, and the frame it comes in.</summary>
-        void Action(string name, string id, float x = 500, float y = 400)
+        /// <summary>A click on the empty bench, and the frame after.</summary>
+        static void ClickBlank()
         {
-            this.SendMsgLabAction(name, new LabObjectActionData { id = id, screenPos = new Vector3(x, y) });
+            ClickAt(new Vector3(1800, 1000));
             Engine.Frame();
         }
 
@@ -87,29 +105,6 @@ namespace VLab.Tests
             return UI.FindWnd<LabObjClick>().transform.Find("Right/Normal/Scroll View/Viewport/Content (1)/LabObjClickItemNormal" + name).gameObject;
         }
 
-        /// <summary>Links a wire to nodes as the engine does: its ends over them, drawn between its ends, and both sides' data.</summary>
-        static void Link(string wire, params string[] nodes)
-        {
-            GameObject go = LabObjectManager.Instance.GetLabObjGoByID(wire);
-            var leaps = JsonMapper.ToObject("[]");
-            var points = new List<Vector3>();
-            for (int i = 0; i < nodes.Length; i++)
-            {
-                var end = new GameObject("End" + i).transform;
-                end.SetParent(go.transform, false);
-                end.localPosition = new Vector3(i, 0.5f * i, 0);
-                points.Add(end.position);
-                leaps.Add(JsonMapper.ToObject("{ \"id\": \"" + Eid(nodes[i]) + "\", \"path\": \"End" + i + "\" }"));
-                if (!Json(nodes[i]).ContainsKey("LinkLines"))
-                {
-                    Json(nodes[i])["LinkLines"] = JsonMapper.ToObject("[]");
-                }
-                Json(nodes[i])["LinkLines"].Add(Eid(wire));
-            }
-            go.AddComponent<LineDraw>().GetComponent<LineRenderer>().SetPositions(points.ToArray());
-            Json(wire)["LineLeaps"] = leaps;
-        }
-
         [Fact]
         public void RightClickOpensTheMenuAndItsParameterPanelWhoseEditsGoToTheStore()
         {
@@ -118,7 +113,7 @@ namespace VLab.Tests
             GameObject reading = Overlay<LabObjShowReadingItem>().transform.Find("Reading").gameObject;
             Assert.True(reading.activeInHierarchy);
 
-            Action("RightClick", id);
+            ClickObject("O1", KeyCode.Mouse1);
             Assert.NotNull(UI.FindWnd<LabObjClick>());
             Assert.False(reading.activeInHierarchy);
             var row = UI.FindWnd<LabObjEdit>().GetComponentsInChildren<LabElementSetBaseItem>().Single();
@@ -136,7 +131,7 @@ namespace VLab.Tests
             Pointer.Click(row.transform.Find("Spinner/BtnPlus").gameObject);
             Assert.Equal("SetParam(" + id + ",N,2)", calls.Where(c => c.StartsWith("SetParam")).Skip(1).Single());
 
-            Action("BlankClick", null, 1800, 1000);
+            ClickBlank();
             Assert.Null(UI.FindWnd<LabObjClick>());
             Assert.Null(UI.FindWnd<LabObjEdit>());
             Assert.True(reading.activeInHierarchy);
@@ -146,33 +141,33 @@ namespace VLab.Tests
         public void MenuWorksItsOperationsAndClosesAfterEach()
         {
             string id = Start(Obj("O1", 101, Resistor));
-            Action("LeftClick", id);
+            ClickObject("O1");
             Assert.Equal(new[] { "修复", "复位", "闭合" }, UI.FindWnd<LabObjClick>().GetComponentsInChildren<LabObjClickItemSpecial>().Select(i => i.txtButton.text));
             Pointer.Click(Special("复位").btn.gameObject);
             Assert.Contains("SetParam(" + id + ",Reset)", VLabObjectMgrForLua.Instance.Calls);
             Assert.Null(UI.FindWnd<LabObjClick>());
 
-            Action("LeftClick", id);
+            ClickObject("O1");
             Pointer.Click(Special("闭合").btn.gameObject);
-            Action("LeftClick", id);
+            ClickObject("O1");
             Pointer.Click(Special("断开").btn.gameObject);
-            Action("LeftClick", id);
+            ClickObject("O1");
             Pointer.Click(Special("修复").btn.gameObject);
             Assert.True(ParaDataManager.Instance.GetParams(id).LabObjectState);
 
             Transform view = FreeCameraController.Instance.transform;
             Vector3 before = view.position;
-            Action("LeftClick", id);
+            ClickObject("O1");
             Assert.False(Normal("Small").activeSelf);
             Pointer.Click(Normal("Big").transform.Find("Button").gameObject);
             Assert.Null(UI.FindWnd<LabObjClick>());
             Assert.NotEqual(before, view.position);
-            Action("LeftClick", id);
+            ClickObject("O1");
             Assert.False(Normal("Big").activeSelf);
             Pointer.Click(Normal("Small").transform.Find("Button").gameObject);
             Assert.Equal(before, view.position);
 
-            Action("LeftClick", id);
+            ClickObject("O1");
             Pointer.Click(Normal("Delete").transform.Find("Button").gameObject);
             Engine.Frame();
             Assert.Null(LabObjectManager.Instance.GetLabObjGoByID("O1"));
@@ -183,9 +178,8 @@ namespace VLab.Tests
         [Fact]
         public void WireMenuBreaksAllLinksOrOneByTheButtonOverItsEnd()
         {
-            Start(Wire("W1"), Element("N1", "接线柱"), Element("N2", "接线柱"));
-            Link("W1", "N1", "N2");
-            Action("LeftClick", Eid("W1"));
+            Start(Wire("W1", "2", "3"), Node("N1", "1"), Node("N2", "1"));
+            ClickObject("W1");
             Assert.Equal("断开连接", UI.FindWnd<LabObjClick>().GetComponentInChildren<LabObjClickItemSpecial>().txtButton.text);
             var ends = UI.FindWnd<LabObjClick>().GetComponentsInChildren<LineBreakBtnItem>();
             Assert.Equal(2, ends.Length);
@@ -195,7 +189,7 @@ namespace VLab.Tests
             Assert.Equal((1, Eid("N1")), (Json("W1")["LineLeaps"].Count, Json("W1")["LineLeaps"][0]["id"].ToString()));
             Assert.Equal(0, Json("N2")["LinkLines"].Count);
 
-            Action("LeftClick", Eid("W1"));
+            ClickObject("W1");
             Pointer.Click(UI.FindWnd<LabObjClick>().GetComponentInChildren<LabObjClickItemSpecial>().btn.gameObject);
             Assert.Equal(0, Json("W1")["LineLeaps"].Count + Json("N1")["LinkLines"].Count);
         }
@@ -203,10 +197,8 @@ namespace VLab.Tests
         [Fact]
         public void JunctionFanNumbersItsWiresAndBreaksTheOneClicked()
         {
-            Start(Wire("W1"), Wire("W2"), Element("N1", "接线柱"), Element("N2", "接线柱"), Element("N3", "接线柱"));
-            Link("W1", "N1", "N2");
-            Link("W2", "N1", "N3");
-            Action("LeapClick", Eid("N1"), 800, 500);
+            Start(Wire("W1", "3", "4"), Wire("W2", "3", "5"), Node("N1", "1", "2"), Node("N2", "1"), Node("N3", "2"));
+            ClickObject("N1");
             var menu = UI.FindWnd<LabObjClick>();
             Assert.Equal(new[] { "1", "2" }, menu.GetComponentsInChildren<LineID>().Select(l => l.text.text));
             var buttons = menu.GetComponentsInChildren<LinkBreakItem>();
@@ -233,23 +225,24 @@ namespace VLab.Tests
             var wnd = UI.FindWnd<ObserveWnd>();
             Assert.Equal(new[] { fixedId, Eid("O3") }, wnd.GetComponentsInChildren<ObserveItem>().Select(t => t.entityId));
 
-            // A loose object's tile comes with its click and goes with a click on empty space; its own camera stays.
-            var cam = new GameObject("Cam").AddComponent<Camera>();
-            cam.transform.SetParent(LabObjectManager.Instance.GetLabObjGoByID("L1").transform, false);
-            Action("LeftClick", Eid("L1"));
+            // A loose object's tile comes with its click, its camera at the object's observe node, and goes with a
+            // click on empty space; the node stays.
+            ClickObject("L1");
             Assert.Equal(3, wnd.GetComponentsInChildren<ObserveItem>().Length);
-            Action("BlankClick", null, 1800, 1000);
+            Transform node = LabObjectManager.Instance.GetLabObjGoByID("L1").transform.Find("Cam");
+            Assert.NotNull(node.GetComponent<Camera>());
+            ClickBlank();
             Engine.Frame();
             Assert.Equal(2, wnd.GetComponentsInChildren<ObserveItem>().Length);
             Engine.Frame();
-            Assert.True(cam != null);
+            Assert.True(node != null && node.GetComponent<Camera>() == null);
 
-            Action("LeftClick", Eid("L1"));
+            ClickObject("L1");
             ObserveItem tile = wnd.GetComponentsInChildren<ObserveItem>().Last();
             Pointer.Click(wnd.transform.Find("BtnExpand").gameObject);
             Pointer.Click(tile.transform.Find("Bottom/BtnGuDing").gameObject);
             Assert.True(tile.IsFixed);
-            Action("LeftClick", Eid("L2"));
+            ClickObject("L2");
             Assert.Equal(3, wnd.GetComponentsInChildren<ObserveItem>().Length);
             this.SendMsgByChannel(MsgChannel.Data, "IsCanObserveChange", new IsCanObserveChange { entityId = Eid("O3"), isCanObserve = false });
             Assert.Equal(2, wnd.GetComponentsInChildren<ObserveItem>().Length);
@@ -327,7 +320,7 @@ namespace VLab.Tests
         {
             string id = Start(Obj("O1", 101, Resistor));
             GameObject marker = Overlay<LabObjFixItem>().gameObject;
-            Action("LeftClick", id);
+            ClickObject("O1");
             Pointer.Click(marker);
             Assert.Null(UI.FindWnd<LabObjClick>());
             var dialog = UI.FindWnd<LabObjFixClickWnd>();
@@ -343,13 +336,14 @@ namespace VLab.Tests
             Input.Release(KeyCode.F);
             Assert.True(ParaDataManager.Instance.GetParams(id).LabObjectState);
             Assert.Null(UI.FindWnd<LabObjFixClickWnd>());
+            Assert.False(marker.activeSelf);
         }
 
         [Fact]
         public void LongOperationNamesShowWholeOnHoverAndANamelessElementOnlyATip()
         {
             Start(Element("A", "开关", "电流表量程切换"), Obj("B", 101, "{ \"LabObjectParameter\": { \"LabObjectType\": \"101\", \"LabObjectState\": true } }"));
-            Action("LeftClick", Eid("A"));
+            ClickObject("A");
             Engine.Frame(2);
             Text caption = Special("电流表量程...").txtButton;
             Pointer.Enter(caption.gameObject);
@@ -357,7 +351,7 @@ namespace VLab.Tests
             Pointer.Exit(caption.gameObject);
             Assert.Null(UI.FindWnd<LabObjShowNameItem>());
 
-            Action("RightClick", Eid("B"));
+            ClickObject("B", KeyCode.Mouse1);
             Assert.Null(UI.FindWnd<LabObjEdit>());
             Assert.Equal("元件参数错误", UI.FindWnd<ShowTipWnd>().GetComponentInChildren<Text>().text);
         }
@@ -365,28 +359,28 @@ namespace VLab.Tests
         [Fact]
         public void MenuWithAHiddenSectionClosesOnABlankClickAndServesTheNextClick()
         {
-            Start(Element("A", "开关"), Element("B", "电流表", "电流表量程切换"), Element("N1", "接线柱"), Wire("W1"), Wire("W2"), Obj("C", 101, "{ \"ObjName\": \"烧杯\" }"));
-            Action("LeftClick", Eid("A"));
-            Action("BlankClick", null, 1800, 1000);
+            Start(Element("A", "开关"), Element("B", "电流表", "电流表量程切换"), Node("N1", "4", "5"), Wire("W1", "3"), Wire("W2", "3"), Obj("C", 101, "{ \"ObjName\": \"烧杯\" }"));
+            // An element that cannot be deleted: no Delete in its menu.
+            ClickObject("A");
+            Assert.False(Normal("Delete").activeSelf);
+            ClickBlank();
             Assert.Null(UI.FindWnd<LabObjClick>());
 
             // Another object clicked while the menu is open: its long names still get their tooltip.
-            Action("LeftClick", Eid("A"));
-            Action("LeftClick", Eid("B"));
+            ClickObject("A");
+            ClickObject("B");
             Engine.Frame(2);
             Pointer.Enter(Special("电流表量程...").txtButton.gameObject);
             Assert.Equal("电流表量程切换", UI.FindWnd<LabObjShowNameItem>().GetComponentInChildren<Text>().text);
 
             // A junction clicked while it is open: only the fan shows, none of the object's operations.
-            Link("W1", "N1");
-            Link("W2", "N1");
-            Action("LeapClick", Eid("N1"));
+            ClickObject("N1");
             var menu = UI.FindWnd<LabObjClick>();
             Assert.Equal(2, menu.GetComponentsInChildren<LinkBreakItem>().Length);
             Assert.DoesNotContain(menu.GetComponentsInChildren<Button>(), b => b.GetComponent<LinkBreakItem>() == null);
 
             // An object without parameters: the tip, and no empty panel left open.
-            Action("RightClick", Eid("C"));
+            ClickObject("C", KeyCode.Mouse1);
             Assert.NotNull(UI.FindWnd<ShowTipWnd>());
             Assert.Null(UI.FindWnd<LabObjEdit>());
         }
@@ -398,7 +392,7 @@ namespace VLab.Tests
                 + "{ \"ParaType\": 9, \"ParaKey\": \"v\", \"DisplayValue\": 150, \"StepValue\": 10, \"MaxValue\": 200 }, "
                 + "{ \"ParaType\": 12, \"ParaKey\": \"unit\", \"TypeValue\": [\"Ω\", \"kΩ\"], \"DisplayValue\": \"Ω\" } ] }";
             string id = Start(Obj("O1", 101, Resistor.Replace("\"ValueParas\": [", "\"ValueParas\": [" + composite + ", ")));
-            Action("RightClick", id);
+            ClickObject("O1", KeyCode.Mouse1);
             Pointer.Click(UI.FindWnd<LabObjClick>().btnEdit.gameObject);
             Engine.Frame();
             var edit = UI.FindWnd<LabObjEdit>();

@@ -160,8 +160,7 @@ namespace VLab.Tests
         {
             Host.StartPresentationPlayer(WriteLab(Lab));
             Engine.Frame(30);
-            string entity = MonoSingleton<LabObjectIdManager>.Instance.GetEntityId("O1");
-            VLabObjectMgrForLua.Instance.SendMsgLabAction("RightClick", new LabObjectActionData { id = entity, screenPos = new Vector3(500, 500) });
+            ClickObject("O1", KeyCode.Mouse1);
             Assert.NotNull(VLabUIComponent.Instance.FindWnd<LabObjClick>());
             Input.Press(KeyCode.Delete);
             Engine.Frame(2);
@@ -177,8 +176,7 @@ namespace VLab.Tests
         {
             Host.StartPresentationPlayer(WriteLab(Lab));
             Engine.Frame(30);
-            string entity = MonoSingleton<LabObjectIdManager>.Instance.GetEntityId("O1");
-            VLabObjectMgrForLua.Instance.SendMsgLabAction("LeftClick", new LabObjectActionData { id = entity, screenPos = new Vector3(500, 500) });
+            ClickObject("O1");
             Assert.NotNull(VLabUIComponent.Instance.FindWnd<LabObjClick>());
 
             var corners = new Vector3[4];

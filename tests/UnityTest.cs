@@ -57,13 +57,20 @@ namespace VLab.Tests
 
         protected static void Click(Component root, string path) => Pointer.Click(Find(root, path));
 
-        /// <summary>A left click of the mouse at a screen point, over two frames.</summary>
-        protected static void ClickAt(Vector3 screenPos)
+        /// <summary>A click of the mouse (the left button unless told) at a screen point, over two frames.</summary>
+        protected static void ClickAt(Vector3 screenPos, KeyCode button = KeyCode.Mouse0)
         {
             Input.MoveMouse(screenPos);
-            Input.Press(KeyCode.Mouse0);
+            Input.Press(button);
             Engine.Frame();
-            Input.Release(KeyCode.Mouse0);
+            Input.Release(button);
+            Engine.Frame();
+        }
+
+        /// <summary>A click on a lab object of the bench, where the scene camera shows it, and the frame after.</summary>
+        protected static void ClickObject(string guid, KeyCode button = KeyCode.Mouse0)
+        {
+            ClickAt(Camera.main.WorldToScreenPoint(RalvoRo.LabObjectManager.Instance.GetLabObjGoByID(guid).transform.position), button);
             Engine.Frame();
         }
 

@@ -772,8 +772,7 @@ namespace RalvoRo
 
         #region 元件基础操作.
         /// <summary>
-        /// The item order is edit, then big or small, then delete. The delete item joins the layout
-        /// list even when it is hidden.
+        /// The item order is edit, then big or small, then delete.
         /// </summary>
         private void updateNormalItems()
         {
@@ -811,13 +810,12 @@ namespace RalvoRo
             {
                 btnDelete.interactable = paras.CanDelete;
                 btnDelete.transform.parent.gameObject.SetActive(true);
+                itemParentNormal.listLayoutElement.Add(btnDelete.transform.parent as RectTransform);
             }
             else
             {
                 btnDelete.transform.parent.gameObject.SetActive(false);
             }
-
-            itemParentNormal.listLayoutElement.Add(btnDelete.transform.parent as RectTransform);
 
             itemParentNormal.CalculateContentSize();
             if (itemParentNormal.listLayoutElement.Count > 0)

@@ -121,11 +121,12 @@ namespace RalvoRo
         public static IEnumerator LoadLab2Scene(Transform parent)
         {
             SceneModelInstance scene = LabModelInstance.Instance.sceneModelInstance;
+            VLabObjectMgrForLua runtime = VLabObjectMgrForLua.Instance;
             if (scene != null)
             {
                 foreach (EquipObjectInstance equip in scene.equipObjectModelInstance.GetAllEquipObjectInstance().Values.ToList())
                 {
-                    string guid = VLabObjectMgrForLua.Instance.CreateLabObject(equip.GUID, equip.data.equipData.itemData.labObjType,
+                    string guid = runtime.CreateLabObject(equip.GUID, equip.data.equipData.itemData.labObjType,
                         string.Empty, equip.equipInstance.commonJsonDataInstance.JsonData, false);
                     GameObject go = LabObjectManager.Instance.GetLabObjGoByID(guid);
                     if (go != null)

@@ -1,15 +1,24 @@
 // Stands in for the Lua object runtime: it makes and destroys the lab objects' GameObjects and takes the changes the player makes to them.
-// While it holds objects it hears which one the user clicks, and deletes that one on the Delete key.
+// It places an object where its data's "Position" says, gives a wire the ends its "LineLeaps" name (drawn
+// between the objects they link) and an observed object the node its "ObserveCamera" path names.
+// It hears the user's clicks on the bench and answers with the lab action on the object under the point
+// (the one the scene camera projects within a few pixels, the nearest), and deletes the clicked one on the
+// Delete key; a repair is told back as "LabObjectStateChanged".
 using System.Collections.Generic;
 using LitJson;
 using RalvoRo;
 using RalvoRo.LabEvent;
+using RalvoRo.VLabDataManager;
 using UnityEngine;
+using VLabGeneralAbility;
 
 namespace VLabObjectMgr
 {
     public class VLabObjectMgrForLua : Singleton<VLabObjectMgrForLua>, IMsgSender, IMsgReceiver
     {
+        /// <summary>How near, in pixels, a click must come to an object's screen point to hit it.</summary>
+        private const float HitPixels = 8;
+
         /// <summary>What the player asked of the runtime, as "Method(arg,...)".</summary>
         public readonly List<string> Calls = new List<string>();
 
@@ -17,6 +26,13 @@ namespace VLabObjectMgr
 
         /// <summary>The entity id of the object the user clicked last.</summary>
         private string m_Selected;
+
+        public VLabObjectMgrForLua()
+        {
+            this.RegisterMsgLabAction("*", OnLabAction);
+            this.RegisterMsgByChannel(MsgChannel.Stage, "LuaProactiveDeleteLabObj", OnDeleteKey);
+            this.RegisterMsgByChannel(MsgChannel.Stage, "SingleClick", OnSingleClick);
+        }
 
         /// <summary>
         /// Makes the object's GameObject under the lab node, registers it with a new entity id, tells
@@ -27,26 +43,102 @@ namespace VLabObjectMgr
             jsonData["isDisplay"] = isDisplay;
             GameObject go = new GameObject(guid);
             go.transform.SetParent(LabEnv.NodeLab.transform, false);
+            JsonData position = ParaDataManager.Member(jsonData, "Position");
+            if (position != null)
+            {
+                float[] p = JsonMapper.ToObject<float[]>(position.ToJson());
+                go.transform.localPosition = new Vector3(p[0], p[1], p[2]);
+            }
+            JsonData path = ParaDataManager.Member(ParaDataManager.Member(jsonData, "ObserveCamera"), "Path");
+            if (path != null)
+            {
+                Part(go, path.ToString());
+            }
             LabObjectManager.Instance.AddLabObj(guid, go, jsonData);
             string entityId = (++m_LastEntityId).ToString();
             MonoSingleton<LabObjectIdManager>.Instance.AddId(entityId, guid);
+            foreach (string wire in LabObjectManager.Instance.GetAllKeys())
+            {
+                DrawWire(LabObjectManager.Instance.GetLabObjGoByID(wire), LabObjectManager.Instance.GetLabObjJsonDataByID(wire));
+            }
             this.SendMsgByChannel(MsgChannel.Data, "Create", new LabObjectId { entityID = entityId, guid = guid });
-            Listen();
             return guid;
         }
 
-        private void Listen()
+        /// <summary>The node at a path under the object, made where it is missing.</summary>
+        private static Transform Part(GameObject go, string path)
         {
-            this.UnRegisterMsgLabAction("*");
-            this.RegisterMsgLabAction("*", OnLabAction);
-            this.UnRegisterMsgByChannel(MsgChannel.Stage, "LuaProactiveDeleteLabObj");
-            this.RegisterMsgByChannel(MsgChannel.Stage, "LuaProactiveDeleteLabObj", OnDeleteKey);
+            Transform node = go.transform;
+            foreach (string name in path.Split('/'))
+            {
+                Transform child = node.Find(name);
+                if (child == null)
+                {
+                    child = new GameObject(name).transform;
+                    child.SetParent(node, false);
+                }
+                node = child;
+            }
+            return node;
+        }
+
+        /// <summary>A wire's ends, over the objects that its "LineLeaps" link where they are made, and the line between them.</summary>
+        private static void DrawWire(GameObject go, JsonData json)
+        {
+            JsonData leaps = ParaDataManager.Member(json, "LineLeaps");
+            if (go == null || leaps == null)
+            {
+                return;
+            }
+            Vector3[] points = new Vector3[leaps.Count];
+            for (int i = 0; i < leaps.Count; i++)
+            {
+                Transform end = Part(go, leaps[i]["path"].ToString());
+                GameObject node = LabObjectManager.Instance.GetLabObjGoByID(MonoSingleton<LabObjectIdManager>.Instance.GetGuid(leaps[i]["id"].ToString()));
+                if (node != null)
+                {
+                    end.position = node.transform.position;
+                }
+                points[i] = end.position;
+            }
+            go.GetOrAddComponent<LineDraw>().GetComponent<LineRenderer>().SetPositions(points);
         }
 
         private void OnLabAction(string name, object content)
         {
             if ((name == "LeftClick" || name == "RightClick") && content is LabObjectActionData data) m_Selected = data.id;
             else if (name == "BlankClick") m_Selected = null;
+        }
+
+        /// <summary>
+        /// A click on the bench (not over the UI): "RightClick" for the right button, "LeapClick" on a
+        /// junction (an object with link lines), else "LeftClick", on the object hit; "BlankClick" where none is.
+        /// </summary>
+        private void OnSingleClick(string name, object content)
+        {
+            Vector3 point = (Vector3)content;
+            if (ViewHelper.IsPointerOverUIObject(new List<Transform>()))
+            {
+                return;
+            }
+            string hit = null;
+            float nearest = HitPixels;
+            foreach (string guid in LabObjectManager.Instance.GetAllKeys())
+            {
+                GameObject go = LabObjectManager.Instance.GetLabObjGoByID(guid);
+                if (go == null || !go.activeInHierarchy) continue;
+                Vector3 screen = Camera.main.WorldToScreenPoint(go.transform.position);
+                float distance = Vector2.Distance(screen, point);
+                if (screen.z > 0 && distance <= nearest)
+                {
+                    nearest = distance;
+                    hit = MonoSingleton<LabObjectIdManager>.Instance.GetEntityId(guid);
+                }
+            }
+            string action = hit == null ? "BlankClick"
+                : Input.GetMouseButtonUp(1) ? "RightClick"
+                : ParaDataManager.Instance.GetLinkLines(hit) != null ? "LeapClick" : "LeftClick";
+            this.SendMsgLabAction(action, new LabObjectActionData { id = hit, screenPos = point });
         }
 
         /// <summary>
@@ -93,12 +185,17 @@ namespace VLabObjectMgr
         }
 
         /// <summary>
-        /// An element's data was changed: the runtime answers with "ElementParamsUpdate".
+        /// An element's data was changed: the runtime answers with "ElementParamsUpdate", and a repaired
+        /// element's new state with "LabObjectStateChanged".
         /// </summary>
         public void CallLabObject(string entityId, string method, params object[] args)
         {
             Call(method, args);
             this.SendMsgByChannel(MsgChannel.UIEHS, "ElementParamsUpdate", entityId);
+            if (method == "FixElement")
+            {
+                this.SendMsgByChannel(MsgChannel.Data, "LabObjectStateChanged", new LabObjectBoolData { id = entityId, isTrue = true });
+            }
         }
 
         public void Call(string method, params object[] args)
