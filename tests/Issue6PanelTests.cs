@@ -17,9 +17,8 @@ namespace VLab.Tests
     /// </summary>
     public class Issue6PanelTests : UnityTest
     {
-        const string Lab = """
-        {
-          "settingModel": { "moKuai": "0" },
+        /// <summary>The steps and key points in the older form, which a lab in the newer form leaves out.</summary>
+        const string OldForm = """
           "oldStepData": { "Title": "实验步骤", "ContentDataList": [
             [ { "type": 1, "ContentText": "img/wide.png", "transform2D": { "x": 10, "y": -20, "width": 200, "height": 100 } },
               { "type": 0, "ContentText": "第一步：连接电路", "transform2D": { "x": 10, "y": -130, "width": 100, "height": 60 } } ],
@@ -28,6 +27,12 @@ namespace VLab.Tests
             { "Title": "实验目的", "ContentDataList": [ [ { "type": 0, "ContentText": "测电阻", "transform2D": { "width": 100, "height": 30 } } ] ] },
             { "Title": "注意事项", "ContentDataList": [ [ { "type": 0, "ContentText": "先断电", "transform2D": { "width": 100, "height": 30 } } ] ] },
             { "Title": "实验用品" } ],
+        """;
+
+        const string Lab = $$"""
+        {
+          "settingModel": { "moKuai": "0" },
+        {{OldForm}}
           "listSceneModel": [ {
             "stepsDataModel": { "listStepData": [
               { "title": "连接电路", "content": "把电池、开关和灯泡串联", "image": "img/wide.png" },
@@ -41,10 +46,10 @@ namespace VLab.Tests
         }
         """;
 
-        /// <summary>Starts the presentation-host player on the lab: wide 400x200, tall 150x300 and tiny 80x40 images.</summary>
-        static RightToolBarWnd Start(string name = null)
+        /// <summary>Starts the presentation-host player on the lab, in the older form or the newer: wide 400x200, tall 150x300 and tiny 80x40 images.</summary>
+        static RightToolBarWnd Start(string name = null, bool oldForm = true)
         {
-            string path = WriteLab(Lab, ("img/wide.png", Png(400, 200)), ("img/tall.png", Png(150, 300)), ("img/tiny.png", Png(80, 40)));
+            string path = WriteLab(oldForm ? Lab : Lab.Replace(OldForm, ""), ("img/wide.png", Png(400, 200)), ("img/tall.png", Png(150, 300)), ("img/tiny.png", Png(80, 40)));
             if (name != null)
             {
                 string renamed = Path.Combine(Path.GetDirectoryName(path), name + LabConstants.LabFileSuffix);
@@ -277,19 +282,20 @@ namespace VLab.Tests
             Assert.False(title.PauseImg.gameObject.activeSelf);
         }
 
-        /// <summary>The older steps list, made from its view, filled with UpdateData.</summary>
-        static StepsWnd StepsList()
+        /// <summary>The steps list that the toolbar's steps toggle shows for a lab in the newer form.</summary>
+        static StepsWnd StepsList(RightToolBarWnd bar)
         {
-            var list = Object.Instantiate(Resources.Load<GameObject>("UI/StepsWnd"), UI.GetWndGroupRoot(WndGroupType.InLab), false).GetComponent<StepsWnd>();
-            list.UpdateData();
-            return list;
+            Click(bar, "ToolBar/TogStep");
+            return bar.GetComponentInChildren<StepsWnd>();
         }
 
         [Fact]
-        public void StepRowExpandsToTheLayoutOfItsImageShapeAndRowsSwitchTheStep()
+        public void StepsToggleOfANewerLabListsItsStepsAndARowExpandsToTheLayoutOfItsImageShape()
         {
-            Start();
-            StepsWnd list = StepsList();
+            RightToolBarWnd bar = Start(oldForm: false);
+            StepsWnd list = StepsList(bar);
+            Assert.Same(bar.transform.Find("ToolBar/StepsWndRoot"), list.transform.parent);
+            Assert.Null(UI.FindWnd<LabInfoExpandWnd>());
             Assert.Equal(new[] { "连接电路", "闭合开关", "记录数据" }, list.listItem.Select(i => i.txtTitle.text));
             Assert.Equal("把电池、开关和灯泡串联", list.listItem[0].txtContent.text);
             Assert.False(list.listItem[2].line.gameObject.activeSelf);
@@ -324,14 +330,23 @@ namespace VLab.Tests
             Engine.Frame();
             Pointer.Click(wnd.style3.btnClose.gameObject);
             Assert.Null(UI.FindWnd<StepsExpandWnd>());
+
+            // Its close button turns the toggle off, which hides the list; turning it on shows the list again.
+            Click(list, "Title/BtnClose");
+            Assert.False(Find(bar, "ToolBar/TogStep").GetComponent<Toggle>().isOn);
+            Assert.False(list.gameObject.activeSelf);
+            Assert.Same(list, StepsList(bar));
+            Assert.True(list.gameObject.activeSelf);
+            Assert.Equal(3, list.listItem.Count);
         }
 
         [Fact]
         public void ExpandedStepOpenedAgainInTheMirroredLayoutStaysMirrored()
         {
-            Start();
+            RightToolBarWnd bar = Start(oldForm: false);
             Pointer.Click(UI.FindWnd<FlipWnd>().gameObject);
-            StepsWnd list = StepsList();
+            StepsWnd list = StepsList(bar);
+            Assert.Same(bar.transform.Find("ToolBar/StepsWndRootMirror"), list.transform.parent);
             Pointer.Click(list.listItem[0].btnExpand.gameObject);
             var wnd = UI.FindWnd<StepsExpandWnd>();
             var tallList = (RectTransform)wnd.style2.transform.Find("List");
@@ -350,11 +365,13 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void KeyPointsListExpandsAKeyPointToTheLayoutOfItsImage()
+        public void PointsToggleOfANewerLabListsItsKeyPointsAndOneExpandsToTheLayoutOfItsImage()
         {
-            Start();
-            var list = UI.OpenWnd<TestPointWnd>();
+            RightToolBarWnd bar = Start(oldForm: false);
+            Click(bar, "ToolBar/TogPoint");
             Engine.Frame();
+            var list = UI.FindWnd<TestPointWnd>();
+            Assert.Same(bar.transform.Find("ToolBar/TestPointWndRoot"), list.transform.parent);
             // The key point with neither text nor image is left out.
             TestPointItem[] rows = list.listItem.ToArray();
             Assert.Equal(new[] { "欧姆定律", "电阻的测量方法" }, rows.Select(r => Find(r, "Title/Text").GetComponent<Text>().text));
@@ -379,6 +396,7 @@ namespace VLab.Tests
 
             Click(list, "Title/BtnClose");
             Assert.Null(UI.FindWnd<TestPointWnd>());
+            Assert.False(Find(bar, "ToolBar/TogPoint").GetComponent<Toggle>().isOn);
             Assert.Contains("playbackmode001008003001", NDDataHelper.Events);
         }
 

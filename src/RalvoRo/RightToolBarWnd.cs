@@ -62,6 +62,15 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
     LaboratoryEquipmentWnd equipmentWnd;
 
+    // A lab in the newer form holds no steps or key points in the older form; these lists show its own.
+    StepsWnd stepsWnd;
+
+    TestPointWnd pointsWnd;
+
+    static bool OldSteps => OldLabDataAccessor.GetOldStepData() != null;
+
+    static bool OldTestPoints => OldLabDataAccessor.GetOldTestPointData().Count > 0;
+
     public LaboratoryEquipmentWnd EquipmentWnd
     {
         get
@@ -222,6 +231,21 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
                     TogStepLabelBackImg.SetActive(true);
 
+                    if (!OldSteps)
+                    {
+                        // Made once, then shown or hidden.
+                        if (stepsWnd == null)
+                        {
+                            stepsWnd = Instantiate(stepsWndPrefab).GetComponent<StepsWnd>();
+                            stepsWnd.rightToolBarWnd = this;
+                        }
+                        stepsWnd.gameObject.SetActive(true);
+                        OnTogClickStepTogType(VLabEditor.Instance.Mirror);
+                        stepsWnd.UpdateData();
+                        NDDataHelper.AddEvent("playbackmode001008002");
+                        break;
+                    }
+
                     // The steps and test point toggles share one LabInfoExpandWnd type, so closing
                     // either closes that window.
                     infoWnd = VLabUIComponent.Instance.OpenWnd<LabInfoExpandWnd>();
@@ -238,6 +262,11 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
                     TogStepLabelBackImg.SetActive(false);
 
+                    if (!OldSteps)
+                    {
+                        stepsWnd.gameObject.SetActive(false);
+                        break;
+                    }
                     VLabUIComponent.Instance.CloseWnd<LabInfoExpandWnd>();
                 }
                 break;
@@ -247,6 +276,15 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
                     togPointText.color = selectColor;
 
                     TogPointLabelBackImg.SetActive(true);
+
+                    if (!OldTestPoints)
+                    {
+                        pointsWnd = VLabUIComponent.Instance.OpenWnd<TestPointWnd>();
+                        pointsWnd.rightToolBarWnd = this;
+                        OnTogClickTestPointType(VLabEditor.Instance.Mirror);
+                        NDDataHelper.AddEvent("playbackmode001008003");
+                        break;
+                    }
 
                     testpointWnd = VLabUIComponent.Instance.OpenWnd<LabInfoExpandWnd>();
                     OnTogClickTestPointType(VLabEditor.Instance.Mirror);
@@ -259,6 +297,11 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
 
                     TogPointLabelBackImg.SetActive(false);
 
+                    if (!OldTestPoints)
+                    {
+                        VLabUIComponent.Instance.CloseWnd<TestPointWnd>();
+                        break;
+                    }
                     VLabUIComponent.Instance.CloseWnd<LabInfoExpandWnd>();
                 }
                 break;
@@ -379,7 +422,7 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
     {
         freshUI(mirror,
             toolBar.Find("StepsWndRoot"), toolBar.Find("StepsWndRootMirror"),
-            infoWnd.transform);        
+            OldSteps ? infoWnd.transform : stepsWnd.transform);        
     }
 
     private void OnTogClickDataTogType(bool mirror)
@@ -393,7 +436,7 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
     {
         freshUI(mirror,
             toolBar.Find("TestPointWndRoot"), toolBar.Find("TestPointWndRootMirror"),
-            testpointWnd.transform);
+            OldTestPoints ? testpointWnd.transform : pointsWnd.transform);
     }
 
     private void OnTogClickEquipmentType(bool mirror)
