@@ -289,6 +289,7 @@ namespace VLab.Tests
             Pointer.Click(battery.Find("BgImg/Button").gameObject);
             Engine.Frame();
             var intro = VLabUIComponent.Instance.FindWnd<LabObjIntroWnd>();
+            Assert.Equal("实验器材", intro.transform.Find("Title").GetComponent<Text>().text);
             Transform tabs = intro.transform.Find("Image/Bottom/Scroll View/Viewport/Content");
             Assert.Equal(new[] { "模型", "用途" }, tabs.Cast<Transform>().Select(t => t.Find("Label").GetComponent<Text>().text));
             Transform page = intro.transform.Find("Image/Content").GetChild(0);
