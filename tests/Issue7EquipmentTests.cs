@@ -133,6 +133,9 @@ namespace VLab.Tests
             Assert.Contains("灯泡", VLabUIComponent.Instance.FindWnd<ShowTipWnd>().transform.Find("Text").GetComponent<Text>().text);
             Assert.Equal("电池", AppData.LabObjUnitManager.FindObjUnit(101).Name);
             Assert.Equal(new[] { "电池:2", "灯泡:1" }, Tiles(Current(wnd)));
+            // The count badge shows above one only, and no tile of the all tab has one.
+            Assert.True(Tile(Current(wnd), "电池").Find("BgImg/NumImg").gameObject.activeSelf);
+            Assert.False(Tile(Current(wnd), "灯泡").Find("BgImg/NumImg").gameObject.activeSelf);
             Assert.True(Tile(Current(wnd), "灯泡").Find("BgImg/UpdateGroup").gameObject.activeSelf);
 
             Click(wnd, "Tabs/All");
@@ -141,6 +144,7 @@ namespace VLab.Tests
             Assert.Equal(new[] { "全部", "化学", "电学" }, wnd.transform.Find("AllPanel/Classify").Cast<Transform>()
                 .Where(t => t.gameObject.activeSelf).Select(t => t.Find("Label").GetComponent<Text>().text));
             Assert.Equal(new[] { "长导线五十...", "灯泡", "电池", "电流表", "烧杯" }, Names(All(wnd)));
+            Assert.DoesNotContain(All(wnd).Cast<Transform>(), t => t.Find("BgImg/NumImg").gameObject.activeSelf);
             Assert.True(Tile(All(wnd), "电流表").Find("BgImg/DownGroup").gameObject.activeSelf);
             // A chemistry tile is classed by its sub-class, yet shows under its subject.
             ClickToggle(wnd, "化学");
@@ -194,6 +198,7 @@ namespace VLab.Tests
         {
             LaboratoryEquipmentWnd wnd = StartCircuitLab();
             Transform ammeter = Tile(All(wnd), "电流表");
+            Assert.Equal(0, ammeter.Find("BgImg/Progress").GetComponent<Image>().fillAmount);
 
             Pointer.Click(ammeter.Find("BgImg/DownGroup").gameObject);
             Engine.Frame(2);
