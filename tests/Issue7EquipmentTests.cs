@@ -178,6 +178,10 @@ namespace VLab.Tests
             // The polyphone config gives 长 the reading equipment names use.
             Assert.Equal(new[] { "长导线五十..." }, Search("cdx"));
             Assert.True(wnd.transform.Find("AllPanel/Search/BtnClear").gameObject.activeSelf);
+            // What is typed shows in the box in place of the placeholder.
+            Text placeholder = Find(wnd, "AllPanel/Search/InputText/Placeholder").GetComponent<Text>();
+            Assert.Equal("cdx", Find(wnd, "AllPanel/Search/InputText/Text").GetComponent<Text>().text);
+            Assert.False(placeholder.enabled);
             // A long name is shown whole while hovered; a click on the tile closes it.
             Transform wire = Tile(All(wnd), "长导线五十...");
             Pointer.Enter(wire.Find("Name").gameObject);
@@ -191,6 +195,8 @@ namespace VLab.Tests
             Click(wnd, "AllPanel/SearchNull/BtnBack");
             Assert.False(wnd.transform.Find("AllPanel/SearchNull").gameObject.activeSelf);
             Assert.Equal(4, Names(All(wnd)).Length);
+            Click(wnd, "AllPanel/Search/BtnClear");
+            Assert.True(placeholder.enabled);
         }
 
         [Fact]
