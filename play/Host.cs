@@ -78,7 +78,10 @@ public static class Host
         new GameObject("LabMovePlane").transform.SetParent(table.transform);
         var ground = new GameObject("pingtai");
         ground.transform.SetParent(lab.transform);
-        new GameObject("pingtai01", typeof(MeshRenderer)).transform.SetParent(ground.transform);
+        var floor = new GameObject("pingtai01", typeof(MeshRenderer));
+        floor.transform.SetParent(ground.transform);
+        // The ground's materials; the low quality tier gives the second an unlit shader.
+        floor.GetComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
         new GameObject("Directional Light", typeof(Light)).transform.SetParent(lab.transform);
         new GameObject("CenterStage", typeof(CenterStageEvent), typeof(MonitorMouseClickUI), typeof(ScreenManager));
     }

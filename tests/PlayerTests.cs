@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using net.krej.AutoQualityChooser;
 using RalvoRo;
-using RalvoRo.LabFramework;
 using RalvoRo.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -53,18 +52,12 @@ namespace VLab.Tests
         [Fact]
         public void QualityTiersFollowTheQualityLevel()
         {
-            Camera main = LabCameraMgr.Instance.GetCamera(LabCameraType.MainCamera).CameraObject;
-            var lab = new GameObject("Laboratory");
-            Light light = new GameObject("Sun").AddComponent<Light>();
-            light.transform.SetParent(lab.transform);
-            var ground = new GameObject("pingtai01").AddComponent<MeshRenderer>();
-            ground.transform.SetParent(new GameObject("pingtai").transform);
-            ground.transform.parent.SetParent(lab.transform);
-            ground.materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
-
-            QualityManager.getInstance().Init();
-            var chooser = main.GetComponent<AutoQualityChooser>();
+            // The started player watches the quality of its room's lights and ground.
+            Host.StartPresentationPlayer(WriteLab("{}"));
             Engine.Frame(105);
+            Light light = GameObject.Find("Laboratory/Directional Light").GetComponent<Light>();
+            var ground = GameObject.Find("Laboratory/pingtai/pingtai01").GetComponent<MeshRenderer>();
+            var chooser = Camera.main.GetComponent<AutoQualityChooser>();
             Assert.Equal(6, QualitySettings.GetQualityLevel());
             Assert.Equal(LightShadows.Soft, light.shadows);
 
