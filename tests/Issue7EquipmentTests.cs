@@ -133,6 +133,9 @@ namespace VLab.Tests
             Assert.Contains("灯泡", VLabUIComponent.Instance.FindWnd<ShowTipWnd>().transform.Find("Text").GetComponent<Text>().text);
             Assert.Equal("电池", AppData.LabObjUnitManager.FindObjUnit(101).Name);
             Assert.Equal(new[] { "电池:2", "灯泡:1" }, Tiles(Current(wnd)));
+            // The count badge shows above one only, and no tile of the all tab has one.
+            Assert.True(Tile(Current(wnd), "电池").Find("BgImg/NumImg").gameObject.activeSelf);
+            Assert.False(Tile(Current(wnd), "灯泡").Find("BgImg/NumImg").gameObject.activeSelf);
             Assert.True(Tile(Current(wnd), "灯泡").Find("BgImg/UpdateGroup").gameObject.activeSelf);
 
             Click(wnd, "Tabs/All");
@@ -141,6 +144,7 @@ namespace VLab.Tests
             Assert.Equal(new[] { "全部", "化学", "电学" }, wnd.transform.Find("AllPanel/Classify").Cast<Transform>()
                 .Where(t => t.gameObject.activeSelf).Select(t => t.Find("Label").GetComponent<Text>().text));
             Assert.Equal(new[] { "长导线五十...", "灯泡", "电池", "电流表", "烧杯" }, Names(All(wnd)));
+            Assert.DoesNotContain(All(wnd).Cast<Transform>(), t => t.Find("BgImg/NumImg").gameObject.activeSelf);
             Assert.True(Tile(All(wnd), "电流表").Find("BgImg/DownGroup").gameObject.activeSelf);
             // A chemistry tile is classed by its sub-class, yet shows under its subject.
             ClickToggle(wnd, "化学");
@@ -174,6 +178,10 @@ namespace VLab.Tests
             // The polyphone config gives 长 the reading equipment names use.
             Assert.Equal(new[] { "长导线五十..." }, Search("cdx"));
             Assert.True(wnd.transform.Find("AllPanel/Search/BtnClear").gameObject.activeSelf);
+            // What is typed shows in the box in place of the placeholder.
+            Text placeholder = Find(wnd, "AllPanel/Search/InputText/Placeholder").GetComponent<Text>();
+            Assert.Equal("cdx", Find(wnd, "AllPanel/Search/InputText/Text").GetComponent<Text>().text);
+            Assert.False(placeholder.enabled);
             // A long name is shown whole while hovered; a click on the tile closes it.
             Transform wire = Tile(All(wnd), "长导线五十...");
             Pointer.Enter(wire.Find("Name").gameObject);
@@ -187,6 +195,8 @@ namespace VLab.Tests
             Click(wnd, "AllPanel/SearchNull/BtnBack");
             Assert.False(wnd.transform.Find("AllPanel/SearchNull").gameObject.activeSelf);
             Assert.Equal(4, Names(All(wnd)).Length);
+            Click(wnd, "AllPanel/Search/BtnClear");
+            Assert.True(placeholder.enabled);
         }
 
         [Fact]
@@ -194,6 +204,7 @@ namespace VLab.Tests
         {
             LaboratoryEquipmentWnd wnd = StartCircuitLab();
             Transform ammeter = Tile(All(wnd), "电流表");
+            Assert.Equal(0, ammeter.Find("BgImg/Progress").GetComponent<Image>().fillAmount);
 
             Pointer.Click(ammeter.Find("BgImg/DownGroup").gameObject);
             Engine.Frame(2);
@@ -289,6 +300,7 @@ namespace VLab.Tests
             Pointer.Click(battery.Find("BgImg/Button").gameObject);
             Engine.Frame();
             var intro = VLabUIComponent.Instance.FindWnd<LabObjIntroWnd>();
+            Assert.Equal("实验器材", intro.transform.Find("Title").GetComponent<Text>().text);
             Transform tabs = intro.transform.Find("Image/Bottom/Scroll View/Viewport/Content");
             Assert.Equal(new[] { "模型", "用途" }, tabs.Cast<Transform>().Select(t => t.Find("Label").GetComponent<Text>().text));
             Transform page = intro.transform.Find("Image/Content").GetChild(0);
