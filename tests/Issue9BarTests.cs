@@ -259,6 +259,7 @@ namespace VLab.Tests
             Pointer.Click(Find(UI.FindWnd<ObserveWnd>(), "BackGround/BtnClose"));
             var hint = UI.FindWnd<HintWnd>();
             Assert.Equal("在选项中可设置是否显示观察窗口", Find(hint, "Text").GetComponent<Text>().text);
+            Assert.Equal("bg_guide", hint.GetComponent<Image>().sprite.name);
             Engine.Frame(120);
             Assert.Null(UI.FindWnd<HintWnd>());
 
