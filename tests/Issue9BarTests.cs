@@ -88,6 +88,28 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void TrajectoryPartOpensItsPanelAboveItAndTheNextClickClosesIt()
+        {
+            var bar = Start();
+            GameObject part = Find(bar, "Bar/Trajectory/Icon");
+            Pointer.Click(part);
+            var panel = UI.FindWnd<TrajactorytypeControl>();
+            Assert.True(WorldRect(panel.transform).yMin >= WorldRect(part.transform).yMax);
+            Assert.Same(panel.transform, VLabEditor.Instance.GetCurrentWnd());
+            Pointer.Click(part);
+            Assert.False(panel.gameObject.activeSelf);
+            Pointer.Click(part);
+            Assert.True(panel.gameObject.activeSelf);
+
+            // Closed by its own button, it opens again on the next click.
+            Engine.Frame();
+            Click(panel, "CloseBtn");
+            Assert.False(panel.gameObject.activeSelf);
+            Pointer.Click(part);
+            Assert.True(panel.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ClearBenchAsksFirstAndYesClearsTheObjects()
         {
             var bar = Start();

@@ -173,7 +173,7 @@ namespace RalvoRo.UI
         /// edge, the anchor is clamped to (width - windowWidth) / width. Below the bottom edge, it
         /// is clamped to 0.
         /// </summary>
-        float SetWndPos(GameObject Go3D, Vector3 pos, Vector2 offset)
+        internal static float SetWndPos(GameObject Go3D, Vector3 pos, Vector2 offset)
         {
             float addx = 0;
             var rt = Go3D.transform as RectTransform;

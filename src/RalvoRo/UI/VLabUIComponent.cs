@@ -104,8 +104,9 @@ namespace RalvoRo.UI
                 wnd.ModelType = model;
                 _wnds.Add(wnd);
             }
-            else if (!wnd.IsOpen)
+            else
             {
+                // Also a window that is open but was hidden (a panel's own close button hides it).
                 wnd.gameObject.SetActive(true);
             }
             wnd.Open(wndData);
