@@ -81,10 +81,39 @@ namespace VLab.Tests
             Assert.Null(UI.FindWnd<LabSettingWnd>());
             var mechanics = UI.FindWnd<LabMechanicsSettingWnd>();
             Assert.False(Find(mechanics, "AirResistance").activeSelf);
+            Assert.Equal("重力加速度", Find(mechanics, "Gravity/Name").GetComponent<Text>().text);
             var gravity = Find(mechanics, "Gravity/Spinner").GetComponent<SpinnerFloat>();
             Assert.Equal(9.8f, gravity.Value, 3);
             gravity.Value = 1.6f;
             Assert.Equal(1.6f, LabModelInstance.Instance.settingModelInstance.ZhongLiJiaSuDu, 3);
+        }
+
+        [Fact]
+        public void DisciplinePanelsListTheDisplaysTheLabOffersAndARowWritesItsSetting()
+        {
+            var bar = Start(Lab.Replace("\"circuitSetting\": { \"playerXianShiDaoXianDianLiu\": true },", "\"circuitSetting\": { \"playerXianShiDaoXianDianLiu\": true }, "
+                + "\"electromagnetismSetting\": { \"playerXianShiCiGanXian\": true, \"xianShiCiGanXian\": true }, \"opticsSetting\": { \"playerXianShiJiaoDu\": true, "
+                + "\"playerXianShiGuangLuFangXiang\": true }, \"chemistrySettingData\": { \"PlayerXianShiMoEr\": true, \"PlayerXianShiWenDu\": true },"));
+            var heard = Listen("GlobalSetting");
+            SettingMenuBaseItem[] Open(string menu)
+            {
+                Pointer.Click(bar.GetComponentsInChildren<BottomMenuItem>().Single(m => m.name == menu).gameObject);
+                return ((Component)UI.FindWnd<LabSettingWnd>() ?? UI.FindWnd<LightUISetting>()).GetComponentsInChildren<SettingMenuBaseItem>();
+            }
+            string[] Names(SettingMenuBaseItem[] rows) => rows.Select(r => Find(r, "SettingBtnToggleNodeItem/Name").GetComponent<Text>().text).ToArray();
+
+            SettingMenuBaseItem[] rows = Open("电磁设置");
+            Assert.Equal(new[] { "显示导线电流", "显示磁感线" }, Names(rows));
+            Assert.True(Find(rows[1], "SettingBtnToggleNodeItem/Toggle").GetComponent<ToggleAdvanced>().isOn);
+            Assert.Equal(new[] { "显示角度", "光路方向" }, Names(Open("光影设置")));
+            rows = Open("化学设置");
+            Assert.Equal(new[] { "显示摩尔数", "显示温度" }, Names(rows));
+
+            var settings = LabModelInstance.Instance.settingModelInstance;
+            heard.Msgs.Clear();
+            Pointer.Click(Find(rows[1], "SettingBtnToggleNodeItem/Toggle"));
+            Assert.True(settings.XianShiWenDu);
+            Assert.Single(heard.Msgs);
         }
 
         [Fact]

@@ -65,6 +65,12 @@ namespace LabModel_2_0_0
         public bool PlayerXianShiTiJi;
         public bool PlayerXianShiWenDu;
         public bool PlayerXianShiZhiLiang;
+        public bool XianShiHuaXueFangChengShi;
+        public bool XianShiMoEr;
+        public bool XianShiNongDu;
+        public bool XianShiTiJi;
+        public bool XianShiWenDu;
+        public bool XianShiZhiLiang;
     }
 
     public enum TrajactoryType

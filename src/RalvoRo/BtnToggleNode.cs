@@ -230,6 +230,24 @@ namespace RalvoRo
                     case 13:
                         _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XuanZhongGuanChaChuangKou;
                         break;
+                    case 20:
+                        _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XianShiHuaXueFangChengShi;
+                        break;
+                    case 21:
+                        _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XianShiMoEr;
+                        break;
+                    case 22:
+                        _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XianShiNongDu;
+                        break;
+                    case 23:
+                        _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XianShiTiJi;
+                        break;
+                    case 24:
+                        _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XianShiWenDu;
+                        break;
+                    case 25:
+                        _toggle.isOn = LabModelInstance.Instance.settingModelInstance.XianShiZhiLiang;
+                        break;
                     default:
                         break;
                 }
@@ -286,6 +304,24 @@ namespace RalvoRo
                     break;
                 case 13:
                     LabModelInstance.Instance.settingModelInstance.XuanZhongGuanChaChuangKou = status;
+                    break;
+                case 20:
+                    LabModelInstance.Instance.settingModelInstance.XianShiHuaXueFangChengShi = status;
+                    break;
+                case 21:
+                    LabModelInstance.Instance.settingModelInstance.XianShiMoEr = status;
+                    break;
+                case 22:
+                    LabModelInstance.Instance.settingModelInstance.XianShiNongDu = status;
+                    break;
+                case 23:
+                    LabModelInstance.Instance.settingModelInstance.XianShiTiJi = status;
+                    break;
+                case 24:
+                    LabModelInstance.Instance.settingModelInstance.XianShiWenDu = status;
+                    break;
+                case 25:
+                    LabModelInstance.Instance.settingModelInstance.XianShiZhiLiang = status;
                     break;
                 default:
                     break;

@@ -1,5 +1,7 @@
+using MultiLanguage;
 using RalvoRo.UI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace RalvoRo
 {
@@ -17,6 +19,12 @@ namespace RalvoRo
         private BtnToggleNode _airResistance;
         [SerializeField]
         private BtnToggleNode _gravity;
+
+        protected override void Setlanguage()
+        {
+            _airResistance.transform.Find("Name").GetComponent<Text>().text = MultiLanguageManager.Instance.GetStringByID("Multi_KongQiZuLi");
+            _gravity.transform.Find("Name").GetComponent<Text>().text = MultiLanguageManager.Instance.GetStringByID("Multi_ZhongLiJiaSuDu");
+        }
 
         public void Init()
         {

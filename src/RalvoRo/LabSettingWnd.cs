@@ -16,6 +16,13 @@ namespace RalvoRo
 
         public BottomMenuItemType WndType { get; private set; }
 
+        protected override void InitWnd()
+        {
+            // The circuit and electromagnetism displays, and the chemistry ones, that the lab offers.
+            PlayerSettingWnd.InitClassifyMenus(_electromagnetismPage.transform, 5, 9, 10, 11);
+            PlayerSettingWnd.InitClassifyMenus(_chemistryPage.transform, 20, 21, 22, 23, 24, 25);
+        }
+
         public void Init(BottomMenuItemType type)
         {
             WndType = type;

@@ -140,14 +140,21 @@ namespace RalvoRo
             items.Add(item);
         }
 
-        private void InitClassifyMenus()
+        /// <summary>
+        /// The rows, under the menu, of the subjects' display settings with one of the tags; the
+        /// bottom bar's discipline panels are made so.
+        /// </summary>
+        internal static void InitClassifyMenus(Transform menuRect, params int[] tags)
         {
             List<MenuNode> lstMenu;
             if (SettingHelper.Instance.LevelMenuNodes.TryGetValue(3, out lstMenu))
             {
                 foreach (var menu in lstMenu)
                 {
-                    InitClassifyMenu(menu);
+                    if (System.Array.IndexOf(tags, menu.nodeTag) >= 0)
+                    {
+                        InitClassifyMenu(menu, menuRect);
+                    }
                 }
             }
         }
@@ -156,67 +163,86 @@ namespace RalvoRo
         /// A classify menu is shown only when its tag's matching setting flag is on; tags not
         /// listed here are never shown.
         /// </summary>
-        private void InitClassifyMenu(MenuNode menuNode)
+        private static void InitClassifyMenu(MenuNode menuNode, Transform menuRect)
         {
             switch (menuNode.nodeTag)
             {
                 case 5:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiDaoXianDianLiu)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 6:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiJiaoDu)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 7:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiFanSheGuangXian)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 8:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiGuangLuFangXiang)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 9:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiDianChangXian)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 10:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiDengShiXian)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 11:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiCiGanXian)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 12:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerKongQiZuLi)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
                     break;
                 case 19:
                     if (LabModelInstance.Instance.settingModelInstance.PlayerZhongLiJiaSuDu)
-                        AddMenu(menuNode);
+                        AddMenu(menuNode, menuRect);
+                    break;
+                case 20:
+                    if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiHuaXueFangChengShi)
+                        AddMenu(menuNode, menuRect);
+                    break;
+                case 21:
+                    if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiMoEr)
+                        AddMenu(menuNode, menuRect);
+                    break;
+                case 22:
+                    if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiNongDu)
+                        AddMenu(menuNode, menuRect);
+                    break;
+                case 23:
+                    if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiTiJi)
+                        AddMenu(menuNode, menuRect);
+                    break;
+                case 24:
+                    if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiWenDu)
+                        AddMenu(menuNode, menuRect);
+                    break;
+                case 25:
+                    if (LabModelInstance.Instance.settingModelInstance.PlayerXianShiZhiLiang)
+                        AddMenu(menuNode, menuRect);
                     break;
             }
         }
 
-        private void AddMenu(MenuNode menu)
+        private static void AddMenu(MenuNode menu, Transform menuRect)
         {
             if (menu.type == "toggle" || menu.type=="toggleAndSwitch")
             {
-                var item = VLabUIComponent.Instance.LoadUIItem<SettingMenuBaseItem>("PlayerSettingToggleWithIconItem", _menuRect);
+                var item = VLabUIComponent.Instance.LoadUIItem<SettingMenuBaseItem>("PlayerSettingToggleWithIconItem", menuRect);
                 item.InitItem(menu.displayName, menu.resources);
                 item.InitTag(menu.nodeTag);
-                _height += 44;
-                items.Add(item);
             }
             else if (menu.type == "spinner")
             {
-                var item = VLabUIComponent.Instance.LoadUIItem<SettingMenuBaseItem>("PlayerSettingSpinnerWithIconItem", _menuRect);
+                var item = VLabUIComponent.Instance.LoadUIItem<SettingMenuBaseItem>("PlayerSettingSpinnerWithIconItem", menuRect);
                 item.InitItem(menu.displayName, menu.resources);
                 item.InitTag(menu.nodeTag);
-                // Spinner rows are twice the height of toggle rows (88 compared with 44).
-                _height += 88;
-                items.Add(item);
             }
         }
 

@@ -5,8 +5,9 @@ using UnityEngine.UI;
 namespace RalvoRo
 {
     /// <summary>
-    /// A row of the options popup or of the help: its name, its icon from the MenuSettingUI art and
-    /// its background; a settings row ties its control to a setting by tag.
+    /// A row of the options popup, of a discipline panel or of the help: its name (or the text of
+    /// that text id), its icon from the MenuSettingUI art and its background; a settings row ties
+    /// its control to a setting by tag.
     /// </summary>
     public class SettingMenuBaseItem : MonoBehaviour
     {
@@ -23,7 +24,7 @@ namespace RalvoRo
 
         public void InitItem(string name, string resource)
         {
-            _name.text = name;
+            _name.text = MultiLanguage.MultiLanguageManager.Instance.GetStringByID(name);
             _resource = resource;
             if (_icon != null)
             {

@@ -210,5 +210,71 @@ namespace RalvoRo
             get { return Data.opticsSetting.xianShiJiaoDu; }
             set { Set(ref Data.opticsSetting.xianShiJiaoDu, value, nameof(XianShiJiaoDu)); }
         }
+
+        public bool PlayerXianShiHuaXueFangChengShi
+        {
+            get { return Data.chemistrySettingData.PlayerXianShiHuaXueFangChengShi; }
+        }
+
+        public bool XianShiHuaXueFangChengShi
+        {
+            get { return Data.chemistrySettingData.XianShiHuaXueFangChengShi; }
+            set { Set(ref Data.chemistrySettingData.XianShiHuaXueFangChengShi, value, nameof(XianShiHuaXueFangChengShi)); }
+        }
+
+        public bool PlayerXianShiMoEr
+        {
+            get { return Data.chemistrySettingData.PlayerXianShiMoEr; }
+        }
+
+        public bool XianShiMoEr
+        {
+            get { return Data.chemistrySettingData.XianShiMoEr; }
+            set { Set(ref Data.chemistrySettingData.XianShiMoEr, value, nameof(XianShiMoEr)); }
+        }
+
+        public bool PlayerXianShiNongDu
+        {
+            get { return Data.chemistrySettingData.PlayerXianShiNongDu; }
+        }
+
+        public bool XianShiNongDu
+        {
+            get { return Data.chemistrySettingData.XianShiNongDu; }
+            set { Set(ref Data.chemistrySettingData.XianShiNongDu, value, nameof(XianShiNongDu)); }
+        }
+
+        public bool PlayerXianShiTiJi
+        {
+            get { return Data.chemistrySettingData.PlayerXianShiTiJi; }
+        }
+
+        public bool XianShiTiJi
+        {
+            get { return Data.chemistrySettingData.XianShiTiJi; }
+            set { Set(ref Data.chemistrySettingData.XianShiTiJi, value, nameof(XianShiTiJi)); }
+        }
+
+        public bool PlayerXianShiWenDu
+        {
+            get { return Data.chemistrySettingData.PlayerXianShiWenDu; }
+        }
+
+        public bool XianShiWenDu
+        {
+            get { return Data.chemistrySettingData.XianShiWenDu; }
+            set { Set(ref Data.chemistrySettingData.XianShiWenDu, value, nameof(XianShiWenDu)); }
+        }
+
+        public bool PlayerXianShiZhiLiang
+        {
+            get { return Data.chemistrySettingData.PlayerXianShiZhiLiang; }
+        }
+
+        public bool XianShiZhiLiang
+        {
+            get { return Data.chemistrySettingData.XianShiZhiLiang; }
+            set { Set(ref Data.chemistrySettingData.XianShiZhiLiang, value, nameof(XianShiZhiLiang)); }
+        }
     }
 }
