@@ -82,10 +82,19 @@ namespace VLab.Tests
             var mechanics = UI.FindWnd<LabMechanicsSettingWnd>();
             Assert.False(Find(mechanics, "AirResistance").activeSelf);
             Assert.Equal("重力加速度", Find(mechanics, "Gravity/Name").GetComponent<Text>().text);
+            Engine.Frame();
             var gravity = Find(mechanics, "Gravity/Spinner").GetComponent<SpinnerFloat>();
-            Assert.Equal(9.8f, gravity.Value, 3);
-            gravity.Value = 1.6f;
-            Assert.Equal(1.6f, LabModelInstance.Instance.settingModelInstance.ZhongLiJiaSuDu, 3);
+            Assert.Equal("9.80", Find(mechanics, "Gravity/Spinner/Text").GetComponent<Text>().text);
+            Click(mechanics, "Gravity/Spinner/Plus");
+            var settings = LabModelInstance.Instance.settingModelInstance;
+            Assert.Equal(9.9f, settings.ZhongLiJiaSuDu, 3);
+
+            // A typed value is taken when editing ends (the panel's button closes it).
+            Pointer.Click(gravity.gameObject);
+            gravity.text = "1.6";
+            Assert.Equal(9.9f, settings.ZhongLiJiaSuDu, 3);
+            Pointer.Click(menus[0].gameObject);
+            Assert.Equal(1.6f, settings.ZhongLiJiaSuDu, 3);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace UIWidgets
@@ -17,7 +18,8 @@ namespace UIWidgets
     {
     }
 
-    /// <summary>A number field that keeps its value between Min and Max; its plus and minus buttons step it.</summary>
+    /// <summary>A number field that keeps its value between Min and Max; its plus and minus buttons step it, and
+    /// a typed number is taken when editing ends.</summary>
     public abstract class SpinnerBase<T> : InputField where T : IComparable<T>
     {
         [SerializeField] protected T _value;
@@ -36,6 +38,14 @@ namespace UIWidgets
 
         public void Plus() => Value = Add(_value, _step, 1);
         public void Minus() => Value = Add(_value, _step, -1);
+
+        // Editing ends when the field loses the selection: a typed number is taken within Min and Max,
+        // other text gives way to the value again.
+        public override void OnDeselect(BaseEventData eventData)
+        {
+            base.OnDeselect(eventData);
+            Value = TryParse(text, out T typed) ? typed : _value;
+        }
 
         public T Min { get { return _min; } set { _min = value; Value = _value; } }
         public T Max { get { return _max; } set { _max = value; Value = _value; } }
@@ -58,6 +68,7 @@ namespace UIWidgets
         protected abstract string ToText(T value);
         protected abstract void Changed(T value);
         protected abstract T Add(T value, T step, int sign);
+        protected abstract bool TryParse(string text, out T value);
     }
 
     public class Spinner : SpinnerBase<int>
@@ -77,6 +88,7 @@ namespace UIWidgets
         protected override string ToText(int value) => value.ToString(CultureInfo.InvariantCulture);
         protected override void Changed(int value) => m_OnValueChangeInt.Invoke(value);
         protected override int Add(int value, int step, int sign) => value + sign * step;
+        protected override bool TryParse(string text, out int value) => int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
     }
 
     public class SpinnerFloat : SpinnerBase<float>
@@ -98,6 +110,7 @@ namespace UIWidgets
         protected override string ToText(float value) => value.ToString(m_Format, CultureInfo.InvariantCulture);
         protected override void Changed(float value) => m_OnValueChangeFloat.Invoke(value);
         protected override float Add(float value, float step, int sign) => value + sign * step;
+        protected override bool TryParse(string text, out float value) => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 
     /// <summary>A bar that shows Value out of Max in its text through TextFunc.</summary>

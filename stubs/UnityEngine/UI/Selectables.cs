@@ -302,6 +302,8 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
+        [SerializeField] Text m_TextComponent;
+        [SerializeField] Graphic m_Placeholder;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -314,6 +316,9 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (m_Text == value) return;
                 m_Text = value;
+                // The text shows in the text component; the placeholder only while there is none.
+                if (m_TextComponent != null) m_TextComponent.text = value;
+                if (m_Placeholder != null) m_Placeholder.enabled = value.Length == 0;
                 m_OnValueChanged.Invoke(value);
             }
         }
