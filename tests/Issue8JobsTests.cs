@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using LitJson;
 using RalvoRo;
@@ -8,7 +7,6 @@ using RalvoRo.VLabDataManager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using VLabGeneralAbility;
 using VLabObjectMgr;
 using Xunit;
 
@@ -45,16 +43,17 @@ namespace VLab.Tests
                 + " }, \"commonJsonData\": " + System.Text.Json.JsonSerializer.Serialize(json) + " } }";
         }
 
-        static string Element(string guid, string name, string operation = null, string members = "")
+        static string Element(string guid, string name, string operation = null, string members = "", bool canDelete = false)
         {
             return Obj(guid, 101, "{ " + members + "\"ObjName\": \"" + name + "\", \"LabObjectParameter\": { \"LabObjectName\": \"" + name + "\", \"LabObjectType\": \"101\", \"LabObjectState\": true"
+                + (canDelete ? ", \"CanDelete\": true" : "")
                 + (operation == null ? "" : ", \"OperateParas\": [ { \"ParaType\": 0, \"ParaKey\": \"Op\", \"CanOperate\": true, \"DisplayName\": \"" + operation + "\" } ]") + " } }");
         }
 
-        /// <summary>A junction linked to the wires of these entity ids (the objects are numbered from 1 as written).</summary>
+        /// <summary>A deletable junction linked to the wires of these entity ids (the objects are numbered from 1 as written).</summary>
         static string Node(string guid, params string[] lines)
         {
-            return Element(guid, "接线柱", null, "\"LinkLines\": [" + string.Join(", ", lines.Select(l => "\"" + l + "\"")) + "], ");
+            return Element(guid, "接线柱", null, "\"LinkLines\": [" + string.Join(", ", lines.Select(l => "\"" + l + "\"")) + "], ", true);
         }
 
         /// <summary>A wire whose ends, "Ends/0", "Ends/1"..., are linked to the nodes of these entity ids.</summary>
@@ -290,11 +289,17 @@ namespace VLab.Tests
             Assert.Equal(("1", "0.5A"), (reading.Find("Number").GetComponent<Text>().text, reading.Find("Reading").GetComponent<Text>().text));
             Assert.True(reading.Find("Reading").gameObject.activeSelf && reading.Find("Number").gameObject.activeSelf && marker.activeSelf);
 
-            // Dragged, the object leaves its number and reading behind until it is put down.
-            this.SendMsgLabAction("Dragging", new LabObjectActionData { id = id, type = "Moving" });
+            // Dragged with the mouse, the object leaves its number and reading behind until it is put down
+            // on the table where the pointer is.
+            var to = new Vector3(1200, 300);
+            PressObjectAndMove("O1", to);
             Assert.False(reading.Find("Reading").gameObject.activeSelf || reading.Find("Number").gameObject.activeSelf);
-            this.SendMsgLabAction("Dragging", new LabObjectActionData { id = id, type = "EndMove" });
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
             Assert.True(reading.Find("Reading").gameObject.activeSelf && reading.Find("Number").gameObject.activeSelf);
+            Transform moved = LabObjectManager.Instance.GetLabObjGoByID("O1").transform;
+            Assert.InRange(Vector2.Distance(Camera.main.WorldToScreenPoint(moved.position), to), 0, 0.5f);
+            Assert.Equal(0, moved.position.y, 3);
 
             var settings = LabModelInstance.Instance.settingModelInstance;
             settings.XianShiDuShu = false;
@@ -313,6 +318,32 @@ namespace VLab.Tests
             this.SendMsgByChannel(MsgChannel.Data, "CameraViewState", new LabObjectBoolData { id = id, isTrue = false });
             Assert.True(UI.FindWnd<BottomToolBarWnd>().gameObject.activeSelf);
             Assert.Null(UI.FindWnd<ObverseModeWnd>());
+        }
+
+        [Fact]
+        public void JunctionDraggedTakesItsWireEndAndDeleteSparesAnUndeletableObject()
+        {
+            Start(Obj("O1", 101, Resistor), Element("L1", "灯泡"), Node("N1", "5"), Node("N2", "5"), Wire("W1", "3", "4"));
+            PressObjectAndMove("N1", new Vector3(700, 300));
+            Input.Release(KeyCode.Mouse0);
+            Engine.Frame();
+            Assert.InRange(Vector3.Distance(LabObjectManager.Instance.GetLabObjGoByID("N1").transform.position, LabObjectManager.Instance.GetLabObjGoByID("W1").transform.Find("Ends/0").position), 0, 0.001f);
+
+            // The lamp's data does not let it be deleted; a junction clicked last is the one deleted.
+            ClickObject("L1");
+            Input.Press(KeyCode.Delete);
+            Engine.Frame();
+            Input.Release(KeyCode.Delete);
+            Engine.Frame();
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("L1"));
+            ClickObject("O1");
+            ClickObject("N2");
+            Input.Press(KeyCode.Delete);
+            Engine.Frame();
+            Input.Release(KeyCode.Delete);
+            Engine.Frame();
+            Assert.Null(LabObjectManager.Instance.GetLabObjGoByID("N2"));
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("O1"));
         }
 
         [Fact]

@@ -286,7 +286,8 @@ namespace VLab.Tests
             Assert.Equal(new[] { "playbackmode001006022001" }, NDDataHelper.Events);
 
             // Dragging an object while the help shows turns to the placement page.
-            new Heard().SendMsgLabAction("Dragging", new LabObjectActionData());
+            PressObjectAndMove("O1", new Vector3(1000, 200));
+            Input.Release(KeyCode.Mouse0);
             Assert.True(Find(help, "PutContent").activeSelf);
             Assert.False(Find(help, "ViewContent").activeSelf);
             Pointer.Click(Find(help, "Tabs/View"));

@@ -99,8 +99,9 @@ namespace VLab.Tests
             Host.SendToAndroidPlayer("checkPlayState");
             Assert.Equal("onPlayState(1)", LastCall("onPlayState"));
 
-            // A malformed message throws in the player: it is logged and the next one is played.
+            // A malformed message, or one whose argument the method cannot take, is logged and the next one is played.
             Host.SendToAndroidPlayer("PlayTestData {");
+            Host.SendToAndroidPlayer("NotifyPlayState abc");
             Host.SendToAndroidPlayer("PlayTestData " + AndroidLab.Trim());
             Assert.Equal("onResLoadResult(1, succ)", LastCall("onResLoadResult"));
             Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));

@@ -74,6 +74,16 @@ namespace VLab.Tests
             Engine.Frame();
         }
 
+        /// <summary>The left button pressed on a lab object of the bench and the mouse moved to a screen point, a frame each; the button stays down.</summary>
+        protected static void PressObjectAndMove(string guid, Vector3 screenPos)
+        {
+            Input.MoveMouse(Camera.main.WorldToScreenPoint(RalvoRo.LabObjectManager.Instance.GetLabObjGoByID(guid).transform.position));
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
+            Input.MoveMouse(screenPos);
+            Engine.Frame();
+        }
+
         /// <summary>The UI messages heard, with their contents.</summary>
         protected class Heard : IMsgReceiver, IMsgSender
         {

@@ -3,11 +3,14 @@
 // between the objects they link) and an observed object the node its "ObserveCamera" path names.
 // It hears the user's clicks on the bench and answers with the lab action on the object under the point
 // (the one the scene camera projects within a few pixels, the nearest), and deletes the clicked one on the
-// Delete key; a repair is told back as "LabObjectStateChanged".
+// Delete key when its data lets it be deleted. A left-button press on an object and a move of the mouse
+// move the object over the lab's move plane, told as "Dragging" ("Moving", then "EndMove") and "EndDrag".
+// A repair is told back as "LabObjectStateChanged".
 using System.Collections.Generic;
 using LitJson;
 using RalvoRo;
 using RalvoRo.LabEvent;
+using RalvoRo.LabFramework;
 using RalvoRo.VLabDataManager;
 using UnityEngine;
 using VLabGeneralAbility;
@@ -54,13 +57,11 @@ namespace VLabObjectMgr
             {
                 Part(go, path.ToString());
             }
+            go.transform.parent.gameObject.GetOrAddComponent<BenchDrag>();
             LabObjectManager.Instance.AddLabObj(guid, go, jsonData);
             string entityId = (++m_LastEntityId).ToString();
             MonoSingleton<LabObjectIdManager>.Instance.AddId(entityId, guid);
-            foreach (string wire in LabObjectManager.Instance.GetAllKeys())
-            {
-                DrawWire(LabObjectManager.Instance.GetLabObjGoByID(wire), LabObjectManager.Instance.GetLabObjJsonDataByID(wire));
-            }
+            DrawWires();
             this.SendMsgByChannel(MsgChannel.Data, "Create", new LabObjectId { entityID = entityId, guid = guid });
             return guid;
         }
@@ -80,6 +81,14 @@ namespace VLabObjectMgr
                 node = child;
             }
             return node;
+        }
+
+        private static void DrawWires()
+        {
+            foreach (string wire in LabObjectManager.Instance.GetAllKeys())
+            {
+                DrawWire(LabObjectManager.Instance.GetLabObjGoByID(wire), LabObjectManager.Instance.GetLabObjJsonDataByID(wire));
+            }
         }
 
         /// <summary>A wire's ends, over the objects that its "LineLeaps" link where they are made, and the line between them.</summary>
@@ -106,7 +115,7 @@ namespace VLabObjectMgr
 
         private void OnLabAction(string name, object content)
         {
-            if ((name == "LeftClick" || name == "RightClick") && content is LabObjectActionData data) m_Selected = data.id;
+            if ((name == "LeftClick" || name == "RightClick" || name == "LeapClick") && content is LabObjectActionData data) m_Selected = data.id;
             else if (name == "BlankClick") m_Selected = null;
         }
 
@@ -121,6 +130,16 @@ namespace VLabObjectMgr
             {
                 return;
             }
+            string hit = Hit(point);
+            string action = hit == null ? "BlankClick"
+                : Input.GetMouseButtonUp(1) ? "RightClick"
+                : ParaDataManager.Instance.GetLinkLines(hit) != null ? "LeapClick" : "LeftClick";
+            this.SendMsgLabAction(action, new LabObjectActionData { id = hit, screenPos = point });
+        }
+
+        /// <summary>The entity id of the object nearest to a screen point within HitPixels of it, or null.</summary>
+        private static string Hit(Vector3 point)
+        {
             string hit = null;
             float nearest = HitPixels;
             foreach (string guid in LabObjectManager.Instance.GetAllKeys())
@@ -135,19 +154,63 @@ namespace VLabObjectMgr
                     hit = MonoSingleton<LabObjectIdManager>.Instance.GetEntityId(guid);
                 }
             }
-            string action = hit == null ? "BlankClick"
-                : Input.GetMouseButtonUp(1) ? "RightClick"
-                : ParaDataManager.Instance.GetLinkLines(hit) != null ? "LeapClick" : "LeftClick";
-            this.SendMsgLabAction(action, new LabObjectActionData { id = hit, screenPos = point });
+            return hit;
         }
 
         /// <summary>
-        /// The Delete key (a message without ids): deletes the clicked object and tells the player its guid
-        /// with the same message.
+        /// On the lab node: the left button pressed on an object (not over the UI) and the mouse moved put
+        /// the object where the pointer meets the lab's move plane, and its wires' ends with it.
+        /// </summary>
+        private class BenchDrag : MonoBehaviour
+        {
+            private string m_Pressed;
+            private Vector3 m_Last;
+            private bool m_Moved;
+
+            void Update()
+            {
+                Vector3 mouse = Input.mousePosition;
+                if (Input.GetMouseButtonDown(0))
+                {
+                    m_Pressed = ViewHelper.IsPointerOverUIObject(new List<Transform>()) ? null : Hit(mouse);
+                    m_Last = mouse;
+                    m_Moved = false;
+                }
+                if (m_Pressed == null) return;
+                VLabObjectMgrForLua runtime = Instance;
+                Transform plane = LabEnv.NodeLab.LabMovePlane;
+                GameObject go = LabObjectManager.Instance.GetLabObjGoByID(MonoSingleton<LabObjectIdManager>.Instance.GetGuid(m_Pressed));
+                Vector3 point;
+                if (Input.GetMouseButton(0) && go != null && plane != null && Vector2.Distance(mouse, m_Last) >= 0.1f
+                    && LabCameraMgr.Instance.GetCamera(LabCameraType.Camera).ScreenPointToWorldPointInRectangle(plane, mouse, out point))
+                {
+                    m_Last = mouse;
+                    m_Moved = true;
+                    go.transform.position = point;
+                    DrawWires();
+                    runtime.SendMsgLabAction("Dragging", new LabObjectActionData { id = m_Pressed, type = "Moving" });
+                }
+                if (!Input.GetMouseButton(0))
+                {
+                    if (m_Moved)
+                    {
+                        runtime.SendMsgLabAction("Dragging", new LabObjectActionData { id = m_Pressed, type = "EndMove" });
+                        runtime.SendMsgLabAction("EndDrag", new LabObjectActionData { id = m_Pressed });
+                    }
+                    m_Pressed = null;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The Delete key (a message without ids): deletes the clicked object when its parameters let it be
+        /// deleted, and tells the player its guid with the same message.
         /// </summary>
         private void OnDeleteKey(string name, object content)
         {
             if (content != null || string.IsNullOrEmpty(m_Selected)) return;
+            LabObjectParameter parameter = ParaDataManager.Instance.GetParams(m_Selected);
+            if (parameter == null || !parameter.CanDelete) return;
             string guid = MonoSingleton<LabObjectIdManager>.Instance.GetGuid(m_Selected);
             m_Selected = null;
             if (string.IsNullOrEmpty(guid)) return;

@@ -182,6 +182,11 @@ namespace UnityEngine
                 {
                     Debug.LogException(e.InnerException);
                 }
+                catch (ArgumentException e)
+                {
+                    // A value of a type that the method cannot take is logged and not delivered.
+                    Debug.LogException(e);
+                }
             }
             if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
