@@ -255,7 +255,7 @@ namespace RalvoRo
         }
 
         /// <summary>
-        /// Only tags 1 to 4 also record an event; 5 to 13 just store the flag.
+        /// Only tags 1 to 4 also record an event; 5 to 13 and 20 to 25 just store the flag.
         /// </summary>
         private void OnValueChanged(bool status)
         {
