@@ -163,10 +163,12 @@ namespace VLab.Tests
                 new[] { Battery }, ("Battery", Battery), ("Old", Describe(109, "Old", "旧表", "Circuit")));
             Click(wnd, "Tabs/All");
             var input = wnd.transform.Find("AllPanel/Search/InputText").GetComponent<InputField>();
-            string[] Search(string word)
+            // A word typed into the box, searched with the button or Enter.
+            string[] Search(string word, bool enter = false)
             {
-                input.text = word;
-                Click(wnd, "AllPanel/Search/BtnSearch");
+                Pointer.Click(input.gameObject);
+                Type(word, enter);
+                if (!enter) Click(wnd, "AllPanel/Search/BtnSearch");
                 Engine.Frame(20);
                 return Names(All(wnd));
             }
@@ -174,7 +176,7 @@ namespace VLab.Tests
             Assert.Equal(new[] { "长导线五十...", "灯泡", "电池", "电流表" }, Names(All(wnd)));
             Assert.Equal(new[] { "电流表" }, Search("流表"));
             Assert.Equal(new[] { "电池" }, Search("DianChi"));
-            Assert.Equal(new[] { "灯泡" }, Search("dp"));
+            Assert.Equal(new[] { "灯泡" }, Search("dp", enter: true));
             // The polyphone config gives 长 the reading equipment names use.
             Assert.Equal(new[] { "长导线五十..." }, Search("cdx"));
             Assert.True(wnd.transform.Find("AllPanel/Search/BtnClear").gameObject.activeSelf);

@@ -83,18 +83,31 @@ namespace VLab.Tests
             Assert.False(Find(mechanics, "AirResistance").activeSelf);
             Assert.Equal("重力加速度", Find(mechanics, "Gravity/Name").GetComponent<Text>().text);
             Engine.Frame();
-            var gravity = Find(mechanics, "Gravity/Spinner").GetComponent<SpinnerFloat>();
             Assert.Equal("9.80", Find(mechanics, "Gravity/Spinner/Text").GetComponent<Text>().text);
             Click(mechanics, "Gravity/Spinner/Plus");
-            var settings = LabModelInstance.Instance.settingModelInstance;
-            Assert.Equal(9.9f, settings.ZhongLiJiaSuDu, 3);
+            Assert.Equal(9.9f, LabModelInstance.Instance.settingModelInstance.ZhongLiJiaSuDu, 3);
+        }
 
-            // A typed value is taken when editing ends (the panel's button closes it).
-            Pointer.Click(gravity.gameObject);
-            gravity.text = "1.6";
-            Assert.Equal(9.9f, settings.ZhongLiJiaSuDu, 3);
-            Pointer.Click(menus[0].gameObject);
-            Assert.Equal(1.6f, settings.ZhongLiJiaSuDu, 3);
+        [Fact]
+        public void GravityFieldTakesATypedValueOnEnterOrOnAPressElsewhere()
+        {
+            Pointer.Click(Start().GetComponentInChildren<BottomMenuItem>().gameObject);
+            var mechanics = UI.FindWnd<LabMechanicsSettingWnd>();
+            GameObject field = Find(mechanics, "Gravity/Spinner");
+            var settings = LabModelInstance.Instance.settingModelInstance;
+
+            Pointer.Click(field);
+            Type("1.6");
+            Assert.Equal(9.8f, settings.ZhongLiJiaSuDu, 3);
+            Type("5", enter: true);
+            Assert.Equal(1.65f, settings.ZhongLiJiaSuDu, 3);
+            Assert.Equal("1.65", Find(mechanics, "Gravity/Spinner/Text").GetComponent<Text>().text);
+
+            // What is typed replaces the value the field held; a press on the panel ends the edit.
+            Pointer.Click(field);
+            Type("2.5");
+            Pointer.Click(mechanics.gameObject);
+            Assert.Equal(2.5f, settings.ZhongLiJiaSuDu, 3);
         }
 
         [Fact]

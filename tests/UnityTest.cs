@@ -67,6 +67,18 @@ namespace VLab.Tests
             Engine.Frame();
         }
 
+        /// <summary>Characters typed on the keyboard, then Enter if asked, a frame each.</summary>
+        protected static void Type(string text, bool enter = false)
+        {
+            Input.Type(text);
+            Engine.Frame();
+            if (!enter) return;
+            Input.Press(KeyCode.Return);
+            Engine.Frame();
+            Input.Release(KeyCode.Return);
+            Engine.Frame();
+        }
+
         /// <summary>A click on a lab object of the bench, where the scene camera shows it, and the frame after.</summary>
         protected static void ClickObject(string guid, KeyCode button = KeyCode.Mouse0)
         {

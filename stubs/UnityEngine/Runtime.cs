@@ -72,8 +72,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Reads the device state. The start and the tests set it with Press/Release/MoveMouse/SetTouches;
-    /// "down" and "up" hold for the frame that follows the call.
+    /// Reads the device state. The start and the tests set it with Press/Release/MoveMouse/SetTouches/Type;
+    /// "down", "up" and the typed text hold for the frame that follows the call.
     /// </summary>
     public static class Input
     {
@@ -83,11 +83,13 @@ namespace UnityEngine
         static Vector3 s_MousePosition;
         static Vector3 s_MouseDelta;
         static Touch[] s_Touches = new Touch[0];
+        static string s_InputString = "";
 
         public static Vector3 mousePosition => s_MousePosition;
         public static bool anyKey => s_Held.Count > 0;
         public static bool anyKeyDown => s_Down.Count > 0;
         public static int touchCount => s_Touches.Length;
+        public static string inputString => s_InputString;
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
@@ -108,7 +110,10 @@ namespace UnityEngine
 
         public static void Press(KeyCode key)
         {
-            if (s_Held.Add(key)) s_Down.Add(key);
+            if (!s_Held.Add(key)) return;
+            s_Down.Add(key);
+            // A mouse press is the input module's pointer-down where the mouse is.
+            if (key >= KeyCode.Mouse0) EventSystems.Pointer.PressAt(s_MousePosition);
         }
 
         public static void Release(KeyCode key)
@@ -124,11 +129,15 @@ namespace UnityEngine
 
         public static void SetTouches(params Touch[] touches) => s_Touches = touches;
 
+        /// <summary>Characters typed on the keyboard.</summary>
+        public static void Type(string text) => s_InputString += text;
+
         internal static void EndFrame()
         {
             s_Down.Clear();
             s_Up.Clear();
             s_MouseDelta = Vector3.zero;
+            s_InputString = "";
         }
 
         internal static void Reset()

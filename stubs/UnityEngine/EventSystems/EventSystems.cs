@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems: event data, handler interfaces, ExecuteEvents and the selection.
 // Pointer.Click/Enter/Exit/Drag are the device: they send a pointer's events to a GameObject as Unity's
-// input module does.
+// input module does; a press elsewhere than the selected object clears the selection.
 using System;
 using System.Collections.Generic;
 
@@ -156,6 +156,7 @@ namespace UnityEngine.EventSystems
         /// the potential drag on its drag handler.</summary>
         public static PointerEventData Down(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
+            Deselect(target);
             var d = Data(target, button);
             GameObject press = ExecuteEvents.ExecuteHierarchy(target, d, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.Execute(ExecuteEvents.GetEventHandler<IDragHandler>(target), d, ExecuteEvents.initializePotentialDrag);
@@ -171,6 +172,23 @@ namespace UnityEngine.EventSystems
             if (d.pointerPress != null && d.pointerPress == ExecuteEvents.GetEventHandler<IPointerClickHandler>(target))
             {
                 ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerClickHandler);
+            }
+        }
+
+        /// <summary>A press of the mouse at a screen point: what it is over decides the selection.</summary>
+        internal static void PressAt(Vector2 position)
+        {
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = position }, hits);
+            Deselect(hits.Count > 0 ? hits[0].gameObject : null);
+        }
+
+        // As Unity's input module: a press on anything but the selected object clears the selection.
+        static void Deselect(GameObject pressed)
+        {
+            if (ExecuteEvents.GetEventHandler<ISelectHandler>(pressed) != EventSystem.current.currentSelectedGameObject)
+            {
+                EventSystem.current.SetSelectedGameObject(null);
             }
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI's controls: Selectable with its colour transition, Button, Toggle,
-// ToggleGroup, Scrollbar, Slider, InputField, Dropdown and ScrollRect, driven by pointer events.
+// ToggleGroup, Scrollbar, Slider, InputField (typed into while selected), Dropdown and ScrollRect, driven
+// by pointer events.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -305,8 +306,28 @@ namespace UnityEngine.UI
         [SerializeField] Text m_TextComponent;
         [SerializeField] Graphic m_Placeholder;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        bool m_SelectAll;
 
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        // As in Unity, the field selects all its text when it gets the focus: what is typed first replaces it.
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            m_SelectAll = true;
+        }
+
+        // While selected, the typed characters go into the text; Enter ends the edit.
+        void Update()
+        {
+            if (EventSystem.current.currentSelectedGameObject != gameObject) return;
+            if (Input.inputString.Length > 0)
+            {
+                text = (m_SelectAll ? "" : m_Text) + Input.inputString;
+                m_SelectAll = false;
+            }
+            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) EventSystem.current.SetSelectedGameObject(null);
+        }
 
         public string text
         {
