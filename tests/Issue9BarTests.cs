@@ -89,16 +89,17 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void GravityFieldTakesATypedValueOnEnterOrOnAPressElsewhere()
+        public void GravityFieldShowsZeroAndTakesATypedValueOnEnterOrOnAPressElsewhere()
         {
-            Pointer.Click(Start().GetComponentInChildren<BottomMenuItem>().gameObject);
+            Pointer.Click(Start(Lab.Replace("\"zhongLiJiaSuDu\": 9.8", "\"zhongLiJiaSuDu\": 0")).GetComponentInChildren<BottomMenuItem>().gameObject);
             var mechanics = UI.FindWnd<LabMechanicsSettingWnd>();
             GameObject field = Find(mechanics, "Gravity/Spinner");
             var settings = LabModelInstance.Instance.settingModelInstance;
+            Assert.Equal("0.00", Find(mechanics, "Gravity/Spinner/Text").GetComponent<Text>().text);
 
             Pointer.Click(field);
             Type("1.6");
-            Assert.Equal(9.8f, settings.ZhongLiJiaSuDu, 3);
+            Assert.Equal(0f, settings.ZhongLiJiaSuDu, 3);
             Type("5", enter: true);
             Assert.Equal(1.65f, settings.ZhongLiJiaSuDu, 3);
             Assert.Equal("1.65", Find(mechanics, "Gravity/Spinner/Text").GetComponent<Text>().text);
