@@ -330,18 +330,19 @@ namespace VLab.Tests
             Assert.InRange(Vector3.Distance(LabObjectManager.Instance.GetLabObjGoByID("N1").transform.position, LabObjectManager.Instance.GetLabObjGoByID("W1").transform.Find("Ends/0").position), 0, 0.001f);
 
             // The lamp's data does not let it be deleted; a junction clicked last is the one deleted.
+            void PressDelete()
+            {
+                Input.Press(KeyCode.Delete);
+                Engine.Frame();
+                Input.Release(KeyCode.Delete);
+                Engine.Frame();
+            }
             ClickObject("L1");
-            Input.Press(KeyCode.Delete);
-            Engine.Frame();
-            Input.Release(KeyCode.Delete);
-            Engine.Frame();
+            PressDelete();
             Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("L1"));
             ClickObject("O1");
             ClickObject("N2");
-            Input.Press(KeyCode.Delete);
-            Engine.Frame();
-            Input.Release(KeyCode.Delete);
-            Engine.Frame();
+            PressDelete();
             Assert.Null(LabObjectManager.Instance.GetLabObjGoByID("N2"));
             Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("O1"));
         }

@@ -177,27 +177,27 @@ namespace VLabObjectMgr
                     m_Moved = false;
                 }
                 if (m_Pressed == null) return;
-                VLabObjectMgrForLua runtime = Instance;
+                if (!Input.GetMouseButton(0))
+                {
+                    if (m_Moved)
+                    {
+                        Instance.SendMsgLabAction("Dragging", new LabObjectActionData { id = m_Pressed, type = "EndMove" });
+                        Instance.SendMsgLabAction("EndDrag", new LabObjectActionData { id = m_Pressed });
+                    }
+                    m_Pressed = null;
+                    return;
+                }
                 Transform plane = LabEnv.NodeLab.LabMovePlane;
                 GameObject go = LabObjectManager.Instance.GetLabObjGoByID(MonoSingleton<LabObjectIdManager>.Instance.GetGuid(m_Pressed));
                 Vector3 point;
-                if (Input.GetMouseButton(0) && go != null && plane != null && Vector2.Distance(mouse, m_Last) >= 0.1f
+                if (go != null && plane != null && Vector2.Distance(mouse, m_Last) >= 0.1f
                     && LabCameraMgr.Instance.GetCamera(LabCameraType.Camera).ScreenPointToWorldPointInRectangle(plane, mouse, out point))
                 {
                     m_Last = mouse;
                     m_Moved = true;
                     go.transform.position = point;
                     DrawWires();
-                    runtime.SendMsgLabAction("Dragging", new LabObjectActionData { id = m_Pressed, type = "Moving" });
-                }
-                if (!Input.GetMouseButton(0))
-                {
-                    if (m_Moved)
-                    {
-                        runtime.SendMsgLabAction("Dragging", new LabObjectActionData { id = m_Pressed, type = "EndMove" });
-                        runtime.SendMsgLabAction("EndDrag", new LabObjectActionData { id = m_Pressed });
-                    }
-                    m_Pressed = null;
+                    Instance.SendMsgLabAction("Dragging", new LabObjectActionData { id = m_Pressed, type = "Moving" });
                 }
             }
         }
