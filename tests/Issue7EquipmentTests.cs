@@ -94,10 +94,11 @@ namespace VLab.Tests
             return VLabUIComponent.Instance.FindWnd<LaboratoryEquipmentWnd>();
         }
 
-        /// <summary>A circuit lab: two batteries, a lamp installed in an older version, and the batteries' intro.</summary>
+        /// <summary>A circuit lab: two batteries saved at twice their size, a lamp installed in an older version, and the batteries' intro.</summary>
         LaboratoryEquipmentWnd StartCircuitLab()
         {
-            return StartPlayer("0#8", Template("T1", 101, "电池", "Battery", 2) + ", " + Template("T2", 102, "灯泡", "Lamp", 1),
+            string battery = Template("T1", 101, "电池", "Battery", 2).Replace("{}", "{ \\\"TransformInfo\\\": { \\\"ScaleX\\\": 2, \\\"ScaleY\\\": 2, \\\"ScaleZ\\\": 2 } }");
+            return StartPlayer("0#8", battery + ", " + Template("T2", 102, "灯泡", "Lamp", 1),
                 new[] { Battery, Lamp.Replace("1.0", "2.5") }, ("Battery", Battery), ("Lamp", Lamp.Replace("1.0", "0.9")));
         }
 
@@ -270,6 +271,8 @@ namespace VLab.Tests
             Pointer.Drag(battery.gameObject, new Vector2(50, 0), 2);
             Assert.Same(LabEnv.NodeLab.transform, made.Single().transform.parent);
             Assert.Equal(new[] { "begin", "drag", "end" }, made[0].GetComponent<DeviceEvents>().Seen);
+            // The object starts at its normal size, whatever size its template was saved at.
+            Assert.Equal(1, (int)LabObjectManager.Instance.GetLabObjJsonDataByID(made[0].name)["TransformInfo"]["ScaleY"]);
             Assert.Equal(MonoSingleton<LabObjectIdManager>.Instance.GetEntityId(made[0].name), dragging.Single());
             Assert.Equal(new[] { "电池:1", "灯泡:1" }, Tiles(Current(wnd)));
 

@@ -232,11 +232,10 @@ namespace RalvoRo
             transformInfoData["PositionX"] = 0;
             transformInfoData["PositionY"] = 0;
             transformInfoData["PositionZ"] = 0;
-            // Scale is set to 0 rather than 1; rotation becomes the identity quaternion (0, 0, 0,
-            // 1).
-            transformInfoData["ScaleX"] = 0;
-            transformInfoData["ScaleY"] = 0;
-            transformInfoData["ScaleZ"] = 0;
+            // Scale becomes 1; rotation becomes the identity quaternion (0, 0, 0, 1).
+            transformInfoData["ScaleX"] = 1;
+            transformInfoData["ScaleY"] = 1;
+            transformInfoData["ScaleZ"] = 1;
             transformInfoData["RotateX"] = 0;
             transformInfoData["RotateY"] = 0;
             transformInfoData["RotateZ"] = 0;
