@@ -23,6 +23,7 @@ namespace VLab.Tests
         readonly string _savedDownLoadPath = ConstantData.LabObjDownLoadPath;
         readonly string _savedServer = Singleton<PlayerConfig>.Instance.EleRequestUrl;
         readonly string _server = TempDir();
+        int _startFrames = 40;
 
         public Issue7EquipmentTests()
         {
@@ -90,7 +91,7 @@ namespace VLab.Tests
                 + " ] } ], \"listLabObjZip\": [ " + string.Join(", ", labPackages.Select(d => d.Substring(0, d.IndexOf(", \"LabObjName")) + " }")) + " ] }";
             var files = labPackages.Select(d => (LitJson.JsonMapper.ToObject(d)["Name"] + ".json", System.Text.Encoding.UTF8.GetBytes(d))).ToArray();
             Host.StartPresentationPlayer(WriteLab(lab, files));
-            Engine.Frame(40);
+            Engine.Frame(_startFrames);
             return VLabUIComponent.Instance.FindWnd<LaboratoryEquipmentWnd>();
         }
 
@@ -236,6 +237,24 @@ namespace VLab.Tests
             Assert.False(lamp.Find("BgImg/UpdateGroup").gameObject.activeSelf);
             Assert.True(lamp.Find("BgImg/ElmImg").gameObject.activeSelf);
             Assert.NotNull(lamp.GetComponent<EquipmentDragHandle>());
+        }
+
+        [Fact]
+        public void AnOutdatedSubEquipmentIsUpdatedOnceWhateverTheLabsSubjects()
+        {
+            _startFrames = 0;
+            StartPlayer("0#8", Template("T1", 101, "电池", "Battery", 1), new[] { Battery }, ("Battery", Battery), ("Probe", Probe.Replace("1.0", "0.9")));
+            string probe = Path.Combine(Folder(ConstantData.LabObjDownLoadPath, "Probe"), "Probe.ndlab");
+            for (int i = 0; i < 40 && !File.ReadAllText(probe).Contains("\"1.0\""); i++)
+            {
+                Engine.Frame();
+            }
+            Assert.Contains("\"1.0\"", File.ReadAllText(probe));
+
+            // Updated, the package is not fetched again.
+            Directory.Delete(Folder(ConstantData.LabObjDownLoadPath, "Probe"), true);
+            Engine.Frame(10);
+            Assert.False(File.Exists(probe));
         }
 
         class Listener : IMsgReceiver

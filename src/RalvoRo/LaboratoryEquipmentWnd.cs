@@ -455,9 +455,8 @@ namespace RalvoRo
             {
                 if (!string.IsNullOrEmpty(item.LabObjName))
                 {
-                    // A "SubEquipment" package matches on every subject pass, so it is processed
-                    // once per subject. The indexer assignment below makes those repeats overwrite
-                    // instead of throw.
+                    // A "SubEquipment" package matches on every subject pass, so the first match
+                    // ends the passes: a package is processed, and its update started, once.
                     for (int i = 0; i < subjects.Count; i++)
                     {
                         if (item.classsificate == subjects[i] 
@@ -538,6 +537,7 @@ namespace RalvoRo
                             }
 
                                 #endregion
+                            break;
                         }
                     }
                 }
