@@ -347,6 +347,28 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void IntroOfADescriptionWithoutSubjectsShowsTheUnitsModelPage()
+        {
+            // Both descriptions parse: one has no subject list, the other an empty one.
+            string battery = Describe(101, "Battery", "电池", "Circuit", ", \"objIntroduct\": \"<Equipment />\"");
+            string lamp = Describe(102, "Lamp", "灯泡", "Circuit", ", \"objIntroduct\": \"<Equipment><Subjects /></Equipment>\"");
+            LaboratoryEquipmentWnd wnd = StartPlayer("0", Template("T1", 101, "电池", "Battery", 1) + ", " + Template("T2", 102, "灯泡", "Lamp", 1),
+                new[] { battery, lamp }, ("Battery", battery), ("Lamp", lamp));
+
+            foreach (string name in new[] { "电池", "灯泡" })
+            {
+                Pointer.Click(Tile(Current(wnd), name).Find("BgImg/Button").gameObject);
+                Engine.Frame();
+                var intro = VLabUIComponent.Instance.FindWnd<LabObjIntroWnd>();
+                Transform tabs = intro.transform.Find("Image/Bottom/Scroll View/Viewport/Content");
+                Assert.Equal(new[] { name }, tabs.Cast<Transform>().Select(t => t.Find("Label").GetComponent<Text>().text));
+                Assert.Equal(1, intro.transform.Find("Image/Content/LabObj3DModelItem/Middle/Model").childCount);
+                Assert.True(intro.transform.Find("Image/Content/LabObj3DModelItem/BtnCreate").gameObject.activeSelf);
+                intro.CloseWnd();
+            }
+        }
+
+        [Fact]
         public void ChemistryLabFiltersByClassAndADrugFetchesItsInstrumentFromAnotherSubject()
         {
             string salt = Describe(201, "Salt", "精盐", "Chemistry", ", \"IsDrug\": true, \"DrugInfo\": { \"DrugName\": \"食盐\", "

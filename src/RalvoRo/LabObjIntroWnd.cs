@@ -193,15 +193,14 @@ namespace RalvoRo
 
             if (intro != null)
             {
-                if (intro.Subjects != null)
+                if (intro.Subjects != null && intro.Subjects.Length > 0)
                 {
                     _subs = intro.Subjects;
 
                     //页签Width计算
                     float tabWidth = 0f;
                     // With a width of 598, three subjects get 199.33 each and four get 149.5. Five
-                    // or more get 134.55 each, which overflows the viewport and scrolls. An empty
-                    // Subjects array would divide by zero.
+                    // or more get 134.55 each, which overflows the viewport and scrolls.
                     if (_subs.Length < 4)
                     {//小于四个平分
                         tabWidth = width / _subs.Length;
@@ -250,9 +249,10 @@ namespace RalvoRo
                 }
                 else
                 {
-                    // Subjects is missing, so a single tab named after the equipment is shown. Its
-                    // page is built when Start selects it.
+                    // Subjects is missing or empty, so a single tab named after the equipment is
+                    // shown. It has no selection handler, so its page is built here.
                     InitFirstItem(width);
+                    AddContent(0);
                 }
             }
             else

@@ -114,7 +114,7 @@ namespace RalvoRo
             _items.Clear();
             if (equipment != null)
             {
-                if (equipment.Subjects != null)
+                if (equipment.Subjects != null && equipment.Subjects.Length > 0)
                 {
                     _subs = equipment.Subjects;
                     float x = 0;
@@ -123,7 +123,6 @@ namespace RalvoRo
                     // mask shown. With a width of 800 and 6 subjects, each tab is 180 wide.
                     if (_subs.Length < 4)
                     {
-                        // If Subjects is empty, this divides by zero and x becomes infinity.
                         x = width / _subs.Length;
                     }
                     else if (_subs.Length == 4)
@@ -171,7 +170,8 @@ namespace RalvoRo
                 }
                 else
                 {
-                    // With no Start to select it, the single tab's content is loaded here.
+                    // Subjects is missing or empty. With no Start to select it, the single tab's
+                    // content is loaded here.
                     InitFirstItem(width);
                     AddContent(0);
                 }
