@@ -42,6 +42,8 @@ namespace RalvoRo
         /// </summary>
         public void Show3DLabObject(LabObjUnit labUnit, out string objGuid, bool isShowBtnCreate = false)
         {
+            // The previous preview's lab objects are released as a disable releases them.
+            OnDisable();
             U3DUtil.DestroyAllChild(_model3DTrans.gameObject);
             Create3DModel(labUnit, _model3DTrans, out objGuid);
             if (_btnCreate != null && isShowBtnCreate)
