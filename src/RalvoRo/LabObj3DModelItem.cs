@@ -63,7 +63,7 @@ namespace RalvoRo
 
         /// <summary>
         /// Switches the preview and its dedicated model camera together. Dragging is turned on one
-        /// frame later and turned off at once.
+        /// frame later and turned off at once, with a turn-on still pending.
         /// </summary>
         public void SetModelActive(bool isActive)
         {
@@ -86,6 +86,7 @@ namespace RalvoRo
             }
             else
             {
+                StopAllCoroutines();
                 _modelDrag.enabled = false;
             }
         }
