@@ -95,6 +95,12 @@ namespace VLab.Tests
             Assert.Equal("提供电压", battery.Subjects[0].Contents[0].Data);
             Assert.Equal(2, config.EquipmentIntros.Equipments.Length);
             Assert.DoesNotContain(config.LabObjIntros.Values, e => e.Name == "untyped");
+
+            // A type given again, here and in a later config, takes the later entry and keeps those after it.
+            File.WriteAllText(path, "<EquipmentIntro><Equipments><Equipment type='9001' name='干电池' />"
+                + "<Equipment type='9001' name='电池组' /><Equipment type='9002' name='灯泡' /></Equipments></EquipmentIntro>");
+            config.LoadConfig(path);
+            Assert.Equal(("电池组", "灯泡"), (config.LabObjIntros["9001"].Name, config.LabObjIntros["9002"].Name));
         }
     }
 }

@@ -104,9 +104,8 @@ namespace RalvoRo
                         if(string.IsNullOrEmpty(equipment.Type))
                             continue;
 
-                        // Add throws on a repeated type; the catch then stops the loop, so every
-                        // later equipment is dropped.
-                        labObjIntros.Add(equipment.Type, equipment);
+                        // A repeated type, or one loaded before, takes the later entry.
+                        labObjIntros[equipment.Type] = equipment;
                     }
                 }
             }
