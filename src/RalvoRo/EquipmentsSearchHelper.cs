@@ -99,39 +99,41 @@ namespace RalvoRo
             {
                 nameWithEquipments.Remove(equipName);
             }
-            // Only the single default reading is removed here. The other polyphonic keys added by
-            // AddSearchEquipment stay in the indexes, so a deleted name can still be found through
-            // them.
-            string fullpinyin = GetPinyin(equipName);
+            // Every reading that AddSearchEquipment indexed is cleaned, polyphonic ones included.
             HashSet<Equipment> equips;
-            if (cnFullSpellWithEquipments.TryGetValue(fullpinyin, out equips))
+            foreach (string fullpinyin in GetPinyinPolyphony(equipName))
             {
-                // Removal matches by name, so every equipment with that name is dropped from the
-                // key's set.
-                equips.RemoveWhere(item => item.Name == equipName);
-                if (equips.Count>0)
+                if (cnFullSpellWithEquipments.TryGetValue(fullpinyin, out equips))
                 {
-                    cnFullSpellWithEquipments[fullpinyin] = equips;
-                }
-                else
-                {
-                    cnFullSpellWithEquipments.Remove(fullpinyin);
-                }
+                    // Removal matches by name, so every equipment with that name is dropped from
+                    // the key's set.
+                    equips.RemoveWhere(item => item.Name == equipName);
+                    if (equips.Count>0)
+                    {
+                        cnFullSpellWithEquipments[fullpinyin] = equips;
+                    }
+                    else
+                    {
+                        cnFullSpellWithEquipments.Remove(fullpinyin);
+                    }
 
+                }
             }
-            string firstPinyin =  GetFirstPinyin(equipName);
-            if (cnShortSpellWitchEquipments.TryGetValue(firstPinyin, out equips))
+            foreach (string firstPinyin in GetFirstPinyinPolyphony(equipName))
             {
-                equips.RemoveWhere(item => item.Name == equipName);
-                if (equips.Count > 0)
+                if (cnShortSpellWitchEquipments.TryGetValue(firstPinyin, out equips))
                 {
-                    cnShortSpellWitchEquipments[firstPinyin] = equips;
-                }
-                else
-                {
-                    cnShortSpellWitchEquipments.Remove(firstPinyin);
-                }
-            } 
+                    equips.RemoveWhere(item => item.Name == equipName);
+                    if (equips.Count > 0)
+                    {
+                        cnShortSpellWitchEquipments[firstPinyin] = equips;
+                    }
+                    else
+                    {
+                        cnShortSpellWitchEquipments.Remove(firstPinyin);
+                    }
+                } 
+            }
         } 
       
         public bool ContainsEquipment(string equipName)
