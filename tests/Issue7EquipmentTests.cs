@@ -336,6 +336,20 @@ namespace VLab.Tests
             Assert.Contains("提供电压", page.GetComponentsInChildren<Text>().Select(t => t.text));
             // The installed picture, 800 x 600, is capped at 400 wide.
             Assert.Equal(new Vector2(400, 300), page.Find("Image").GetComponent<RectTransform>().sizeDelta);
+            // A tap on the page that slips a pixel stays on it; a swipe to the right goes back a tab.
+            void Swipe(float dx)
+            {
+                Transform on = intro.transform.Find("Image/Content").GetChild(0);
+                Input.MoveMouse(on.position);
+                PointerEventData press = Pointer.Down(on.gameObject);
+                Input.MoveMouse(on.position + new Vector3(dx, 0, 0));
+                Pointer.Up(press);
+                Engine.Frame();
+            }
+            Swipe(1);
+            Assert.NotNull(intro.transform.Find("Image/Content/LabObjIntroItem"));
+            Swipe(100);
+            Assert.Null(intro.transform.Find("Image/Content/LabObjIntroItem"));
 
             Pointer.Click(tabs.GetChild(0).gameObject);
             Engine.Frame();

@@ -218,10 +218,10 @@ namespace RalvoRo
             if (_isChangeTab)
             {
                 _isChangeTab = false;
-                // Any horizontal move over 0.3 pixels counts as a swipe. Moving left, a negative
-                // distance, means the next tab.
+                // A horizontal move past the drag threshold counts as a swipe. Moving left, a
+                // negative distance, means the next tab.
                 var disX = Input.mousePosition.x - x;
-                if (System.Math.Abs(disX) > 0.3f && ChangeTab != null)
+                if (System.Math.Abs(disX) > EventSystem.current.pixelDragThreshold && ChangeTab != null)
                 {
                     ChangeTab(disX < 0);
                 }

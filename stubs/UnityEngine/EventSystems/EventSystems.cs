@@ -55,6 +55,9 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject => m_Selected;
 
+        /// <summary>How far, in pixels, a pointer moves before it drags, 10 as in Unity.</summary>
+        public int pixelDragThreshold { get; set; } = 10;
+
         /// <summary>The UI under a screen point, front-most first: active graphics that take rays and hold the point.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
