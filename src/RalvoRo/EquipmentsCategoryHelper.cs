@@ -106,20 +106,16 @@ namespace RalvoRo
                 }
                 else
                 {
-                    // Throws if this entry has no type attribute.
-                    return (obj as Equipment).Type.Equals(this.Type);
+                    // An entry without a type attribute equals only another such entry.
+                    return string.Equals((obj as Equipment).Type, this.Type);
                 }
             }
             /// <summary>
-            /// The hash mixes Type and Name while Equals checks Type only, so equal items with
-            /// different names can land in different HashSet buckets.
+            /// The hash, like Equals, is of Type alone, so equal items share a HashSet bucket.
             /// </summary>
             public override int GetHashCode()
             {
-                // The addition can overflow; that is harmless in unchecked context, where it
-                // simply wraps.
-                return (Type == null ? "null".GetHashCode() : Type.GetHashCode())
-                    + (Name == null ? "null".GetHashCode() : Name.GetHashCode());
+                return Type == null ? "null".GetHashCode() : Type.GetHashCode();
             }
         }
         private EquipmentsCategory equipmentsCategories;

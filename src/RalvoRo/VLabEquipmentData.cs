@@ -82,18 +82,16 @@ namespace RalvoRo
                     return false;
                 if (!obj.GetType().Equals(this.GetType()))
                     return false;
-                // Equality compares Type only; a null Type on the argument throws.
-                return ((Equipment)obj).Type.Equals(this.Type);
+                // Equality compares Type only; an unset Type equals only another unset one.
+                return string.Equals(((Equipment)obj).Type, this.Type);
             }
 
             /// <summary>
-            /// The hash mixes Name into it while Equals ignores Name, so two equal items with
-            /// different names hash apart and hash lookups miss.
+            /// The hash, like Equals, is of Type alone, so equal items hash alike.
             /// </summary>
             public override int GetHashCode()
             {
-                return (this.Type == null ? "null".GetHashCode() : this.Type.GetHashCode())
-                    + (this.Name == null ? "null".GetHashCode() : this.Name.GetHashCode());
+                return this.Type == null ? "null".GetHashCode() : this.Type.GetHashCode();
             }
         }
 
