@@ -195,8 +195,8 @@ namespace RalvoRo
             _itemImage.gameObject.SetActive(false);
             UpdateGroup.gameObject.SetActive(false);
             DownGroup.gameObject.SetActive(true);
-            // Adds a listener on every call, so calling InitState again starts several downloads
-            // per click.
+            // The listener of an earlier call is replaced, so one click starts one download.
+            DownGroup.onClick.RemoveListener(StartDownLoad);
             DownGroup.onClick.AddListener(StartDownLoad);
             _labObjType = objzip.linkObjZip.ID;
             SetClassifyType(objzip.linkObjZip.classsificate, objzip);
@@ -213,7 +213,8 @@ namespace RalvoRo
             _itemImage.gameObject.SetActive(false);
             DownGroup.gameObject.SetActive(false);
             UpdateGroup.gameObject.SetActive(true);
-            // Same as the download group; listeners stack across repeated calls.
+            // Same as the download group.
+            UpdateGroup.onClick.RemoveListener(StartDownLoad);
             UpdateGroup.onClick.AddListener(StartDownLoad);
             _labObjType = objzip.linkObjZip.ID;
             SetClassifyType(objzip.linkObjZip.classsificate, objzip);
