@@ -155,11 +155,10 @@ namespace RalvoRo
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(EquipmentsCategory));
-                // The reader is not closed if Deserialize throws, because Close is not in a
-                // finally block.
-                XmlReader xmlReader = XmlReader.Create(path);
-                equipmentsCategories = xmlSerializer.Deserialize(xmlReader) as EquipmentsCategory;
-                xmlReader.Close();
+                using (XmlReader xmlReader = XmlReader.Create(path))
+                {
+                    equipmentsCategories = xmlSerializer.Deserialize(xmlReader) as EquipmentsCategory;
+                }
                 if (equipmentsCategories != null)
                 {
                     Subject[] subjects = equipmentsCategories.Subjects;

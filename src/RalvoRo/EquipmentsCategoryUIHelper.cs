@@ -61,9 +61,10 @@ namespace RalvoRo
 			try
 			{
 				XmlSerializer categorySerializer = new XmlSerializer(typeof(EquipmentsCategoryUI));
-				XmlReader categoryReader = XmlReader.Create(configPath);
-				this.equipmentsCategories = categorySerializer.Deserialize(categoryReader) as EquipmentsCategoryUI;
-				categoryReader.Close();
+				using (XmlReader categoryReader = XmlReader.Create(configPath))
+				{
+					this.equipmentsCategories = categorySerializer.Deserialize(categoryReader) as EquipmentsCategoryUI;
+				}
 				if (equipmentsCategories != null && equipmentsCategories.Subjects != null)
 				{
 					int subjectsLength = equipmentsCategories.Subjects.Length;

@@ -86,11 +86,10 @@ namespace RalvoRo
             try
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(EquipmentIntro));
-                // The reader is closed only on success, so an exception here leaves the file
-                // handle open.
-                var xmlReader = XmlReader.Create(path);
-                equipmentIntros = serializer.Deserialize (xmlReader) as EquipmentIntro;
-                xmlReader.Close ();
+                using (var xmlReader = XmlReader.Create(path))
+                {
+                    equipmentIntros = serializer.Deserialize (xmlReader) as EquipmentIntro;
+                }
 
                 if (equipmentIntros != null)
                 {
