@@ -433,6 +433,11 @@ namespace VLab.Tests
             calls.Clear();
             Pointer.Click(edit.GetComponentInChildren<LabElementSetIntegerItemV2>().transform.Find("Spinner/BtnPlus").gameObject);
             Assert.Equal(new[] { "SetParam(" + id + ",N,4)" }, calls);
+
+            // The engine's change then reaches the rows of the panel filled again, not the ones it dropped.
+            Json("O1")["LabObjectParameter"]["ValueParas"][1]["DisplayValue"] = 1;
+            this.SendMsgByChannel(MsgChannel.UIEHS, "ElementParamsUpdate", id);
+            Assert.Equal(1, edit.GetComponentInChildren<LabElementSetIntegerItemV2>().transform.Find("Spinner").GetComponent<UIWidgets.Spinner>().Value);
         }
     }
 }
