@@ -137,6 +137,26 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void PanelRowsKeepAReadOnlyChoice()
+        {
+            string paras = "{ \"ParaType\": 4, \"ParaKey\": \"T\", \"ParaName\": \"类型\", \"TypeValue\": [\"a\", \"b\"], \"DisplayValue\": \"a\" }, "
+                + "{ \"ParaType\": 6, \"ParaKey\": \"M\", \"ParaName\": \"模式\", \"Editable\": true, \"TypeValue\": [\"x\", \"y\"], \"DisplayValue\": [\"x\"] }, "
+                + "{ \"ParaType\": 1, \"ParaKey\": \"K\", \"ParaName\": \"圈数\", \"Editable\": true, \"DisplayValue\": 3, \"StepValue\": 1 }, "
+                + "{ \"ParaType\": 2, \"ParaKey\": \"P\", \"ParaName\": \"比例\", \"Editable\": true, \"DisplayValue\": 0.5, \"StepValue\": 0.1, \"FormatValue\": \"0.0\" }, ";
+            string id = Start(Obj("O1", 101, Resistor.Replace("\"ValueParas\": [", "\"ValueParas\": [" + paras)));
+            ClickObject("O1", KeyCode.Mouse1);
+            var rows = UI.FindWnd<LabObjEdit>().GetComponentsInChildren<LabElementSetBaseItem>();
+            Transform Row(string name) => rows.Single(r => r.Name == name + "：").transform;
+            var calls = VLabObjectMgrForLua.Instance.Calls;
+            calls.Clear();
+
+            // A parameter that is not editable keeps its choice.
+            Pointer.Click(Row("类型").Find("Toggles").GetComponentsInChildren<Toggle>()[1].gameObject);
+            Assert.Equal("a", ((RadioValuePara)ParaDataManager.Instance.GetParams(id).ValueParas[0]).DisplayValue);
+            Assert.Empty(calls);
+        }
+
+        [Fact]
         public void MenuWorksItsOperationsAndClosesAfterEach()
         {
             string id = Start(Obj("O1", 101, Resistor));

@@ -71,7 +71,7 @@ namespace RalvoRo
         /// </summary>
         protected override void InitOthers()
         {
-            // Only the dropdown follows Editable. The toggle grid stays interactive here.
+            // The dropdown follows Editable here; the toggles follow it as they are filled.
             if (this._DropDownValue != null)
             {
                 this._DropDownValue.enabled = this._Para.Editable;
@@ -162,6 +162,7 @@ namespace RalvoRo
                 }
 
                 tog.tog.group = toggleGroup;
+                tog.tog.interactable = this._Para.Editable;
                 tog.tog.isOn = false;
                 tog.text.text = name + _PostName;
                 tog.des = name;
@@ -218,6 +219,7 @@ namespace RalvoRo
                 }
 
                 tog.tog.group = toggleGroup;
+                tog.tog.interactable = this._Para.Editable;
                 tog.tog.isOn = false;
                 tog.text.text = name + _PostName;
                 tog.des = name;
