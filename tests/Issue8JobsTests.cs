@@ -137,7 +137,7 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void PanelRowsKeepAReadOnlyChoice()
+        public void PanelRowsKeepAReadOnlyChoiceAndSendAnEmptySelection()
         {
             string paras = "{ \"ParaType\": 4, \"ParaKey\": \"T\", \"ParaName\": \"类型\", \"TypeValue\": [\"a\", \"b\"], \"DisplayValue\": \"a\" }, "
                 + "{ \"ParaType\": 6, \"ParaKey\": \"M\", \"ParaName\": \"模式\", \"Editable\": true, \"TypeValue\": [\"x\", \"y\"], \"DisplayValue\": [\"x\"] }, "
@@ -153,7 +153,10 @@ namespace VLab.Tests
             // A parameter that is not editable keeps its choice.
             Pointer.Click(Row("类型").Find("Toggles").GetComponentsInChildren<Toggle>()[1].gameObject);
             Assert.Equal("a", ((RadioValuePara)ParaDataManager.Instance.GetParams(id).ValueParas[0]).DisplayValue);
-            Assert.Empty(calls);
+            // The last choice switched off is sent too: none is left.
+            Pointer.Click(Row("模式").Find("Toggles").GetComponentsInChildren<Toggle>()[0].gameObject);
+            Assert.Empty(((CheckValuePara)ParaDataManager.Instance.GetParams(id).ValueParas[1]).DisplayValue);
+            Assert.Equal(new[] { "SetParam(" + id + ",M)" }, calls);
         }
 
         [Fact]

@@ -92,14 +92,11 @@ namespace RalvoRo
                 para.DisplayValue = _selectList.ToArray();
             }
 
-            // The sent array is empty string, key, then the selected values. When nothing is
-            // selected, nothing is sent, yet DisplayValue is still cleared.
-            if (_selectList.Count > 0)
-            {
-                _selectList.Insert(0, _Para.ParaKey);
-                _selectList.Insert(0,string.Empty);
-                SetValue(_selectList.ToArray());
-            }
+            // The sent array is empty string, key, then the selected values; none when the last
+            // one is switched off.
+            _selectList.Insert(0, _Para.ParaKey);
+            _selectList.Insert(0,string.Empty);
+            SetValue(_selectList.ToArray());
 
         }
 
