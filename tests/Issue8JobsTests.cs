@@ -137,7 +137,7 @@ namespace VLab.Tests
         }
 
         [Fact]
-        public void PanelRowsKeepAReadOnlyChoiceAndSendAnEmptySelection()
+        public void PanelRowsKeepAReadOnlyChoiceSendAnEmptySelectionAndStepWithinTheSpinnersOwnRange()
         {
             string paras = "{ \"ParaType\": 4, \"ParaKey\": \"T\", \"ParaName\": \"类型\", \"TypeValue\": [\"a\", \"b\"], \"DisplayValue\": \"a\" }, "
                 + "{ \"ParaType\": 6, \"ParaKey\": \"M\", \"ParaName\": \"模式\", \"Editable\": true, \"TypeValue\": [\"x\", \"y\"], \"DisplayValue\": [\"x\"] }, "
@@ -156,7 +156,10 @@ namespace VLab.Tests
             // The last choice switched off is sent too: none is left.
             Pointer.Click(Row("模式").Find("Toggles").GetComponentsInChildren<Toggle>()[0].gameObject);
             Assert.Empty(((CheckValuePara)ParaDataManager.Instance.GetParams(id).ValueParas[1]).DisplayValue);
-            Assert.Equal(new[] { "SetParam(" + id + ",M)" }, calls);
+            // Bounds left at zero: the spinners keep their own range, and so do their buttons.
+            Pointer.Click(Row("圈数").Find("Spinner/BtnPlus").gameObject);
+            Pointer.Click(Row("比例").Find("Spinner/BtnPlus").gameObject);
+            Assert.Equal(new[] { "SetParam(" + id + ",M)", "SetParam(" + id + ",K,4)", "SetParam(" + id + ",P,0.6)" }, calls);
         }
 
         [Fact]

@@ -98,24 +98,24 @@ namespace RalvoRo
         }
 
         /// <summary>
-        /// Disables plus at or above Max and minus at or below Min. Otherwise each button follows
-        /// Editable. The clamped return value is not used by any caller.
+        /// Disables plus at or above the spinner's Max and minus at or below its Min. Otherwise each
+        /// button follows Editable. The clamped return value is not used by any caller.
         /// </summary>
         private float UpdateBtnStatus(float value)
         {
             float result = value;
-            if (result >= this._para.MaxValue)
+            if (result >= this._SpnnrValue.Max)
             {
-                result = this._para.MaxValue;
+                result = this._SpnnrValue.Max;
                 this._BtnPlus.interactable = false;
             }
             else
             {
                 this._BtnPlus.interactable = this._Para.Editable;
             }
-            if (result <= this._para.MinValue)
+            if (result <= this._SpnnrValue.Min)
             {
-                result = this._para.MinValue;
+                result = this._SpnnrValue.Min;
                 this._BtnMinus.interactable = false;
             }
             else

@@ -82,24 +82,24 @@ namespace RalvoRo
         }
 
         /// <summary>
-        /// Compares the value to the integer bounds as floats. Plus is disabled at Max, minus at
+        /// Compares the value to the spinner's bounds as floats. Plus is disabled at Max, minus at
         /// Min, and otherwise each button follows Editable.
         /// </summary>
         private float UpdateBtnStatus(float value)
         {
             float result = value;
-            if (result >= this._para.MaxValue)
+            if (result >= this._spnnrValue.Max)
             {
-                result = this._para.MaxValue;
+                result = this._spnnrValue.Max;
                 this._btnPlus.interactable = false;
             }
             else
             {
                 this._btnPlus.interactable = this._Para.Editable;
             }
-            if (result <= this._para.MinValue)
+            if (result <= this._spnnrValue.Min)
             {
-                result = this._para.MinValue;
+                result = this._spnnrValue.Min;
                 this._btnMinus.interactable = false;
             }
             else
