@@ -171,6 +171,11 @@ public class ObserveItem : MonoBehaviour
             }
             _camera = null;
         }
+        // The screen-sized texture goes with its tile.
+        if (null != _renderTexture)
+        {
+            GameObject.Destroy(_renderTexture);
+        }
     }
 
     private void onClickImage(GameObject go)
@@ -386,7 +391,7 @@ public class ObserveItem : MonoBehaviour
                     if (null == _renderTexture)
                     {
                         // The texture is created once at the screen size when first needed and is
-                        // reused on later calls even if the screen size changes.
+                        // reused on later calls even if the screen size changes; OnDestroy frees it.
                         _renderTexture = new RenderTexture(Screen.width, Screen.height, 24);
                     }
 

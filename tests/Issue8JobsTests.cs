@@ -256,11 +256,13 @@ namespace VLab.Tests
             Assert.Equal(3, wnd.GetComponentsInChildren<ObserveItem>().Length);
             Transform node = LabObjectManager.Instance.GetLabObjGoByID("L1").transform.Find("Cam");
             Assert.NotNull(node.GetComponent<Camera>());
+            Texture texture = node.GetComponent<Camera>().targetTexture;
             ClickBlank();
             Engine.Frame();
             Assert.Equal(2, wnd.GetComponentsInChildren<ObserveItem>().Length);
             Engine.Frame();
             Assert.True(node != null && node.GetComponent<Camera>() == null);
+            Assert.True(texture == null);
 
             ClickObject("L1");
             ObserveItem tile = wnd.GetComponentsInChildren<ObserveItem>().Last();
