@@ -378,7 +378,7 @@ namespace VLab.Tests
         [Fact]
         public void DamageMarkerOpensTheDialogWhoseFixRepairsTheElement()
         {
-            string id = Start(Obj("O1", 101, Resistor));
+            string id = Start(Obj("O1", 101, Resistor), Obj("O2", 101, Resistor.Replace("\"BrokenReason\": \"电流过大\", ", "")));
             GameObject marker = Overlay<LabObjFixItem>().gameObject;
             ClickObject("O1");
             Pointer.Click(marker);
@@ -389,6 +389,11 @@ namespace VLab.Tests
             // A right click opens it without the reason.
             Pointer.Click(marker, PointerEventData.InputButton.Right);
             Assert.False(reason.activeSelf);
+            // Nor has it one for an element whose damage gives no reason, opened after one that has.
+            Pointer.Click(marker);
+            Pointer.Click(UI.GetWndGroupRoot(WndGroupType.World).GetComponentsInChildren<LabObjFixItem>()[1].gameObject);
+            Assert.False(reason.activeSelf);
+            Pointer.Click(marker);
 
             Engine.Frame();
             Input.Press(KeyCode.F);

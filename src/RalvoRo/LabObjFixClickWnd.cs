@@ -149,14 +149,13 @@ namespace RalvoRo
         private float SetReason(string id, string brokenReason)
         {
             float re = 0;
-            // The reason section is shown even when no reason text results, and in that case its
-            // height counts as zero.
-            rectTransReason.gameObject.SetActive(true);
-
+            // The reason section is shown only when a reason text results; otherwise it stays
+            // hidden and its height counts as zero.
             string reasonString = GetReason(id, brokenReason);
 
             if (!string.IsNullOrEmpty(reasonString))
             {
+                rectTransReason.gameObject.SetActive(true);
                 var str = MultiLanguageManager.Instance.GetStringByID("Multi_BrokenSunHuaiYuanYin");
                 reason.text = string.Format(_reasonTextFormat, str);
                 // Each text is 10 above its preferred height, and the section is the sum of both.
