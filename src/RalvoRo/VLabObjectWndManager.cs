@@ -72,11 +72,14 @@ namespace RalvoRo {
             LabEvent.MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Data, "LabObjectShowCustomItemChanged");
             LabEvent.MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Data, "LabObjectReadingValueChanged");
             LabEvent.MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Data, "IsCanObserveChange");
+            LabEvent.MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Data, "ObserveCameraChange");
             LabModelInstance.Instance.settingModelInstance.OnXianShiDuShuChanged.RemoveListener(OnReadngItemValueChanged);
             LabModelInstance.Instance.settingModelInstance.OnXianShiXuHaoChanged.RemoveListener(OnSerialItemValueChanged);
             LabModelInstance.Instance.settingModelInstance.OnXianShiSunHuaiChanged.RemoveListener(OnFixItemValueChanged);
             LabEvent.MsgReceiverExtent.UnRegisterMsgLabAction(this, "Dragging");
             LabEvent.MsgReceiverExtent.UnRegisterMsgLabAction(this, "CameraViewChanged");
+            LabEvent.MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Data, "CameraViewState");
+            LabEvent.MsgReceiverExtent.UnRegisterMsgByChannel(this, MsgChannel.Event, "ReadingItemPosReset");
         }
 
         /// <summary>
