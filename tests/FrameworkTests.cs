@@ -178,6 +178,17 @@ namespace VLab.Tests
             Assert.Equal(hover, img.color);
             Pointer.Exit(go);
             Assert.Equal(normal, img.color);
+
+            // One without its image starts and takes the pointer without a fault.
+            var logs = new List<string>();
+            Application.LogCallback log = (m, st, t) => logs.Add(m);
+            Application.logMessageReceived += log;
+            var bare = View(". : RectTransform LabPointerLight");
+            Engine.Frame();
+            Pointer.Enter(bare);
+            Pointer.Exit(bare);
+            Application.logMessageReceived -= log;
+            Assert.Empty(logs);
         }
 
         [Fact]

@@ -11,8 +11,8 @@ namespace RalvoRo
         private Color _normalColor;
         
         /// <summary>
-        /// The player and the editor use different normal and hover colors. If numImg is null, line
-        /// 891 throws, even though the check above skips the color lookup.
+        /// The player and the editor use different normal and hover colors. Without numImg there is
+        /// nothing to colour.
         /// </summary>
         void Start()
         {
@@ -28,18 +28,24 @@ namespace RalvoRo
                     _normalColor = ResourcesManager.Instance.ColorValue("EditorNormalColor");
                     _hightLightColor =  ResourcesManager.Instance.ColorValue("EditorHoverColor");
                 }
+                numImg.color = _normalColor;
             }
-            numImg.color = _normalColor;
         }
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            numImg.color = _hightLightColor;
+            if (numImg != null)
+            {
+                numImg.color = _hightLightColor;
+            }
         }
 
         public void OnPointerExit(PointerEventData eventData)
         {
-            numImg.color = _normalColor;
+            if (numImg != null)
+            {
+                numImg.color = _normalColor;
+            }
         }
 
         /// <summary>
