@@ -192,6 +192,23 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void SerialNumberTagFollowsTheObjectItsViewNames()
+        {
+            var go = View(@"
+. : RectTransform
+Tag : RectTransform LabObjSerialNumItem
+Target : RectTransform
+Tag : LabObjSerialNumItem._alignGo = #Target
+");
+            Transform target = go.transform.Find("Target");
+            Camera cam = LabCameraMgr.Instance.GetCamera(LabCameraType.Normal).CameraObject;
+            target.position = cam.transform.position + cam.transform.forward * 5 + cam.transform.right;
+            Engine.Frame();
+            Vector3 screen = cam.WorldToScreenPoint(target.position);
+            Assert.Equal((screen.x, screen.y), (go.transform.Find("Tag").position.x, go.transform.Find("Tag").position.y));
+        }
+
+        [Fact]
         public void ToggleEventPassesItsArgumentsOn()
         {
             var go = View(@"

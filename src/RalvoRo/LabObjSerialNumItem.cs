@@ -11,6 +11,8 @@ namespace RalvoRo
         private Text _contentText;
         [SerializeField]
         private RectTransform _rect;
+        // The object the tag follows, set in its view as the other fields are.
+        [SerializeField]
         private GameObject _alignGo;
         private GameObject _go;
         
