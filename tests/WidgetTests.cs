@@ -229,7 +229,7 @@ Text : RectTransform Text
         }
 
         [Fact]
-        public void InitWidthAddsActiveChildrenAndCarriesOver()
+        public void InitWidthAddsActiveChildrenAnewOnEachCall()
         {
             var go = View(@"
 . : RectTransform LabObjInitWidth
@@ -243,7 +243,8 @@ C : GameObject.active = false
 ");
             var w = go.GetComponent<LabObjInitWidth>();
             Assert.Equal(84, w.InitWidth());
-            Assert.Equal(164, w.InitWidth());
+            Assert.Equal(84, w.InitWidth());
+            Assert.Equal(16, w.InitHeight());
             Assert.Equal(16, w.InitHeight());
         }
 

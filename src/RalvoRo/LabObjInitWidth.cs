@@ -7,11 +7,11 @@ namespace RalvoRo
         private float Width = 0;
         private float height = 0;
         /// <summary>
-        /// Adds up the widths of active children plus a margin of 4. The total carries over between
-        /// calls, so a second call adds to the first result.
+        /// Adds up the widths of active children plus a margin of 4, anew on each call.
         /// </summary>
         public float InitWidth()
         {
+            Width = 0;
             foreach (var child in transform)
             {
                 if (((Transform)child).gameObject.activeSelf){
@@ -23,10 +23,11 @@ namespace RalvoRo
         }
         
         /// <summary>
-        /// Same as InitWidth but for heights; the total also carries over between calls.
+        /// Same as InitWidth but for heights.
         /// </summary>
         public float InitHeight()
         {
+            height = 0;
             foreach (var child in transform)
             {
                 if (((Transform)child).gameObject.activeSelf) {
