@@ -122,8 +122,8 @@ namespace RalvoRo
 
             if (closeBtn != null)
             {
-                // A listener is added on every call without removing earlier ones, so repeated
-                // opens stack CloseWnd listeners.
+                // The listener of an earlier open is removed first, so a click closes once.
+                closeBtn.onClick.RemoveListener(CloseWnd);
                 closeBtn.onClick.AddListener(CloseWnd);
             }
 
