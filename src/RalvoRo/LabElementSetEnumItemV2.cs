@@ -312,10 +312,10 @@ namespace RalvoRo
         public float InitWidth()
         {
             // Width is the label width plus at most one row of cells and the gaps between them.
-            // Example: 6 numeric children → 4 × 60 + 3 × spacing. childCount includes hidden
-            // pooled toggles.
+            // Example: 6 numeric options → 4 × 60 + 3 × spacing. Hidden pooled toggles do not
+            // count.
             float CellWidth = 0;
-            int count = toggleGroup.transform.childCount;
+            int count = (isNum ? numtogs : strtogs).FindAll(t => t.gameObject.activeSelf).Count;
             if (isNum)
 			{
                 count = Mathf.Min(count, 4);
