@@ -63,7 +63,13 @@ namespace RalvoRo
             
             // The node is found by its transform path under the wire object, so the button sits
             // over the node's world position.
-            Vector3 worldpos = go.transform.Find(_nodeId.path).position;
+            Transform node = go.transform.Find(_nodeId.path);
+            if (null == node)
+            {
+                CloseWnd();
+                return false;
+            }
+            Vector3 worldpos = node.position;
             var sceenPos = LabCameraMgr.Instance.GetCamera().CameraObject.WorldToScreenPoint(worldpos);
 
             // The screen point is taken from the default lab camera before the button is
