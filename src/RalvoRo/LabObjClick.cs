@@ -707,6 +707,12 @@ namespace RalvoRo
         private void updateSpecialItems()
         {
             clearAllSpecialItems();
+            // The wire ends' buttons of an earlier build go too; InitEleLineMenu opens them anew.
+            foreach (var special in _speciaList)
+            {
+                special.CloseWnd();
+            }
+            _speciaList.Clear();
             // Shown while the items are added, so that their name tooltips can start.
             scrollRectSpecial.transform.parent.gameObject.SetActive(true);
 
