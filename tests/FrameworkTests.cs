@@ -178,6 +178,34 @@ namespace VLab.Tests
             Assert.Equal(hover, img.color);
             Pointer.Exit(go);
             Assert.Equal(normal, img.color);
+
+            // One without its image starts and takes the pointer without a fault.
+            var logs = new List<string>();
+            Application.LogCallback log = (m, st, t) => logs.Add(m);
+            Application.logMessageReceived += log;
+            var bare = View(". : RectTransform LabPointerLight");
+            Engine.Frame();
+            Pointer.Enter(bare);
+            Pointer.Exit(bare);
+            Application.logMessageReceived -= log;
+            Assert.Empty(logs);
+        }
+
+        [Fact]
+        public void SerialNumberTagFollowsTheObjectItsViewNames()
+        {
+            var go = View(@"
+. : RectTransform
+Tag : RectTransform LabObjSerialNumItem
+Target : RectTransform
+Tag : LabObjSerialNumItem._alignGo = #Target
+");
+            Transform target = go.transform.Find("Target");
+            Camera cam = LabCameraMgr.Instance.GetCamera(LabCameraType.Normal).CameraObject;
+            target.position = cam.transform.position + cam.transform.forward * 5 + cam.transform.right;
+            Engine.Frame();
+            Vector3 screen = cam.WorldToScreenPoint(target.position);
+            Assert.Equal((screen.x, screen.y), (go.transform.Find("Tag").position.x, go.transform.Find("Tag").position.y));
         }
 
         [Fact]

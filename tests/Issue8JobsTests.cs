@@ -137,6 +137,32 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void PanelRowsKeepAReadOnlyChoiceSendAnEmptySelectionAndStepWithinTheSpinnersOwnRange()
+        {
+            string paras = "{ \"ParaType\": 4, \"ParaKey\": \"T\", \"ParaName\": \"类型\", \"TypeValue\": [\"a\", \"b\"], \"DisplayValue\": \"a\" }, "
+                + "{ \"ParaType\": 6, \"ParaKey\": \"M\", \"ParaName\": \"模式\", \"Editable\": true, \"TypeValue\": [\"x\", \"y\"], \"DisplayValue\": [\"x\"] }, "
+                + "{ \"ParaType\": 1, \"ParaKey\": \"K\", \"ParaName\": \"圈数\", \"Editable\": true, \"DisplayValue\": 3, \"StepValue\": 1 }, "
+                + "{ \"ParaType\": 2, \"ParaKey\": \"P\", \"ParaName\": \"比例\", \"Editable\": true, \"DisplayValue\": 0.5, \"StepValue\": 0.1, \"FormatValue\": \"0.0\" }, ";
+            string id = Start(Obj("O1", 101, Resistor.Replace("\"ValueParas\": [", "\"ValueParas\": [" + paras)));
+            ClickObject("O1", KeyCode.Mouse1);
+            var rows = UI.FindWnd<LabObjEdit>().GetComponentsInChildren<LabElementSetBaseItem>();
+            Transform Row(string name) => rows.Single(r => r.Name == name + "：").transform;
+            var calls = VLabObjectMgrForLua.Instance.Calls;
+            calls.Clear();
+
+            // A parameter that is not editable keeps its choice.
+            Pointer.Click(Row("类型").Find("Toggles").GetComponentsInChildren<Toggle>()[1].gameObject);
+            Assert.Equal("a", ((RadioValuePara)ParaDataManager.Instance.GetParams(id).ValueParas[0]).DisplayValue);
+            // The last choice switched off is sent too: none is left.
+            Pointer.Click(Row("模式").Find("Toggles").GetComponentsInChildren<Toggle>()[0].gameObject);
+            Assert.Empty(((CheckValuePara)ParaDataManager.Instance.GetParams(id).ValueParas[1]).DisplayValue);
+            // Bounds left at zero: the spinners keep their own range, and so do their buttons.
+            Pointer.Click(Row("圈数").Find("Spinner/BtnPlus").gameObject);
+            Pointer.Click(Row("比例").Find("Spinner/BtnPlus").gameObject);
+            Assert.Equal(new[] { "SetParam(" + id + ",M)", "SetParam(" + id + ",K,4)", "SetParam(" + id + ",P,0.6)" }, calls);
+        }
+
+        [Fact]
         public void MenuWorksItsOperationsAndClosesAfterEach()
         {
             string id = Start(Obj("O1", 101, Resistor));
@@ -230,11 +256,13 @@ namespace VLab.Tests
             Assert.Equal(3, wnd.GetComponentsInChildren<ObserveItem>().Length);
             Transform node = LabObjectManager.Instance.GetLabObjGoByID("L1").transform.Find("Cam");
             Assert.NotNull(node.GetComponent<Camera>());
+            Texture texture = node.GetComponent<Camera>().targetTexture;
             ClickBlank();
             Engine.Frame();
             Assert.Equal(2, wnd.GetComponentsInChildren<ObserveItem>().Length);
             Engine.Frame();
             Assert.True(node != null && node.GetComponent<Camera>() == null);
+            Assert.True(texture == null);
 
             ClickObject("L1");
             ObserveItem tile = wnd.GetComponentsInChildren<ObserveItem>().Last();
@@ -350,7 +378,7 @@ namespace VLab.Tests
         [Fact]
         public void DamageMarkerOpensTheDialogWhoseFixRepairsTheElement()
         {
-            string id = Start(Obj("O1", 101, Resistor));
+            string id = Start(Obj("O1", 101, Resistor), Obj("O2", 101, Resistor.Replace("\"BrokenReason\": \"电流过大\", ", "")));
             GameObject marker = Overlay<LabObjFixItem>().gameObject;
             ClickObject("O1");
             Pointer.Click(marker);
@@ -361,6 +389,11 @@ namespace VLab.Tests
             // A right click opens it without the reason.
             Pointer.Click(marker, PointerEventData.InputButton.Right);
             Assert.False(reason.activeSelf);
+            // Nor has it one for an element whose damage gives no reason, opened after one that has.
+            Pointer.Click(marker);
+            Pointer.Click(UI.GetWndGroupRoot(WndGroupType.World).GetComponentsInChildren<LabObjFixItem>()[1].gameObject);
+            Assert.False(reason.activeSelf);
+            Pointer.Click(marker);
 
             Engine.Frame();
             Input.Press(KeyCode.F);
@@ -433,6 +466,11 @@ namespace VLab.Tests
             calls.Clear();
             Pointer.Click(edit.GetComponentInChildren<LabElementSetIntegerItemV2>().transform.Find("Spinner/BtnPlus").gameObject);
             Assert.Equal(new[] { "SetParam(" + id + ",N,4)" }, calls);
+
+            // The engine's change then reaches the rows of the panel filled again, not the ones it dropped.
+            Json("O1")["LabObjectParameter"]["ValueParas"][1]["DisplayValue"] = 1;
+            this.SendMsgByChannel(MsgChannel.UIEHS, "ElementParamsUpdate", id);
+            Assert.Equal(1, edit.GetComponentInChildren<LabElementSetIntegerItemV2>().transform.Find("Spinner").GetComponent<UIWidgets.Spinner>().Value);
         }
     }
 }

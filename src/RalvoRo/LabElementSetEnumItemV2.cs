@@ -71,7 +71,7 @@ namespace RalvoRo
         /// </summary>
         protected override void InitOthers()
         {
-            // Only the dropdown follows Editable. The toggle grid stays interactive here.
+            // The dropdown follows Editable here; the toggles follow it as they are filled.
             if (this._DropDownValue != null)
             {
                 this._DropDownValue.enabled = this._Para.Editable;
@@ -162,6 +162,7 @@ namespace RalvoRo
                 }
 
                 tog.tog.group = toggleGroup;
+                tog.tog.interactable = this._Para.Editable;
                 tog.tog.isOn = false;
                 tog.text.text = name + _PostName;
                 tog.des = name;
@@ -218,6 +219,7 @@ namespace RalvoRo
                 }
 
                 tog.tog.group = toggleGroup;
+                tog.tog.interactable = this._Para.Editable;
                 tog.tog.isOn = false;
                 tog.text.text = name + _PostName;
                 tog.des = name;
@@ -310,10 +312,10 @@ namespace RalvoRo
         public float InitWidth()
         {
             // Width is the label width plus at most one row of cells and the gaps between them.
-            // Example: 6 numeric children → 4 × 60 + 3 × spacing. childCount includes hidden
-            // pooled toggles.
+            // Example: 6 numeric options → 4 × 60 + 3 × spacing. Hidden pooled toggles do not
+            // count.
             float CellWidth = 0;
-            int count = toggleGroup.transform.childCount;
+            int count = (isNum ? numtogs : strtogs).FindAll(t => t.gameObject.activeSelf).Count;
             if (isNum)
 			{
                 count = Mathf.Min(count, 4);
