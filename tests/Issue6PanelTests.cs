@@ -148,6 +148,22 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void ToolbarClosedBeforeItsEquipmentPanelFirstOpensFoldsAllTheSame()
+        {
+            Host.StartPresentationPlayer(WriteLab(Lab));
+            RightToolBarWnd bar = null;
+            for (int i = 0; i < 30 && bar == null; i++)
+            {
+                Engine.Frame();
+                bar = UI.FindWnd<RightToolBarWnd>();
+            }
+            Assert.Null(bar.EquipmentWnd);
+            Click(bar, "ToolBar/BtnClose");
+            Assert.False(Find(bar, "ToolBar").activeSelf);
+            Assert.True(Find(bar, "BtnUnFold").activeSelf);
+        }
+
+        [Fact]
         public void StepsToggleShowsTheStepPagesOfImagesAnd3DTextsBesideTheToolbar()
         {
             RightToolBarWnd bar = Start();

@@ -141,8 +141,8 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
     }
 
     /// <summary>
-    /// Collapses the toolbar and turns every panel toggle off. CloseTog reads equipmentWnd for the
-    /// equipment case, so it must have been opened once before this runs.
+    /// Collapses the toolbar and turns every panel toggle off, also before the equipment panel
+    /// was first opened.
     /// </summary>
     public void CloseToolBar()
     {
@@ -380,7 +380,10 @@ public class RightToolBarWnd : VLabWndBase, IMsgReceiver,IMsgSender,IWndMirror
                 TogEquipLabelBackImg.SetActive(false);
 
                 VLabUIComponent.Instance.ShowWnd<LaboratoryEquipmentWnd>(false);
-                equipmentWnd.transform.parent.gameObject.SetActive(false);
+                if (equipmentWnd != null)
+                {
+                    equipmentWnd.transform.parent.gameObject.SetActive(false);
+                }
                 break;
             case RightPanelTogType.StepTogType:
                 toggleStep.isOn = false;
