@@ -277,6 +277,12 @@ namespace VLab.Tests
             }
             Assert.Null(UI.FindWnd<ObserveWnd>());
             Assert.False(LabModelInstance.Instance.settingModelInstance.XuanZhongGuanChaChuangKou);
+
+            // Closed, it stays closed whether fixed equipment stops or starts being observable.
+            this.SendMsgByChannel(MsgChannel.Data, "IsCanObserveChange", new IsCanObserveChange { entityId = fixedId, isCanObserve = false });
+            Assert.Null(UI.FindWnd<ObserveWnd>());
+            this.SendMsgByChannel(MsgChannel.Data, "IsCanObserveChange", new IsCanObserveChange { entityId = fixedId, isCanObserve = true });
+            Assert.Null(UI.FindWnd<ObserveWnd>());
         }
 
         [Fact]

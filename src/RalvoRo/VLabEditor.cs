@@ -543,10 +543,10 @@ namespace RalvoRo
                             }
                         }
                     }
-                    else
+                    else if (isCanObserve && Singleton<LabModelInstance>.Instance.settingModelInstance.XianShiGuanChaChuangKou && Singleton<LabModelInstance>.Instance.settingModelInstance.XuanZhongGuanChaChuangKou)
                     {
-                        // With no window open, fixed equipment opens it even when isCanObserve is
-                        // false.
+                        // With no window open, fixed equipment that becomes observable opens it
+                        // when both observe settings are on.
                         observWnd = VLabUIComponent.Instance.OpenWnd<ObserveWnd>(null);
                         observWnd.AddObserveItem(entityId);
                     }
