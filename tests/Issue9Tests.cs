@@ -306,6 +306,14 @@ Other : RadioWidgetWithInput.RadioUncheckedSprite = @Tests/normal
             Assert.False(other.IsChecked);
             Assert.Equal("100", group.GetCurrentZoomValue());
 
+            // Typed into, the free input takes over from the checked option, also from one checked again on the text it holds.
+            Pointer.Click(Find(go.transform, "B"));
+            Pointer.Click(Find(go.transform, "B"));
+            Pointer.Click(Find(go.transform, "Other/Input"));
+            Type("75");
+            Assert.False(go.transform.Find("B").GetComponent<RadioWidget>().IsChecked);
+            Assert.Equal("75", group.GetCurrentZoomValue());
+
             // Typing checks the free input; a fixed option clicked after unchecks it and fills it in.
             other.InputContent.text = "80";
             Assert.True(other.IsChecked);

@@ -103,9 +103,10 @@ namespace RalvoRo
                 if (InputRadioWidget != null && InputRadioWidget.InputContent != null)
                 {
                     // Indexes the array by the clicked Index, so Index must also equal the array
-                    // position.
+                    // position. The same text raises no change, so the flag is cleared here too.
                     InputRadioWidget.IsOtherContentChange = true;
                     InputRadioWidget.InputContent.text = RadioWidgets[index].RealZoomValueStr;
+                    InputRadioWidget.IsOtherContentChange = false;
                 }
             }
         }

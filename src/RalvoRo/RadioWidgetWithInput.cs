@@ -24,13 +24,15 @@ namespace RalvoRo
                 {
                     // Any text change, typed or set in code, becomes the current zoom string.
                     _RealZoomValueStr = value;
-                    // Typed input checks this option without raising CheckedEvent, so the group is
-                    // not told.
+                    // Typed input checks this option and tells the group, which unchecks the fixed
+                    // options.
                     if (!IsOtherContentChange)
                     {
                         Checked = true;
 
                         ChangeSprites();
+
+                        CheckedEvent.Invoke(Index, Checked);
                     }
                     IsOtherContentChange = false;
                 });
