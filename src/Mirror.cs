@@ -43,8 +43,8 @@ public class Mirror : MonoBehaviour
 						
 			// For example, x = 50 with horizontalWidth 0 becomes -50, and pivot 0.2 becomes 0.8.
 			Vector2 newAnchoredPosition = new Vector2(-anchoredPosition.x - horizontalOffset, anchoredPosition.y);
-			Vector2 newAnchorMin = new Vector2(1 - anchorMin.x, anchorMin.y);
-			Vector2 newAnchorMax = new Vector2(1 - anchorMax.x, anchorMax.y);
+			Vector2 newAnchorMin = new Vector2(1 - anchorMax.x, anchorMin.y);
+			Vector2 newAnchorMax = new Vector2(1 - anchorMin.x, anchorMax.y);
 			Vector2 newPivot = new Vector2(1 - pivot.x, pivot.y);
 
 			rectTransform.anchorMin = newAnchorMin;

@@ -259,10 +259,15 @@ namespace VLab.Tests
             Vector2 titlePos = ((RectTransform)diagram.titleTxt.transform.parent).anchoredPosition;
             Click(bar, "ToolBar/TogPoint");
             var points = UI.FindWnd<LabInfoExpandWnd>();
+            // A bottom bar laid out across the left three quarters of the screen.
+            var bottomRect = (RectTransform)UI.FindWnd<BottomToolBarWnd>().transform;
+            bottomRect.anchorMax = new Vector2(0.75f, 0);
+            bottomRect.anchorMin = Vector2.zero;
 
             Pointer.Click(flip.gameObject);
             Assert.True(VLabEditor.Instance.Mirror);
             Assert.Equal(new Vector2(0, 0.5f), barRect.anchorMin);
+            Assert.Equal((new Vector2(0.25f, 0), new Vector2(1, 0)), (bottomRect.anchorMin, bottomRect.anchorMax));
             Assert.Equal(new Vector2(1, 0.5f), ((RectTransform)diagram.transform).anchorMin);
             Assert.Same(flip.sprNormalMirror, flip.GetComponent<Image>().sprite);
             Assert.Equal(new Vector3(-1, 1, 1), bar.transform.Find("ToolBar/BackGround").localScale);
@@ -279,6 +284,7 @@ namespace VLab.Tests
             Pointer.Click(flip.gameObject);
             Assert.False(VLabEditor.Instance.Mirror);
             Assert.Equal(new Vector2(1, 0.5f), barRect.anchorMin);
+            Assert.Equal((Vector2.zero, new Vector2(0.75f, 0)), (bottomRect.anchorMin, bottomRect.anchorMax));
             Assert.Same(flip.sprNormal, flip.GetComponent<Image>().sprite);
             Assert.Same(bar.transform.Find("ToolBar/StepsWndRoot"), UI.FindWnd<LabInfoExpandWnd>().transform.parent);
             Assert.Equal(titlePos, ((RectTransform)diagram.titleTxt.transform.parent).anchoredPosition);

@@ -335,8 +335,8 @@ Light : GameObject.active = false
             var mirror = go.GetComponent<Mirror>();
             mirror.DoMirror();
             Assert.True(rt.anchoredPosition == new Vector2(-70, 10));
-            Assert.True(rt.anchorMin == new Vector2(1, 0));
-            Assert.True(rt.anchorMax == new Vector2(0.8f, 1));
+            Assert.True(rt.anchorMin == new Vector2(0.8f, 0));
+            Assert.True(rt.anchorMax == new Vector2(1, 1));
             Assert.True(rt.pivot == new Vector2(0.8f, 0.5f));
             mirror.DoMirror();
             Assert.True(rt.anchoredPosition == new Vector2(50, 10));

@@ -388,7 +388,7 @@ namespace RalvoRo
 
         /// <summary>
         /// Flips horizontally about the parent's centre. Example: anchors 0..0.2, pivot 0, x=30
-        /// become anchors 1..0.8, pivot 1, x=-30.
+        /// become anchors 0.8..1, pivot 1, x=-30.
         /// </summary>
         public static void MirrorUIPosition(RectTransform rectTransform)
         {
@@ -397,8 +397,8 @@ namespace RalvoRo
             Vector2 targetAnchorMax = rectTransform.anchorMax;
             Vector2 targetPivot = rectTransform.pivot;
             Vector2 newTargetPos = new Vector2(-targetAnchorPos.x, targetAnchorPos.y);
-            Vector2 newMin = new Vector2(1 - targetAnchorMin.x, targetAnchorMin.y);
-            Vector2 newMax = new Vector2(1 - targetAnchorMax.x, targetAnchorMax.y);
+            Vector2 newMin = new Vector2(1 - targetAnchorMax.x, targetAnchorMin.y);
+            Vector2 newMax = new Vector2(1 - targetAnchorMin.x, targetAnchorMax.y);
             Vector2 newTargetPivot = new Vector2(1 - targetPivot.x, targetPivot.y);
             rectTransform.anchorMin = newMin;
             rectTransform.anchorMax = newMax;
