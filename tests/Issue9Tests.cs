@@ -61,8 +61,9 @@ namespace VLab.Tests
         {
             var helper = SettingHelper.Instance;
             Assert.Equal(new[] { "启动音效", "显示读数", "显示序号", "显示损坏", "观察窗口" }, helper.SettingConfigs.Settings[1].Menus.Select(m => m.Name));
-            Assert.Equal(new[] { "title", "button", "button", "button", "button", "button", "line", "title", "toggle", "toggle", "toggle", "toggle", "toggle" },
+            Assert.Equal(new[] { "title", "button", "button", "button", "button", "button", "line", "title", "toggle", "toggle", "toggle", "toggle", "toggle", "line", "title", "button", "button" },
                 helper.LevelMenuNodes[1].Select(n => n.type));
+            Assert.Equal("放置控制", helper.LevelMenuNodes[1].Last().displayName);
             MenuNode gravity = helper.LevelMenuNodes[3].Single(n => n.type == "spinner");
             Assert.Equal((19, 9.8f), (gravity.nodeTag, gravity.value));
             MenuNode mechanics = helper.LevelMenuNodes[1].Single(n => n.displayName == "力学");

@@ -131,9 +131,7 @@ namespace RalvoRo
         private void InitMenus(Setting[] sets)
         {
             count = 1;
-            // The loop stops before the last element, so the last Setting is never turned into
-            // nodes, and one Setting yields nothing.
-            for (int i = 0; i < (sets.Length - 1); i++)
+            for (int i = 0; i < sets.Length; i++)
             {
                 if (i > 0)
                 {
@@ -154,10 +152,9 @@ namespace RalvoRo
                             {
                                 var childId = AddMenuNode("button", 2, parentId, category.Name);
                                 // The empty toggleTitle header is added before the category's
-                                // menus; Category.Menus is not null-checked here, unlike
-                                // Subject.Menus.
+                                // menus, also for a category without any.
                                 AddMenuNode("toggleTitle", 3, childId, "");
-                                foreach (var menu in category.Menus)
+                                foreach (var menu in category.Menus ?? new Menu[0])
                                 {
                                     // Only the "toggleAndSwitch" and "spinner" menu types become
                                     // nodes; any other menuType is dropped.
