@@ -124,6 +124,8 @@ public class TestPointExpandStyle2 : MonoBehaviour
 			(this.img.transform.parent.parent as RectTransform).sizeDelta = new Vector2((this.img.transform.parent.parent as RectTransform).sizeDelta.x, sprite.rect.size.y);
         } else {
 			this.img.enabled = false;
+			(this.img.transform.parent as RectTransform).sizeDelta = Vector2.zero;
+			(this.img.transform.parent.parent as RectTransform).sizeDelta = new Vector2((this.img.transform.parent.parent as RectTransform).sizeDelta.x, 0);
         }
 		
 		// The scrollbar check relies on the content and image sizes set above.

@@ -47,9 +47,9 @@ namespace VLab.Tests
         """;
 
         /// <summary>Starts the presentation-host player on the lab, in the older form or the newer: wide 400x200, tall 150x300 and tiny 80x40 images.</summary>
-        static RightToolBarWnd Start(string name = null, bool oldForm = true)
+        static RightToolBarWnd Start(string name = null, bool oldForm = true, string lab = Lab)
         {
-            string path = WriteLab(oldForm ? Lab : Lab.Replace(OldForm, ""), ("img/wide.png", Png(400, 200)), ("img/tall.png", Png(150, 300)), ("img/tiny.png", Png(80, 40)));
+            string path = WriteLab(oldForm ? lab : lab.Replace(OldForm, ""), ("img/wide.png", Png(400, 200)), ("img/tall.png", Png(150, 300)), ("img/tiny.png", Png(80, 40)));
             if (name != null)
             {
                 string renamed = Path.Combine(Path.GetDirectoryName(path), name + LabConstants.LabFileSuffix);
@@ -420,6 +420,25 @@ namespace VLab.Tests
             Assert.Null(UI.FindWnd<TestPointWnd>());
             Assert.False(Find(bar, "ToolBar/TogPoint").GetComponent<Toggle>().isOn);
             Assert.Contains("playbackmode001008003001", NDDataHelper.Events);
+        }
+
+        [Fact]
+        public void KeyPointWhoseImageIsMissingLeavesNoRoomOfTheImageBefore()
+        {
+            RightToolBarWnd bar = Start(oldForm: false, lab: Lab.Replace("{ \"title\": \"空的考点\" }",
+                "{ \"title\": \"高图\", \"images\": [ \"img/tall.png\" ] }, { \"title\": \"缺图\", \"images\": [ \"img/missing.png\" ] }"));
+            Click(bar, "ToolBar/TogPoint");
+            Engine.Frame();
+            Click(UI.FindWnd<TestPointWnd>().listItem[1], "Title/BtnExpand");
+            var wnd = UI.FindWnd<TestPointExpandWnd>();
+            var picture = (RectTransform)wnd.style2.img.transform.parent.parent;
+            Assert.True(wnd.style2.gameObject.activeSelf);
+            Assert.Equal(300, picture.sizeDelta.y);
+
+            Pointer.Click(wnd.style2.listItem[2].btnStepSmall.gameObject);
+            Assert.True(wnd.style2.gameObject.activeSelf);
+            Assert.Equal("缺图", wnd.style2.txtStepTitle1.text);
+            Assert.Equal(0, picture.sizeDelta.y);
         }
 
         [Fact]
