@@ -108,6 +108,17 @@ namespace RalvoRo
             }
             _curWndType = wndType;
             this._contentDatas = contentDatas;
+            // Filled again, the window lets go of the pages and tabs of the data before.
+            foreach (var item in _listExpandItem)
+            {
+                Destroy(item.gameObject);
+            }
+            _listExpandItem.Clear();
+            foreach (var label in _listLabelItem)
+            {
+                Destroy(label.gameObject);
+            }
+            _listLabelItem.Clear();
             AddContentItems();
             AddLabelItems();
             UpdateCurrentData(0);
