@@ -28,6 +28,11 @@ public class ExperimentalData : MonoBehaviour {
         Setlanguage();
     }
 
+    private void OnDestroy()
+    {
+        MultiLanguageManager.Instance.OnLanguageChanged -= OnLanguageChangedEvent;
+    }
+
     private void OnLanguageChangedEvent(object sender, EventArgs e)
     {
         Setlanguage();
