@@ -109,7 +109,11 @@ public class StepsExpandWnd : VLabWndBase, IMsgReceiver, IWndMirror
             Sprite sprite = Image2Sprite.LoadNewSprite(RaldeDor.GetResourceSavePath() + imgPath);
             if (sprite != null)
             {
-                return sprite.textureRect.width / sprite.textureRect.height;
+                // Made only to be measured, so let go of at once.
+                float aspect = sprite.textureRect.width / sprite.textureRect.height;
+                Destroy(sprite.texture);
+                Destroy(sprite);
+                return aspect;
             }
             else
             {

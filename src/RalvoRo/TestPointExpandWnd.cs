@@ -106,7 +106,11 @@ namespace RalvoRo
                 Sprite tmpImg = Image2Sprite.LoadNewSprite(RaldeDor.GetResourceSavePath() + imgPath, 100);
                 if (tmpImg != null)
                 {
-                    return tmpImg.textureRect.width / tmpImg.textureRect.height;
+                    // Made only to be measured, so let go of at once.
+                    float aspect = tmpImg.textureRect.width / tmpImg.textureRect.height;
+                    Destroy(tmpImg.texture);
+                    Destroy(tmpImg);
+                    return aspect;
                 }
 
                 Debug.Log(RaldeDor.GetResourceSavePath() + imgPath + " is null !!!!!!!!!!!!!!");

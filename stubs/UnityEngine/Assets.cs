@@ -81,10 +81,11 @@ namespace UnityEngine
 
         public Rect rect { get; private set; }
         public Rect textureRect => rect;
+        public Texture2D texture { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
         {
-            var s = new Sprite { rect = rect };
+            var s = new Sprite { rect = rect, texture = texture };
             s.m_Alive = true;
             s.name = texture.name;
             return s;
