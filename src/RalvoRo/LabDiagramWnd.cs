@@ -317,9 +317,9 @@ namespace RalvoRo
                     break;
                 case DiagramType.veryWide:
                     imgRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 310);
-                    // Here the height is fixed at 310 and the width is 340 times the ratio. For
-                    // example, a ratio of 0.5 gives 170x310.
-                    float width1 = 340 * scale;
+                    // Here the height is fixed at 310 and the width keeps the ratio. For example,
+                    // a ratio of 0.5 gives 155x310.
+                    float width1 = 310 * scale;
                     imgRect.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width1);
                     imgRect.anchoredPosition = new Vector2(0, 20); 
                     break;
