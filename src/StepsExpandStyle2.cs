@@ -101,9 +101,9 @@ public class StepsExpandStyle2 : MonoBehaviour
 				string strSubNew2 = strSub2.Substring(0, showCharNum2 - 1) + suffSymbol;
 				txtStepTitle2.text = strSubNew2;
 
-                // activeSelf is checked, not isActiveAndEnabled, so an inactive parent can still
-                // make StartCoroutine fail.
-                if (this.gameObject.activeSelf)
+                // A coroutine cannot start on a behaviour inactive in the hierarchy, so then the
+                // title is shortened with no hover text, as in Style1.
+                if (this.isActiveAndEnabled)
                 {
                     // 由于有滚动框，可能会导致对象2次Enable，会引起重复添加脚本的问题
                     GameObject go = txtStepTitle2.transform.GetChild(0).gameObject;
