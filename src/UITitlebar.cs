@@ -37,6 +37,11 @@ public class UITitlebar : MonoBehaviour,IMsgReceiver
         Win32Frame.OnWindowModeChangeCallback += OnWindowModeChangeNotify;
     }
 
+    void OnDestroy()
+    {
+        Win32Frame.OnWindowModeChangeCallback -= OnWindowModeChangeNotify;
+    }
+
     void ProcessUIMsg(string msgName,object obj)
     {
         if (msgName =="New" || msgName == "Open" || msgName == "Save")
