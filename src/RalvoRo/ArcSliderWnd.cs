@@ -212,6 +212,8 @@ namespace RalvoRo
         void OnEndDrag(PointerEventData eventData)
         {
             isDraging = false;
+            // The pointer-up came while dragging and left the pressed look.
+            HandleImg.sprite = ArcSliderUI.ArcHandle_hover;
         }
         void OnInitializePotentialDrag(PointerEventData eventData)
         {
