@@ -16,6 +16,7 @@ namespace RalvoRo
         public Button btn;
         public GameObject SendMsgReceiver;
         private Color baseColor;
+        private bool isPointerInside;
 
         void Start()
         {
@@ -37,6 +38,7 @@ namespace RalvoRo
 
         public void OnPointerEnter(PointerEventData eventData)
         {
+            isPointerInside = true;
             if (btn.interactable)
             {
                 // The tint is the base colour times the state colour times the multiplier,
@@ -77,7 +79,8 @@ namespace RalvoRo
         {
             if (btn.interactable)
             {
-                txt.color = baseColor * btn.colors.highlightedColor * btn.colors.colorMultiplier;
+                // Released off the button, the text goes back to normal.
+                txt.color = baseColor * (isPointerInside ? btn.colors.highlightedColor : btn.colors.normalColor) * btn.colors.colorMultiplier;
             }
             else
             {
@@ -87,6 +90,7 @@ namespace RalvoRo
 
         public void OnPointerExit(PointerEventData eventData)
         {
+            isPointerInside = false;
             if (btn.interactable)
             {
                 txt.color = baseColor * btn.colors.normalColor * btn.colors.colorMultiplier;
