@@ -47,9 +47,9 @@ namespace VLab.Tests
         """;
 
         /// <summary>Starts the presentation-host player on the lab, in the older form or the newer: wide 400x200, tall 150x300 and tiny 80x40 images.</summary>
-        static RightToolBarWnd Start(string name = null, bool oldForm = true)
+        static RightToolBarWnd Start(string name = null, bool oldForm = true, string lab = Lab)
         {
-            string path = WriteLab(oldForm ? Lab : Lab.Replace(OldForm, ""), ("img/wide.png", Png(400, 200)), ("img/tall.png", Png(150, 300)), ("img/tiny.png", Png(80, 40)));
+            string path = WriteLab(oldForm ? lab : lab.Replace(OldForm, ""), ("img/wide.png", Png(400, 200)), ("img/tall.png", Png(150, 300)), ("img/tiny.png", Png(80, 40)));
             if (name != null)
             {
                 string renamed = Path.Combine(Path.GetDirectoryName(path), name + LabConstants.LabFileSuffix);
@@ -148,6 +148,22 @@ namespace VLab.Tests
         }
 
         [Fact]
+        public void ToolbarClosedBeforeItsEquipmentPanelFirstOpensFoldsAllTheSame()
+        {
+            Host.StartPresentationPlayer(WriteLab(Lab));
+            RightToolBarWnd bar = null;
+            for (int i = 0; i < 30 && bar == null; i++)
+            {
+                Engine.Frame();
+                bar = UI.FindWnd<RightToolBarWnd>();
+            }
+            Assert.Null(bar.EquipmentWnd);
+            Click(bar, "ToolBar/BtnClose");
+            Assert.False(Find(bar, "ToolBar").activeSelf);
+            Assert.True(Find(bar, "BtnUnFold").activeSelf);
+        }
+
+        [Fact]
         public void StepsToggleShowsTheStepPagesOfImagesAnd3DTextsBesideTheToolbar()
         {
             RightToolBarWnd bar = Start();
@@ -243,10 +259,15 @@ namespace VLab.Tests
             Vector2 titlePos = ((RectTransform)diagram.titleTxt.transform.parent).anchoredPosition;
             Click(bar, "ToolBar/TogPoint");
             var points = UI.FindWnd<LabInfoExpandWnd>();
+            // A bottom bar laid out across the left three quarters of the screen.
+            var bottomRect = (RectTransform)UI.FindWnd<BottomToolBarWnd>().transform;
+            bottomRect.anchorMax = new Vector2(0.75f, 0);
+            bottomRect.anchorMin = Vector2.zero;
 
             Pointer.Click(flip.gameObject);
             Assert.True(VLabEditor.Instance.Mirror);
             Assert.Equal(new Vector2(0, 0.5f), barRect.anchorMin);
+            Assert.Equal((new Vector2(0.25f, 0), new Vector2(1, 0)), (bottomRect.anchorMin, bottomRect.anchorMax));
             Assert.Equal(new Vector2(1, 0.5f), ((RectTransform)diagram.transform).anchorMin);
             Assert.Same(flip.sprNormalMirror, flip.GetComponent<Image>().sprite);
             Assert.Equal(new Vector3(-1, 1, 1), bar.transform.Find("ToolBar/BackGround").localScale);
@@ -263,6 +284,7 @@ namespace VLab.Tests
             Pointer.Click(flip.gameObject);
             Assert.False(VLabEditor.Instance.Mirror);
             Assert.Equal(new Vector2(1, 0.5f), barRect.anchorMin);
+            Assert.Equal((Vector2.zero, new Vector2(0.75f, 0)), (bottomRect.anchorMin, bottomRect.anchorMax));
             Assert.Same(flip.sprNormal, flip.GetComponent<Image>().sprite);
             Assert.Same(bar.transform.Find("ToolBar/StepsWndRoot"), UI.FindWnd<LabInfoExpandWnd>().transform.parent);
             Assert.Equal(titlePos, ((RectTransform)diagram.titleTxt.transform.parent).anchoredPosition);
@@ -398,6 +420,25 @@ namespace VLab.Tests
             Assert.Null(UI.FindWnd<TestPointWnd>());
             Assert.False(Find(bar, "ToolBar/TogPoint").GetComponent<Toggle>().isOn);
             Assert.Contains("playbackmode001008003001", NDDataHelper.Events);
+        }
+
+        [Fact]
+        public void KeyPointWhoseImageIsMissingLeavesNoRoomOfTheImageBefore()
+        {
+            RightToolBarWnd bar = Start(oldForm: false, lab: Lab.Replace("{ \"title\": \"空的考点\" }",
+                "{ \"title\": \"高图\", \"images\": [ \"img/tall.png\" ] }, { \"title\": \"缺图\", \"images\": [ \"img/missing.png\" ] }"));
+            Click(bar, "ToolBar/TogPoint");
+            Engine.Frame();
+            Click(UI.FindWnd<TestPointWnd>().listItem[1], "Title/BtnExpand");
+            var wnd = UI.FindWnd<TestPointExpandWnd>();
+            var picture = (RectTransform)wnd.style2.img.transform.parent.parent;
+            Assert.True(wnd.style2.gameObject.activeSelf);
+            Assert.Equal(300, picture.sizeDelta.y);
+
+            Pointer.Click(wnd.style2.listItem[2].btnStepSmall.gameObject);
+            Assert.True(wnd.style2.gameObject.activeSelf);
+            Assert.Equal("缺图", wnd.style2.txtStepTitle1.text);
+            Assert.Equal(0, picture.sizeDelta.y);
         }
 
         [Fact]

@@ -61,8 +61,9 @@ namespace VLab.Tests
         {
             var helper = SettingHelper.Instance;
             Assert.Equal(new[] { "启动音效", "显示读数", "显示序号", "显示损坏", "观察窗口" }, helper.SettingConfigs.Settings[1].Menus.Select(m => m.Name));
-            Assert.Equal(new[] { "title", "button", "button", "button", "button", "button", "line", "title", "toggle", "toggle", "toggle", "toggle", "toggle" },
+            Assert.Equal(new[] { "title", "button", "button", "button", "button", "button", "line", "title", "toggle", "toggle", "toggle", "toggle", "toggle", "line", "title", "button", "button" },
                 helper.LevelMenuNodes[1].Select(n => n.type));
+            Assert.Equal("放置控制", helper.LevelMenuNodes[1].Last().displayName);
             MenuNode gravity = helper.LevelMenuNodes[3].Single(n => n.type == "spinner");
             Assert.Equal((19, 9.8f), (gravity.nodeTag, gravity.value));
             MenuNode mechanics = helper.LevelMenuNodes[1].Single(n => n.displayName == "力学");
@@ -305,6 +306,14 @@ Other : RadioWidgetWithInput.RadioUncheckedSprite = @Tests/normal
             Assert.Equal("100", other.InputContent.text);
             Assert.False(other.IsChecked);
             Assert.Equal("100", group.GetCurrentZoomValue());
+
+            // Typed into, the free input takes over from the checked option, also from one checked again on the text it holds.
+            Pointer.Click(Find(go.transform, "B"));
+            Pointer.Click(Find(go.transform, "B"));
+            Pointer.Click(Find(go.transform, "Other/Input"));
+            Type("75");
+            Assert.False(go.transform.Find("B").GetComponent<RadioWidget>().IsChecked);
+            Assert.Equal("75", group.GetCurrentZoomValue());
 
             // Typing checks the free input; a fixed option clicked after unchecks it and fills it in.
             other.InputContent.text = "80";
