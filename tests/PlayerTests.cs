@@ -143,6 +143,14 @@ namespace VLab.Tests
             Assert.Equal("onLessonCallBack(L1)", LastCall("onLessonCallBack"));
             Assert.Equal("E8", LabPlayer.GetExamID());
             Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+
+            // A lesson whose data holds the word answer but no answer key is read whole.
+            player.stop();
+            Host.SendToAndroidPlayer("Lesson {\"item\":\"answer\",\"value\":{\"examId\":\"E9\",\"files\":[{\"url\":\"" + lab + "\"}]}}");
+            Engine.Frame(2);
+            Assert.Equal("onLessonCallBack(answer)", LastCall("onLessonCallBack"));
+            Assert.Equal("E9", LabPlayer.GetExamID());
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
         }
     
 

@@ -104,7 +104,7 @@ namespace RalvoRo
         /// </summary>
         public static string GetAnswerjsonString(string s)
         {
-            if (!s.Contains("answer"))
+            if (!s.Contains("\"answer\":"))
                 return "";
             string answer = "\"answer\":";
             int count = 1;
