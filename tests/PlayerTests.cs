@@ -189,6 +189,21 @@ namespace VLab.Tests
     
 
         [Fact]
+        public void AssemblyTestCopiesTheElementDllsIntoItsNewFolderAndLoadsThem()
+        {
+            string dlls = Path.Combine(Application.dataPath, "LabElementDll", "Lamp");
+            string test = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "TestPath"));
+            if (Directory.Exists(test)) Directory.Delete(test, true);
+            Directory.CreateDirectory(dlls);
+            File.Copy(typeof(LitJson.JsonMapper).Assembly.Location, Path.Combine(dlls, "LampElement.dll"), true);
+
+            new GameObject("SynRecourceFromServer").AddComponent<SynRecourceFromServer>();
+            Assert.True(File.Exists(Path.Combine(test, "LabObjPackage", "LampElement.dll")));
+            Assert.Contains(Singleton<VLabAssemblyMgr>.Instance.GetTypeList(), t => t.Name == "JsonMapper");
+            Directory.Delete(Path.GetDirectoryName(dlls), true);
+        }
+
+        [Fact]
         public void DumpsAreNamedByTimeInTheFolderBesideTheData()
         {
             string folder = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "DumpFiles"));

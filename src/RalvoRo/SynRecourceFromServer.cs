@@ -32,6 +32,7 @@ namespace RalvoRo
             // Throws if the LabElementDll folder is missing; subfolders are searched too, but all
             // copies land flat in one folder.
             var files = Directory.GetFiles(LocalDllpath, "*.dll", SearchOption.AllDirectories);
+            Directory.CreateDirectory(TestDllpath);
             if (files.Length != 0)
             {
                 foreach (var item in files)
