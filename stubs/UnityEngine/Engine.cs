@@ -19,6 +19,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
         static bool s_QuitSent;
+        static float s_FixedTime;
 
         /// <summary>Runs frames until the program quits or the count passes; returns the frames run.</summary>
         public static int Run(int maxFrames)
@@ -48,7 +49,11 @@ namespace UnityEngine
                 object r = Call(b, "Start");
                 if (r is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
             }
-            Broadcast("FixedUpdate");
+            // As in Unity, as many fixed steps as Time.fixedDeltaTime fits into the time passed.
+            for (; s_FixedTime + Time.fixedDeltaTime <= Time.time; s_FixedTime += Time.fixedDeltaTime)
+            {
+                Broadcast("FixedUpdate");
+            }
             Broadcast("Update");
             Resume(c => c.m_Wait == null || (c.m_Wait is WaitForSeconds w && Time.time >= w.m_Until) || Done(c.m_Wait));
             Broadcast("LateUpdate");
@@ -77,6 +82,7 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_Destroys.Clear();
             Time.Reset();
+            s_FixedTime = 0;
             Input.Reset();
             QualitySettings.Reset();
             SceneManagement.SceneManager.Reset();

@@ -29,6 +29,7 @@ namespace UnityEngine
             realtimeSinceStartup = 0;
             frameCount = 0;
             timeScale = 1;
+            fixedDeltaTime = Engine.FrameTime;
         }
     }
 
