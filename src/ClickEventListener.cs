@@ -44,7 +44,7 @@ public class ClickEventListener : MonoBehaviour
 		_rectTransform = transform as RectTransform;
 	}
 
-	void FixedUpdate()
+	void Update()
 	{
 		if (!mIsPressed)
 		{
@@ -142,9 +142,8 @@ public class ClickEventListener : MonoBehaviour
 			}
 			else if (_clickCount == 1)
 			{
-				// The single click waits for the interval in fixed steps: 0.3 s at 0.02 s per step
-				// takes 15 steps.
-				_time += Time.fixedDeltaTime;
+				// The single click waits for the interval, counted frame by frame.
+				_time += Time.deltaTime;
 	            if (_time >= doubleClickInterval)
 				{
 	                if (mClickedHandler != null) mClickedHandler(gameObject);

@@ -247,6 +247,8 @@ namespace VLab.Tests
             Assert.Equal(2, wnd.GetComponentsInChildren<ObserveItem>().Length);
             Engine.Frame();
 
+            // The tile's clicks count whatever the fixed time step: here physics steps half as often as the frames run.
+            Time.fixedDeltaTime = 0.04f;
             Transform view = FreeCameraController.Instance.transform;
             Vector3 before = view.position;
             ClickAt(tile.transform.Find("Top/Image").position);
