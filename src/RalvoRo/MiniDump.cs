@@ -70,6 +70,9 @@ namespace RalvoRo
                              IntPtr userInfo,
                              IntPtr extInfo);
 
+        [DllImport("kernel32.dll")]
+        private static extern uint GetCurrentThreadId();
+
         /// <summary>
         /// Dump writing of desktop application
         /// </summary>
@@ -82,9 +85,7 @@ namespace RalvoRo
             {
                 Process current = Process.GetCurrentProcess();
                 MiniDumpExceptionInformation exp;
-                // The managed thread id is stored here, although the native call expects an OS
-                // thread id.
-                exp.ThreadId = (uint)System.Threading.Thread.CurrentThread.ManagedThreadId;
+                exp.ThreadId = GetCurrentThreadId();
                 exp.ClientPointers = false;
                 // Outside an exception filter or catch this gives IntPtr.Zero, and the dump then
                 // carries no exception context.
