@@ -93,12 +93,12 @@ namespace RalvoRo
                 }
                 // FileMode.Create truncates an existing file, so the old contents are replaced and
                 // not appended to.
-                FileStream fileStream = new FileStream(path, FileMode.Create);
-                StreamWriter bw = new StreamWriter(fileStream);
-                // WriteLine adds a trailing newline after the JSON text.
-                bw.WriteLine(text);
-                bw.Close();
-                fileStream.Close();
+                using (FileStream fileStream = new FileStream(path, FileMode.Create))
+                using (StreamWriter bw = new StreamWriter(fileStream))
+                {
+                    // WriteLine adds a trailing newline after the JSON text.
+                    bw.WriteLine(text);
+                }
                 return true;
             }
             catch (System.Exception ex)
