@@ -24,6 +24,7 @@ namespace VLabSceneMgr
         public bool IsPlayer = true;
         
         private string m_labPath = "";
+        private Action<int> m_onGamePadCreated;
 
         void Awake()
         {
@@ -52,16 +53,21 @@ namespace VLabSceneMgr
             }
 
             //回调初始化环节    
-            SRInputDeviceLib.SRDeviceInputListener.OnAfterCreateGamePadFinish += (int _) =>
+            SRInputDeviceLib.SRDeviceInputListener.OnAfterCreateGamePadFinish += m_onGamePadCreated = (int _) =>
             {
                  
-                // This lambda is never unsubscribed, so each Awake adds one more handler to the
-                // static event.
+                // Removed from the static event again at destroy, so a reloaded scene's instance
+                // does not add a second handler.
                 SRInputInteractiveLib.CursorUtility.Instance.InitData("/SRInputDeviceLib/Config/Common/CursorConfig.json");
                 SRInputInteractiveLib.CursorUtility.Instance.SetActiveCursor("None", 0);
             };
             SRInputEventSystemLib.SREventFacade.inputEventSystemManager.StartSystem("SRUnityInput", Application.streamingAssetsPath);
 
+        }
+
+        void OnDestroy()
+        {
+            SRInputDeviceLib.SRDeviceInputListener.OnAfterCreateGamePadFinish -= m_onGamePadCreated;
         }
 
         /// <summary>
