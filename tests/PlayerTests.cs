@@ -211,7 +211,7 @@ namespace VLab.Tests
             string name = CSSDKHelper.GetDumpFileName();
             Assert.True(Directory.Exists(folder));
             Assert.Equal(folder, Path.GetFullPath(Path.GetDirectoryName(name)));
-            Assert.Matches(@"^Vlab_Dump_File_\d\d_\d\d_\d\d\.dmp$", Path.GetFileName(name));
+            Assert.Matches(@"^Vlab_Dump_File_\d{4}(_\d\d){5}_\d{3}\.dmp$", Path.GetFileName(name));
         }
     }
 }

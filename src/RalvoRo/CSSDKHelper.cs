@@ -119,10 +119,10 @@ namespace RalvoRo
         /// <returns></returns>
         public static string GetDumpFileName()
         {
-            // Only the time of day is used, so dumps written in the same second, or at the same
-            // time on different days, share one name and overwrite each other. For example,
-            // 14:05:09 gives Vlab_Dump_File_14_05_09.dmp.
-            string date = DateTime.Now.ToString(@"HH_mm_ss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+            // The date and the time to the millisecond, so a dump does not overwrite one not yet
+            // uploaded. For example, 2024-03-01 14:05:09.250 gives
+            // Vlab_Dump_File_2024_03_01_14_05_09_250.dmp.
+            string date = DateTime.Now.ToString(@"yyyy_MM_dd_HH_mm_ss_fff", System.Globalization.DateTimeFormatInfo.InvariantInfo);
             return GetDumpList() + "/" + "Vlab_Dump_File_" + date + ".dmp";
         }
     }
