@@ -151,6 +151,12 @@ namespace VLab.Tests
             Assert.Equal("onLessonCallBack(answer)", LastCall("onLessonCallBack"));
             Assert.Equal("E9", LabPlayer.GetExamID());
             Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+
+            // An exam that fails after the lesson played is not reported as playing.
+            Host.SendToAndroidPlayer("Exam {}");
+            Engine.Frame(2);
+            Host.SendToAndroidPlayer("checkPlayState");
+            Assert.Equal("onPlayState(1)", LastCall("onPlayState"));
         }
     
 

@@ -146,6 +146,7 @@ namespace RalvoRo
         IEnumerator AnalyzeLabData(string LabData)
         {
             m_loading = true;
+            m_loadSucc = false;
             var jsonObj = JsonMapper.ToObject(LabData);
             // 获取类型
             string jsType = "";
