@@ -143,6 +143,20 @@ namespace VLab.Tests
             Assert.Equal("onLessonCallBack(L1)", LastCall("onLessonCallBack"));
             Assert.Equal("E8", LabPlayer.GetExamID());
             Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+
+            // A lesson whose data holds the word answer but no answer key is read whole.
+            player.stop();
+            Host.SendToAndroidPlayer("Lesson {\"item\":\"answer\",\"value\":{\"examId\":\"E9\",\"files\":[{\"url\":\"" + lab + "\"}]}}");
+            Engine.Frame(2);
+            Assert.Equal("onLessonCallBack(answer)", LastCall("onLessonCallBack"));
+            Assert.Equal("E9", LabPlayer.GetExamID());
+            Assert.NotNull(LabObjectManager.Instance.GetLabObjGoByID("A1"));
+
+            // An exam that fails after the lesson played is not reported as playing.
+            Host.SendToAndroidPlayer("Exam {}");
+            Engine.Frame(2);
+            Host.SendToAndroidPlayer("checkPlayState");
+            Assert.Equal("onPlayState(1)", LastCall("onPlayState"));
         }
     
 
@@ -181,6 +195,21 @@ namespace VLab.Tests
     
 
         [Fact]
+        public void AssemblyTestCopiesTheElementDllsIntoItsNewFolderAndLoadsThem()
+        {
+            string dlls = Path.Combine(Application.dataPath, "LabElementDll", "Lamp");
+            string test = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "TestPath"));
+            if (Directory.Exists(test)) Directory.Delete(test, true);
+            Directory.CreateDirectory(dlls);
+            File.Copy(typeof(LitJson.JsonMapper).Assembly.Location, Path.Combine(dlls, "LampElement.dll"), true);
+
+            new GameObject("SynRecourceFromServer").AddComponent<SynRecourceFromServer>();
+            Assert.True(File.Exists(Path.Combine(test, "LabObjPackage", "LampElement.dll")));
+            Assert.Contains(Singleton<VLabAssemblyMgr>.Instance.GetTypeList(), t => t.Name == "JsonMapper");
+            Directory.Delete(Path.GetDirectoryName(dlls), true);
+        }
+
+        [Fact]
         public void DumpsAreNamedByTimeInTheFolderBesideTheData()
         {
             string folder = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "DumpFiles"));
@@ -188,7 +217,7 @@ namespace VLab.Tests
             string name = CSSDKHelper.GetDumpFileName();
             Assert.True(Directory.Exists(folder));
             Assert.Equal(folder, Path.GetFullPath(Path.GetDirectoryName(name)));
-            Assert.Matches(@"^Vlab_Dump_File_\d\d_\d\d_\d\d\.dmp$", Path.GetFileName(name));
+            Assert.Matches(@"^Vlab_Dump_File_\d{4}(_\d\d){5}_\d{3}\.dmp$", Path.GetFileName(name));
         }
     }
 }
